@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using SolvoTix;
+using UnityEngine;
+
+
+namespace CraftingDead
+{
+    /// <summary>
+    /// Keeps a pool of emptied chunks for reuse and spreads loading and unloading over frames as
+    /// the player moves.
+    /// </summary>
+    public class CChunkRecycler : CMonoBehaviour
+    {
+        private Queue<CChunk> chunksQueue = new Queue<CChunk>(); // очередь для переработки чанков
+
+        private Transform playerTransform;
+        private CWorld world;
+        private CGenerateChunk chunkGenerator;
+
+        private HashQueue<CPosition2> chunksToAdd;
+        private Queue<CPosition3> chunksToRemove;
+
+        private CPosition3 oldChunkPosition; // центр
+
+        private int lastVisibleChunkPos;
+        private int chunksVisibility;
+
+
+        public void Init(CGenerateChunk pChunkGenerator, int pChunksVisibility, int pChunkLimit)
+        {
+            var game = MonoSingleton<CInGameController>.GetInstance();
+            world = game.world;
+            playerTransform = game.playerManager.transform;
+            chunksToAdd = new HashQueue<CPosition2>();
+            chunksToRemove = new Queue<CPosition3>();
+            chunkGenerator = pChunkGenerator;
+
+            SetChunkVisibility(pChunksVisibility);
+        }
+
+        /// <summary>
+        /// Fills the pool up front so TryGetChunk can hand out chunks without creating new ones.
+        /// </summary>
+        public void PreinstantiateChunks(int pChunksCount)
+        {
+            for (int i = 0; i < pChunksCount; i++)
+            {
+                chunksQueue.Enqueue(world.CreateNewEmptyChunk());
+            }
+        }
+
+        public void SetChunkVisibility(int pChunksVisibility)
+        {
+            chunksVisibility = pChunksVisibility;
+            // Chunk coordinates step by 10 blocks, so the limit is in blocks; visibility 3 keeps
+            // chunks within 40 blocks of the centre on x and z.
+            lastVisibleChunkPos = (pChunksVisibility + 1) * 10;
+        }
+
+        public void OnWorldGenerated()
+        {
+            Vector3 playerPosition = playerTransform.position;
+            oldChunkPosition = CWorld.GetClosestChunkPosition(new CPosition3((int)playerPosition.x, (int)playerPosition.y, (int)playerPosition.z));
+
+            // Update only runs once this centre is set, so it never compares against an unset old
+            // position.
+            enabled = true;
+        }
+
+        public CChunk TryGetChunk()
+        {
+            // Returns null when the pool is empty; callers must create a chunk themselves then.
+            return (chunksQueue.Count > 0) ? chunksQueue.Dequeue() : null;
+        }
+
+        public int GetChunksCount(int pChunksVisibility)
+        {
+            // Side length of the square of chunks around the centre; visibility 3 gives 7.
+            return 2 * pChunksVisibility + 1;
+        }
+
+        private void Update()
+        {
+            Vector3 playerPosition = playerTransform.position;
+            CPosition3 chunkPosition = CWorld.GetClosestChunkPosition(new CPosition3((int)playerPosition.x, (int)playerPosition.y, (int)playerPosition.z));
+
+            // Only x and z matter; moving up or down inside the same column triggers no recycling.
+            if (chunkPosition.x == oldChunkPosition.x && chunkPosition.z == oldChunkPosition.z)
+            {
+                ProcessChunkQueues();
+                return;
+            }
+
+            CChunk chunk = world.GetChunkFromChunkPosition(chunkPosition);
+            // The player stands where no chunk is loaded yet, so the centre moves without
+            // scanning, and queued work continues.
+            if (chunk.IsNull())
+            {
+                oldChunkPosition = chunkPosition;
+                ProcessChunkQueues();
+                return;
+            }
+
+            RecycleChunks(chunk.position);
+            oldChunkPosition = chunkPosition;
+        }
+
+        private void RecycleChunks(CPosition3 chunkPosition)
+        {
+            // удалить далекие чанки в очередь для удаления
+            Dictionary<CPosition3, CChunk> chunks = world.currentChunks;
+            foreach (var item in chunks)
+            {
+                CPosition3 chunkPos3 = item.Value.position;
+                
+                // Any chunk farther than the limit on either axis is queued for removal; the
+                // square, not the circle, decides.
+                if (Mathf.Abs(chunkPos3.x - chunkPosition.x) > lastVisibleChunkPos ||
+                    Mathf.Abs(chunkPos3.z - chunkPosition.z) > lastVisibleChunkPos)
+                {
+                    chunksToRemove.Enqueue(chunkPos3);
+
+                    // Dropping the column mark lets GenerateVerticalChunks load this column again
+                    // when the player returns.
+                    CPosition2 chunkPos2 = new CPosition2(chunkPos3.x / 10, chunkPos3.z / 10);
+                    if (world.currentProcessedChunks2D.Contains(chunkPos2))
+                    {
+                        world.currentProcessedChunks2D.Remove(chunkPos2);
+                    }
+                }
+            }
+
+            CPosition2 newChunkPosition = new CPosition2(chunkPosition.x, chunkPosition.z);
+            var nearPositions = CUtility.GetNearPositionsToRange(CPosition2.zero, chunksVisibility);
+            foreach (var pos in nearPositions)
+            {
+                // Offsets are in chunk units and scaled by 10 into block coordinates around the
+                // new centre.
+                chunksToAdd.Enqueue((pos * 10) + newChunkPosition);
+            }
+        }
+
+        private void ProcessChunkQueues()
+        {
+            // добавить хотя бы один чанк, если нету новых для добавления - удалить чанк, за один update
+            while (chunksToAdd.Count > 0)
+            {
+                CPosition2 position = chunksToAdd.Dequeue();
+                // Columns already processed are skipped without spending this frame's single
+                // generation.
+                if (world.currentProcessedChunks2D.Contains(position / 10)) continue;
+
+                // At most one column is generated per frame, and removals wait until no additions
+                // remain.
+                chunkGenerator.GenerateVerticalChunks(position.x, position.y, ESource.ChunkRecycler);
+                return;
+            }
+
+            while (chunksToRemove.Count > 0)
+            {
+                CPosition3 chunkPosition = chunksToRemove.Dequeue();
+                CChunk chunk = world.GetChunkFromChunkPosition(chunkPosition);
+
+                // Positions whose chunk is already gone are skipped so one real removal still
+                // happens this frame.
+                if (chunk.IsNotNull())
+                {
+                    RecycleChunk(chunk);
+                    return;
+                }
+            }
+        }
+
+        private void RecycleChunk(CChunk pChunk)
+        {
+            // The chunk is taken out of the world before going back to the pool, so it is never
+            // live and pooled at once.
+            world.RemoveChunk(pChunk);
+            chunksQueue.Enqueue(pChunk);
+        }
+    }
+}

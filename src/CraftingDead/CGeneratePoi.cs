@@ -1,0 +1,189 @@
+using SolvoTix;
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace CraftingDead
+{
+	public partial class CGeneratePoi
+	{
+		private const float RANDOM_GRASS_GENERATOR = 0.2f;
+
+		private List<CPosition2> createdPoiPosition;
+		private List<SPoiPosInfo> createdPoiLimits;
+		private CWorld world;
+
+		private Dictionary<string, CSerializedPoi> poiCache;
+
+		public CGeneratePoi(CWorld pWorld)
+		{
+			string[] poiNames = CConfigTerrain.GetAllPoiNames();
+
+			world = pWorld;
+			createdPoiPosition = new List<CPosition2>();
+			createdPoiLimits = new List<SPoiPosInfo>();
+			poiCache = new Dictionary<string, CSerializedPoi>(poiNames.Length);
+
+			foreach (string currentPoi in poiNames)
+			{
+				// Every POI listed by the config is read from storage once here.
+				UpdatePoi(currentPoi);
+			}
+		}
+
+		public void UpdatePoi(string pPoiName)
+		{
+			UpdatePoi(pPoiName, CStorage.LoadPoi(pPoiName));
+		}
+
+		public void UpdatePoi(string pPoiName, CSerializedPoi pPoiData)
+		{
+			// Overwrites any cached entry, so a reloaded template replaces the old one.
+			poiCache[pPoiName] = pPoiData;
+		}
+
+		public SPoiPosInfo GeneratePoi(CWorld pWorld, CPosition3 pBlockPosition, int range, string pPoiName)
+		{
+			CSerializedPoi poi;
+			// The POI editor reads from storage on every call, so saved edits show at once. Other
+			// modes need the name in the cache, or the lookup throws.
+			if (world.gameMode == CCraftingDead.EGameMode.EditorPoi)
+			{
+				poi = CStorage.LoadPoi(pPoiName);
+			}
+			else
+			{
+				poi = poiCache[pPoiName];
+			}
+
+			// for each generated block at chunk
+			for (int i = poi._k.Length, x = 2; x < i; x++)
+			{
+				// set block
+				CPosition3 position = poi._k[x] + pBlockPosition;
+				SBlockInfo currentBlock = poi._v[x];
+				SDirectionInfo direction = new SDirectionInfo(currentBlock.f, currentBlock.x, currentBlock.z);
+
+				pWorld.CreateBlock(currentBlock.t, position, direction, ESource.PoiGenerator);
+			}
+
+			// The limits are returned in template coordinates, not moved by pBlockPosition.
+			return new SPoiPosInfo(new CPosition2(poi._k[0].x, poi._k[0].z), new CPosition2(poi._k[1].x, poi._k[1].z));
+		}
+
+		public bool IsPoiNear(int x, int z, int radius)
+		{
+			Rect rect;
+			return GetPoiRectInRect(new Rect(x - radius, z - radius, radius * 2, radius * 2), out rect);
+		}
+
+		#region Poi
+
+		public bool SetPoi(CPosition3 pPosition, string poi, out SPoiPosInfo limits)
+		{
+			limits = GeneratePoi(world, pPosition, 1, poi);
+			// Equal min and max limits count as an empty POI, so nothing is recorded.
+			if (limits.limitMin.x == limits.limitMax.x && limits.limitMin.y == limits.limitMax.y) // Problem s prazdným POI
+				return false;
+
+			// Both lists grow together, so index i in one matches index i in the other.
+			createdPoiPosition.Add(new CPosition2(pPosition.x, pPosition.z));
+			createdPoiLimits.Add(limits);
+			return true;
+		}
+
+		/// <summary>
+		/// Vymazat aktualni přizpusobeny svet pro novy level (proces neni v coroutine)
+		/// </summary>
+		public void LoadMap(string pName)
+		{
+			CInGameController inGame = MonoSingleton<CInGameController>.Instance;
+
+			foreach (KeyValuePair<CPosition3, CChunk> chunk in inGame.world.currentChunks)
+			{
+				// Existing chunks are emptied first so blocks of the previous level do not remain.
+				chunk.Value.ClearAllBlocks();
+			}
+
+			MonoSingletonPersistent<CCraftingDead>.Instance.storage.LoadWorld(pName, false);
+
+			int maxWidth = inGame.world.gMapSize.x;
+			int maxDepth = inGame.world.gMapSize.z;
+			int maxHeight = inGame.world.gMapSize.y;
+
+			CPosition3 minPos = CWorld.GetClosestChunkPosition(-maxWidth, 0, -maxDepth);
+			CPosition3 maxPos = CWorld.GetClosestChunkPosition(maxWidth, 0, maxDepth);
+			for (int x = minPos.x; x <= maxPos.x; x += 10)
+			{
+				for (int z = minPos.z; z <= maxPos.z; z += 10)
+				{
+					inGame.levelGenerator.GeneratePlainVerticalChunks(x, z, maxHeight);
+				}
+			}
+
+			// Runs after LoadWorld, so the helpers use the loaded map size.
+			inGame.levelGenerator.SetEditorHelpers();
+		}
+
+		/// <summary>
+		/// (BETA Version) Generator levlu na specificke velikosty bloku okolo POI (použitelsné pro editor POI)
+		/// </summary>
+		/// <param name="pName">With one POI</param>
+		public void LoadPoi(string pName)
+		{
+			CInGameController inGame = MonoSingleton<CInGameController>.Instance;
+			int currentViewDistance = inGame.levelGenerator.chunksVisibility;
+
+			// Vytvoreni chunku a bloku tak velkeho aby se POI nemuselo hnout
+			foreach (KeyValuePair<CPosition3, CChunk> chunk in inGame.world.currentChunks)
+			{
+				CChunk currentChunk = chunk.Value;
+				int minX = Mathf.Abs(currentChunk.position.x < -currentViewDistance ? currentChunk.position.x + currentViewDistance : 0);
+				int maxX = Mathf.Abs(currentChunk.position.x + 10 > currentViewDistance ? minX + (currentViewDistance - currentChunk.position.x) : 10);
+
+				int minZ = Mathf.Abs(currentChunk.position.z < -currentViewDistance ? currentChunk.position.z + currentViewDistance : 0);
+				int maxZ = Mathf.Abs(currentChunk.position.z + 10 > currentViewDistance ? minZ + (currentViewDistance - currentChunk.position.z) : 10);
+
+				for (int x = minX; x < maxX; x++)
+				{
+					for (int z = minZ; z < maxZ; z++)
+					{
+						CBlock block = currentChunk.GetBlock(x, 0, z, true);
+						if (block == null || block.type != EBlockType.Grass)
+						{
+							inGame.world.CreateBlock(EBlockType.Ground, x, 0, z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
+						}
+					}
+				}
+
+				for (int x = 0; x < 10; x++)
+				{
+					for (int z = 0; z < 10; z++)
+					{
+						for (int y = 0; y < 10; y++)
+						{
+							// can delete first layer
+							if (y == 0)
+							{
+								// In chunks at height 0 the bottom layer is kept as the floor.
+								if ((int)currentChunk.transform.position.y == 0)
+								{
+									continue;
+								}
+							}
+
+							CBlock blockOccurence = currentChunk.GetBlock(x, y, z, true);
+							if (blockOccurence != null)
+							{
+								currentChunk.RemoveBlock(new CPosition3(x, y, z), ESource.PoiGenerator);
+							}
+						}
+					}
+				}
+			}
+
+			// The POI is placed at the world origin.
+			GeneratePoi(inGame.world, CPosition3.zero, 0, pName);
+		}
+		#endregion
+	}
+}
