@@ -216,7 +216,7 @@ namespace CraftingDead {
                 return false;
             }
             // Outside Survival any hit kills the block outright.
-            if (MonoSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.Survival) {
+            if (MonoSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode) {
                 this.damageHandler.Die();
             } else {
                 this.damageHandler.Damage(pDamageInfo);

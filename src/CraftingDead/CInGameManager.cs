@@ -34,7 +34,7 @@ namespace CraftingDead
             // In survival mode the first-start help is shown only when it has not been seen yet
             // and the debug switch does not hide it.
             if (MonoSingleton<CInGameController>.Instance.gameMode == CCraftingDead.EGameMode.SurvivalMode 
-                && !AutoSerializedAsset<CConfigDebug>.Asset.noShowHelp  
+                && !AutoSerializedAsset<CConfigDebug>.Instance.noShowHelp  
                 && !MonoSingletonPersistent<CCraftingDead>.Instance.firstStartHelpShown)
             {
                 this.ShowMenu("FirstStartHelp", false);

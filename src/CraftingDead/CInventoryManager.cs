@@ -79,8 +79,8 @@ namespace CraftingDead
 
         public void AddPiece(EBlockType pType)
         {
-            // Pieces change only in Creative mode; every other mode ignores the call.
-            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != EGameMode.Creative)
+            // Pieces change only in survival mode; the other modes hold 99 of everything.
+            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode)
             {
                 return;
             }
@@ -114,7 +114,7 @@ namespace CraftingDead
                 return;
             }
 
-            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != EGameMode.Creative)
+            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode)
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace CraftingDead
         
         public void RemovePiece(EBlockType pType, int pAmount = 1)
         {
-            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != EGameMode.Creative)
+            if (SolvoTix.MonoSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode)
             {
                 return;
             }

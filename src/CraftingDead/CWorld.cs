@@ -10,7 +10,7 @@ namespace CraftingDead
 		#region PROPERTIES
 
 		public string worldName { get; private set; }
-		public int version { get; private set; }
+		public int version { get; set; }
 		public CCraftingDead.EGameMode gameMode { get; private set; }
 		public GameObject chunkPrefab { get {return chunkPrefabGO; } }
 

@@ -1,0 +1,141 @@
+// Stand-in for the Unity player loop, driven by the host (not Unity API): frames, scenes, input and reset.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine;
+
+public static class EngineHost
+{
+    internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+    internal static string pendingScene;
+    internal static bool inFrame;
+    static double fixedTime;
+
+    // One frame: Starts, FixedUpdate, Update, coroutines, tweens, LateUpdate, then destroys and a scene load.
+    public static void RunFrame()
+    {
+        inFrame = true;
+        Input.BeginFrame();
+        try
+        {
+            ForEach(null);
+            // FixedUpdate runs once per fixed step of scaled time: once a frame at timeScale 1.
+            for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime)
+                ForEach("FixedUpdate");
+            ForEach("Update");
+            List<MonoBehaviour> list = Engine.behaviours;
+            for (int i = 0, n = list.Count; i < n; i++)
+                if (list[i].m_Coroutines != null && !list[i].m_Destroyed)
+                    foreach (Coroutine c in list[i].m_Coroutines.ToArray())
+                        if (c.Ready())
+                            c.Step();
+            LeanTween.Update();
+            ForEach("LateUpdate");
+            Engine.ProcessDestroys();
+            if (pendingScene != null)
+            {
+                string name = pendingScene;
+                pendingScene = null;
+                Load(name);
+            }
+            Engine.Compact();
+        }
+        finally
+        {
+            Input.EndFrame();
+            Time.s_Time += Time.deltaTime;
+            Time.s_UnscaledTime += Time.Step;
+            Time.s_Frame++;
+            inFrame = false;
+        }
+    }
+
+    // Start comes first for a behaviour that has not started yet.
+    static void ForEach(string message)
+    {
+        List<MonoBehaviour> list = Engine.behaviours;
+        for (int i = 0, n = list.Count; i < n; i++)
+        {
+            MonoBehaviour b = list[i];
+            if (b.m_Destroyed || !b.m_OnEnabled)
+                continue;
+            if (!b.m_Started)
+            {
+                b.m_Started = true;
+                Engine.Send(b, "Start");
+                if (b.m_Destroyed || !b.m_OnEnabled)
+                    continue;
+            }
+            if (message != null)
+                Engine.Send(b, message);
+        }
+    }
+
+    public static void RunFrames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            RunFrame();
+    }
+
+    // Frames until that much scaled time has passed (stops early while time is frozen).
+    public static void RunSeconds(float seconds)
+    {
+        double end = Time.s_Time + seconds - 1e-6;
+        while (Time.s_Time < end && Time.timeScale > 0f)
+            RunFrame();
+    }
+
+    public static bool RunUntil(Func<bool> condition, int maxFrames)
+    {
+        for (int i = 0; ; i++)
+        {
+            if (condition())
+                return true;
+            if (i >= maxFrames)
+                return false;
+            RunFrame();
+        }
+    }
+
+    // Destroys every object without messages and restarts time, input, tweens and Random.
+    public static void Reset()
+    {
+        foreach (GameObject go in Engine.sceneObjects.ToArray())
+            Engine.DestroyNow(go, false);
+        Engine.Compact();
+        Engine.pendingDestroy.Clear();
+        Engine.defer = 0;
+        pendingScene = null;
+        LeanTween.Clear();
+        Input.BeginFrame();
+        Input.EndFrame();
+        Time.s_Time = Time.s_UnscaledTime = fixedTime = 0;
+        Time.s_Frame = 0;
+        Time.timeScale = 1f;
+        Random.InitState(0);
+    }
+
+    public static void RegisterScene(string name, Action build) => scenes[name] = build;
+
+    // Runs the builder with Awake/OnEnable held back until it returns, as a scene file loads.
+    public static void BuildScene(Action build)
+    {
+        Engine.defer++;
+        try { build(); }
+        finally { Engine.defer--; }
+        if (Engine.defer == 0)
+            Engine.Flush(Engine.sceneObjects.ToArray());
+    }
+
+    internal static void Load(string name)
+    {
+        foreach (GameObject go in Engine.sceneObjects.ToArray())
+            if (go.m_Transform.m_Parent == null && !go.m_Persistent)
+                Engine.DestroyNow(go, true);
+        Engine.Compact();
+        BuildScene(scenes[name]);
+    }
+
+    public static void PressKey(KeyCode key) => Input.s_NextKeys.Add(key);
+    public static void AddTouch(Touch touch) => Input.s_NextTouches.Add(touch);
+}

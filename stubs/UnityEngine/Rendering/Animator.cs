@@ -1,0 +1,31 @@
+// Stand-in for Unity's Animator: keeps the parameters and triggers the code sets; nothing animates.
+using System.Collections.Generic;
+
+namespace UnityEngine;
+
+public sealed class Animator : Behaviour
+{
+    [System.NonSerialized] readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
+
+    public float speed = 1f;
+
+    // FNV-1a of the name.
+    public static int StringToHash(string name)
+    {
+        uint h = 2166136261;
+        foreach (char c in name)
+            h = (h ^ c) * 16777619;
+        return (int)h;
+    }
+
+    public void SetTrigger(int id) => m_Parameters[id] = true;
+    public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+    public void ResetTrigger(int id) => m_Parameters[id] = false;
+    public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+    public void SetBool(int id, bool value) => m_Parameters[id] = value;
+    public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+    public bool GetBool(int id) => m_Parameters.TryGetValue(id, out object v) && v is bool b && b;
+    public bool GetBool(string name) => GetBool(StringToHash(name));
+    public void SetFloat(string name, float value) => m_Parameters[StringToHash(name)] = value;
+    public void SetInteger(string name, int value) => m_Parameters[StringToHash(name)] = value;
+}
