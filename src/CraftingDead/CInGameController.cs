@@ -135,7 +135,11 @@ namespace CraftingDead
 
 		public void GoToMainMenu()
 		{
-			MonoSingletonPersistent<CCraftingDead>.Instance.storage.SaveGame();
+			// SaveGame writes into the save folder, which a map of the map editor does not have.
+			if (this.gameMode != CCraftingDead.EGameMode.EditorMap)
+			{
+				MonoSingletonPersistent<CCraftingDead>.Instance.storage.SaveGame();
+			}
 			this.world.SaveAllChunks();
 			SceneManager.LoadScene("MainMenu");
 		}

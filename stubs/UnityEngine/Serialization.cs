@@ -61,6 +61,9 @@ internal static class Serialization
             case null: return null;
             case Object o: return map.TryGetValue(o, out Object m) ? m : o;
             case string _: return v;
+            // A listener on an engine object is a persistent call: it follows the copy. Others are runtime ones.
+            case Delegate d:
+                return d.Target is Object o2 ? (map.TryGetValue(o2, out Object m2) ? Delegate.CreateDelegate(d.GetType(), m2, d.Method) : d) : null;
             case Array a:
                 var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++)
@@ -74,7 +77,11 @@ internal static class Serialization
         {
             var copy = (IList)Activator.CreateInstance(t);
             foreach (object e in list)
-                copy.Add(Copy(e, map, depth));
+            {
+                object c = Copy(e, map, depth);
+                if (c != null || e == null)
+                    copy.Add(c);
+            }
             return copy;
         }
         if (!IsSerializable(t, true))

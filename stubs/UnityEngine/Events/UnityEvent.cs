@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEvent: a list of listeners called in order.
+// Stand-in for Unity's UnityEvent: a list of listeners called in order. Instantiate keeps a listener on an
+// engine object (as a persistent call, pointed at the copy) and drops the others (see Serialization).
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +11,7 @@ public delegate void UnityAction<T0>(T0 arg0);
 [Serializable]
 public class UnityEvent
 {
-    [NonSerialized] readonly List<UnityAction> m_Calls = new List<UnityAction>();
+    List<UnityAction> m_Calls = new List<UnityAction>();
 
     public void AddListener(UnityAction call) => m_Calls.Add(call);
     public void RemoveAllListeners() => m_Calls.Clear();
@@ -24,7 +25,7 @@ public class UnityEvent
 [Serializable]
 public class UnityEvent<T0>
 {
-    [NonSerialized] readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+    List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
     public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
     public void RemoveAllListeners() => m_Calls.Clear();

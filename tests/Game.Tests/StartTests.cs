@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Linq;
+using CraftingDead.Example;
+using Xunit;
+
+namespace CraftingDead.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void NewSurvivalWorldStartsOnTheSurfaceAndStreamsColumnsWhileWalking()
+		{
+			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode, "MyWorld");
+			CWorld world = game.world;
+
+			// Render distance 20 is one chunk each way: 3 by 3 columns around the player's.
+			CPosition3 feet = game.playerManager.transform.position;
+			CPosition3 centre = CWorld.GetClosestChunkPosition(feet) / 10;
+			for (int x = -1; x <= 1; x++)
+			{
+				for (int z = -1; z <= 1; z++)
+				{
+					Assert.Contains((centre.x + x, centre.z + z), Columns(world));
+				}
+			}
+			Assert.NotNull(world.GetBlock(feet + CPosition3.down));
+			Assert.Null(world.GetBlock(feet));
+			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
+			foreach (KeyValuePair<EBlockType, SInventoryItem> item in CConfigGame.Player.SurvivalMode.inventoryItems)
+			{
+				Assert.Equal(item.Value.amount, inventory.GetItemAmount(item.Key));
+			}
+
+			// A first survival game shows the help over the HUD until it is closed.
+			Assert.Equal("FirstStartHelp", game.inGameManager.GetActualMenu());
+			Assert.True(CInput.Click("HelpCloseButton"));
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+
+			HashSet<(int, int)> before = Columns(world);
+			CInput.Walk(0f, 1f, 4f);
+			Assert.Contains(Columns(world), column => !before.Contains(column));
+		}
+
+		private static HashSet<(int, int)> Columns(CWorld pWorld)
+		{
+			return pWorld.currentChunks.Keys.Select(key => (key.x, key.z)).ToHashSet();
+		}
+	}
+}
