@@ -101,8 +101,8 @@ namespace CraftingDead
 		/// </summary>
 		public void SetEditorHelpers()
 		{
-			if (AutoSerializedAsset<CConfigDebug>.Instance.gameMode == CCraftingDead.EGameMode.EditorPoi
-				|| AutoSerializedAsset<CConfigDebug>.Instance.gameMode == CCraftingDead.EGameMode.EditorMap)
+			if (MonoSingleton<CInGameController>.GetInstance().gameMode == CCraftingDead.EGameMode.EditorPoi
+				|| MonoSingleton<CInGameController>.GetInstance().gameMode == CCraftingDead.EGameMode.EditorMap)
 			{
 				if (AutoSerializedAsset<CConfigDebug>.Instance.noEditorModeHelpers == false)
 				{
@@ -120,7 +120,7 @@ namespace CraftingDead
 
 				// The border spans -size..size, that is 2 * size + 1 blocks, divided by 10: size
 				// 50 gives a scale of 10.1.
-				if (AutoSerializedAsset<CConfigDebug>.Instance.gameMode == CCraftingDead.EGameMode.EditorMap)
+				if (MonoSingleton<CInGameController>.GetInstance().gameMode == CCraftingDead.EGameMode.EditorMap)
 				{
 					// Zapnuti collideru mapy
 					worldBorders.transform.localScale = new Vector3((world.gMapSize.x * 2 + 1) / 10f, 1, (world.gMapSize.z * 2 + 1) / 10f);
@@ -144,7 +144,7 @@ namespace CraftingDead
 				case ETerrainType.Plain:
 					// The map editor fills the whole gMapSize with the world's own block types.
 					// Otherwise a one-layer area of 50 by 50 is used.
-					if (AutoSerializedAsset<CConfigDebug>.Instance.gameMode == CCraftingDead.EGameMode.EditorMap)
+					if (MonoSingleton<CInGameController>.GetInstance().gameMode == CCraftingDead.EGameMode.EditorMap)
 					{
 						// Registrace i AABB
 						worldGenerator = GeneratePlainBlocks(true, world.gInsideBlock, world.gTopBlock);

@@ -9,7 +9,7 @@ namespace CraftingDead {
         public void Awake() {
             playerTransform = MonoSingleton<CInGameController>.GetInstance().playerManager.transform;
             // The mode is read once here, so later changes are not seen.
-            gameMode = AutoSerializedAsset<CConfigDebug>.Instance.gameMode;
+            gameMode = MonoSingleton<CInGameController>.GetInstance().gameMode;
         }
 
         /// <summary>
