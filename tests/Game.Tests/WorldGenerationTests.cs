@@ -95,8 +95,8 @@ namespace CraftingDead.Tests
 			Vector3 feet = game.playerManager.transform.position;
 			Assert.Equal(30, CWorld.GetClosestChunkPosition(feet).z);
 
-			// Columns within a chunk are in, their queued chunks built one a frame, nearest first;
-			// those more than two chunks behind are out.
+			// The columns within a chunk come in and their queued chunks get built, so the ground
+			// under the player takes a ray; the columns more than two chunks behind go.
 			CPosition2[] columns = Enumerable.Range(0, 9).Select(i => new CPosition2(i % 3 - 1, i / 3 + 2)).ToArray();
 			Assert.All(columns, column => Assert.Contains(column, world.currentProcessedChunks2D));
 			Assert.True(EngineHost.RunUntil(() => columns.All(column => world.currentChunks.Keys.Any(key => key.x == column.x && key.z == column.y))
