@@ -155,6 +155,8 @@ namespace CraftingDead {
 
         public void SetBlock(EBlockType pBlockType) {
             type = pBlockType;
+            // A removed model leaves its links on the cell; the new block is not part of it.
+            multipleBlocks = null;
             // A fresh damage handler is built on every call, so setting a block again restores
             // full endurance.
             blockData = CConfigBlocks.GetBlockData(pBlockType);
