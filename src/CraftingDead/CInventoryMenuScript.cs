@@ -46,7 +46,8 @@ namespace CraftingDead
 
 		public void LoadItemPrefab(EBlockType pType)
 		{
-			if (this.items.ContainsKey(pType))
+			// Default, the empty slot, is in the lists of all types of the other modes too.
+			if (this.items.ContainsKey(pType) || pType == EBlockType.Default)
 			{
 				return;
 			}
