@@ -38,6 +38,7 @@ namespace CraftingDead
                 && !MonoSingletonPersistent<CCraftingDead>.Instance.firstStartHelpShown)
             {
                 this.ShowMenu("FirstStartHelp", false);
+                MonoSingletonPersistent<CCraftingDead>.Instance.firstStartHelpShown = true;
             }
         }
 
