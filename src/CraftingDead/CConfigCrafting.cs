@@ -102,10 +102,10 @@ namespace CraftingDead
             {ECraftingCombo.PlankWood04, new []{new SCraftingResource(EBlockType.LogBirch, 1)} },
             {ECraftingCombo.PlankWood05, new []{new SCraftingResource(EBlockType.LogJungle, 1)} },
 
-            {ECraftingCombo.PlankBirch01, new []{new SCraftingResource(EBlockType.LogOak, 4)} },
+            {ECraftingCombo.PlankBirch01, new []{new SCraftingResource(EBlockType.LogBirch, 4)} },
             {ECraftingCombo.PlankBigOak01, new []{new SCraftingResource(EBlockType.LogBigOak, 4)} },
             {ECraftingCombo.PlankSpruce01, new []{new SCraftingResource(EBlockType.LogSpruce, 4)} },
-            {ECraftingCombo.PlankOak01, new []{new SCraftingResource(EBlockType.LogBirch, 4)} },
+            {ECraftingCombo.PlankOak01, new []{new SCraftingResource(EBlockType.LogOak, 4)} },
             {ECraftingCombo.PlankJungle01, new []{new SCraftingResource(EBlockType.LogJungle, 4)} },
 
             {ECraftingCombo.StoneBrick01, new []{new SCraftingResource(EBlockType.GrayBrick, 4)} },

@@ -236,6 +236,9 @@ namespace CraftingDead.Tests
 			Assert.Equal(ECraftingTab.Other, CConfigCrafting.GetComboCategoryTab(ECraftingCombo.Glass01));
 			Assert.False(CConfigCrafting.CheckCraftComboSource(ECraftingCombo.Glass01, ECraftingSource.None));
 			Assert.False(CConfigCrafting.CheckCraftComboTab(ECraftingCombo.Glass01, ECraftingTab.Other));
+			// Each wood's planks come from its own logs.
+			Assert.Equal(EBlockType.LogBirch, CConfigCrafting.craftingCombosResources[ECraftingCombo.PlankBirch01][0].blockType);
+			Assert.Equal(EBlockType.LogOak, CConfigCrafting.craftingCombosResources[ECraftingCombo.PlankOak01][0].blockType);
 
 			try
 			{
