@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace CraftingDead
 {
     /// <summary>
-    /// A chunk file: chunk-local positions k and their blocks v, paired by index. It is built and
-    /// merged on storage threads, so it reads only the blocks' plain fields.
+    /// A chunk file: chunk-local positions k and their blocks v, paired by index. A save takes it
+    /// from the chunk when it is queued, as the chunk may be emptied or reused before a storage
+    /// thread writes it.
     /// </summary>
     [Serializable]
     public class CSerializedChunk : IJsonSerialized
@@ -23,16 +24,20 @@ namespace CraftingDead
         }
 
         /// <summary>
-        /// Merges the chunk's current blocks over the ones read from its file.
+        /// Merges the chunk's blocks over the ones read from its file.
         /// </summary>
-        public void Add(Dictionary<CPosition3, CBlock> pBlocks)
+        public void Add(CSerializedChunk pChunk)
         {
             Dictionary<CPosition3, SBlockInfo> merged = new Dictionary<CPosition3, SBlockInfo>(new CPosition3Comparer());
             for (int i = 0; i < this.k.Length; i++)
             {
                 merged[this.k[i]] = this.v[i];
             }
-            this.Set(merged, pBlocks);
+            for (int i = 0; i < pChunk.k.Length; i++)
+            {
+                merged[pChunk.k[i]] = pChunk.v[i];
+            }
+            this.Set(merged, new Dictionary<CPosition3, CBlock>());
         }
 
         private void Set(Dictionary<CPosition3, SBlockInfo> pMerged, Dictionary<CPosition3, CBlock> pBlocks)

@@ -494,7 +494,7 @@ namespace CraftingDead
 
 			CStorage.JsonSaveChunkAdditiveArgs arg = new CStorage.JsonSaveChunkAdditiveArgs
 			{
-				chunk = pChunk,
+				chunk = new CSerializedChunk(pChunk.currentBlocks),
 				fileName = fileName
 			};
 			cThreadPool.QueueTask(this.jsonSaveChunkAdditiveCallback, arg);
@@ -656,11 +656,11 @@ namespace CraftingDead
 				{
 					serializedChunk = JsonUtility.FromJson<CSerializedChunk>(streamReader.ReadToEnd());
 				}
-				serializedChunk.Add(saveArgs.chunk.currentBlocks);
+				serializedChunk.Add(saveArgs.chunk);
 			}
 			else
 			{
-				serializedChunk = new CSerializedChunk(saveArgs.chunk.currentBlocks);
+				serializedChunk = saveArgs.chunk;
 			}
 			using (StreamWriter streamWriter = File.CreateText(saveArgs.fileName))
 			{
@@ -697,7 +697,7 @@ namespace CraftingDead
 
 		private struct JsonSaveChunkAdditiveArgs
 		{
-			public CChunk chunk;
+			public CSerializedChunk chunk;
 			public string fileName;
 		}
 
