@@ -82,6 +82,10 @@ namespace CraftingDead
 			else
 			{
 				storage.CreateWorldFolder(worldName, isSave);
+			}
+			// A world left before it was ever saved has no player file: its player starts anew.
+			if (this.playerManager.damageHandler == null)
+			{
 				this.playerManager.Init();
 			}
 
