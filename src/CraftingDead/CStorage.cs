@@ -17,6 +17,8 @@ namespace CraftingDead
 		private readonly WaitCallback jsonSaveChunkAdditiveCallback;
 		private readonly WaitCallback jsonSaveCallback;
 		private readonly WaitCallback jsonReadChunkCallback;
+		// Saves run one at a time: two saves of one chunk file would otherwise interleave.
+		private static readonly object saveLock = new object();
 		public string actualWorldFolderName
 		{
 			get;
@@ -47,8 +49,8 @@ namespace CraftingDead
 
 		public CStorage()
 		{
-			jsonSaveChunkAdditiveCallback = JsonSaveChunkAdditive;
-			jsonSaveCallback = JsonSave;
+			jsonSaveChunkAdditiveCallback = args => { lock (saveLock) JsonSaveChunkAdditive(args); };
+			jsonSaveCallback = args => { lock (saveLock) JsonSave(args); };
 			jsonReadChunkCallback = JsonReadChunk;
 		}
 
@@ -648,8 +650,7 @@ namespace CraftingDead
 			CStorage.JsonSaveChunkAdditiveArgs saveArgs = (CStorage.JsonSaveChunkAdditiveArgs)args;
 			CSerializedChunk serializedChunk;
 			// Read-merge-write: an existing chunk file is loaded and the current blocks are added
-			// to it, otherwise a new file holds only the current blocks. Two queued writes for the
-			// same file can interleave, since nothing here orders them.
+			// to it, otherwise a new file holds only the current blocks.
 			if (File.Exists(saveArgs.fileName))
 			{
 				using (StreamReader streamReader = File.OpenText(saveArgs.fileName))
