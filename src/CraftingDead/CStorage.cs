@@ -17,6 +17,8 @@ namespace CraftingDead
 		private readonly WaitCallback jsonSaveChunkAdditiveCallback;
 		private readonly WaitCallback jsonSaveCallback;
 		private readonly WaitCallback jsonReadChunkCallback;
+		// Saves run one at a time: two saves of one chunk file would otherwise interleave.
+		private static readonly object saveLock = new object();
 		public string actualWorldFolderName
 		{
 			get;
@@ -47,8 +49,8 @@ namespace CraftingDead
 
 		public CStorage()
 		{
-			jsonSaveChunkAdditiveCallback = JsonSaveChunkAdditive;
-			jsonSaveCallback = JsonSave;
+			jsonSaveChunkAdditiveCallback = args => { lock (saveLock) JsonSaveChunkAdditive(args); };
+			jsonSaveCallback = args => { lock (saveLock) JsonSave(args); };
 			jsonReadChunkCallback = JsonReadChunk;
 		}
 
@@ -494,7 +496,7 @@ namespace CraftingDead
 
 			CStorage.JsonSaveChunkAdditiveArgs arg = new CStorage.JsonSaveChunkAdditiveArgs
 			{
-				chunk = pChunk,
+				chunk = new CSerializedChunk(pChunk.currentBlocks),
 				fileName = fileName
 			};
 			cThreadPool.QueueTask(this.jsonSaveChunkAdditiveCallback, arg);
@@ -648,19 +650,18 @@ namespace CraftingDead
 			CStorage.JsonSaveChunkAdditiveArgs saveArgs = (CStorage.JsonSaveChunkAdditiveArgs)args;
 			CSerializedChunk serializedChunk;
 			// Read-merge-write: an existing chunk file is loaded and the current blocks are added
-			// to it, otherwise a new file holds only the current blocks. Two queued writes for the
-			// same file can interleave, since nothing here orders them.
+			// to it, otherwise a new file holds only the current blocks.
 			if (File.Exists(saveArgs.fileName))
 			{
 				using (StreamReader streamReader = File.OpenText(saveArgs.fileName))
 				{
 					serializedChunk = JsonUtility.FromJson<CSerializedChunk>(streamReader.ReadToEnd());
 				}
-				serializedChunk.Add(saveArgs.chunk.currentBlocks);
+				serializedChunk.Add(saveArgs.chunk);
 			}
 			else
 			{
-				serializedChunk = new CSerializedChunk(saveArgs.chunk.currentBlocks);
+				serializedChunk = saveArgs.chunk;
 			}
 			using (StreamWriter streamWriter = File.CreateText(saveArgs.fileName))
 			{
@@ -697,7 +698,7 @@ namespace CraftingDead
 
 		private struct JsonSaveChunkAdditiveArgs
 		{
-			public CChunk chunk;
+			public CSerializedChunk chunk;
 			public string fileName;
 		}
 
