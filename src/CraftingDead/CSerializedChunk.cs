@@ -20,7 +20,17 @@ namespace CraftingDead
 
         public CSerializedChunk(Dictionary<CPosition3, CBlock> pBlocks)
         {
-            this.Set(new Dictionary<CPosition3, SBlockInfo>(new CPosition3Comparer()), pBlocks);
+            Dictionary<CPosition3, SBlockInfo> blocks = new Dictionary<CPosition3, SBlockInfo>(new CPosition3Comparer());
+            foreach (KeyValuePair<CPosition3, CBlock> pair in pBlocks)
+            {
+                // A model block rebuilds its placeholder cells when it is loaded, so they are not
+                // stored.
+                if (pair.Value.type != EBlockType.Placeholder)
+                {
+                    blocks[pair.Key] = pair.Value.blockInfo;
+                }
+            }
+            this.Set(blocks);
         }
 
         /// <summary>
@@ -37,24 +47,15 @@ namespace CraftingDead
             {
                 merged[pChunk.k[i]] = pChunk.v[i];
             }
-            this.Set(merged, new Dictionary<CPosition3, CBlock>());
+            this.Set(merged);
         }
 
-        private void Set(Dictionary<CPosition3, SBlockInfo> pMerged, Dictionary<CPosition3, CBlock> pBlocks)
+        private void Set(Dictionary<CPosition3, SBlockInfo> pBlocks)
         {
-            foreach (KeyValuePair<CPosition3, CBlock> pair in pBlocks)
-            {
-                // A model block rebuilds its placeholder cells when it is loaded, so they are not
-                // stored.
-                if (pair.Value.type != EBlockType.Placeholder)
-                {
-                    pMerged[pair.Key] = pair.Value.blockInfo;
-                }
-            }
-            this.k = new CPosition3[pMerged.Count];
-            this.v = new SBlockInfo[pMerged.Count];
-            pMerged.Keys.CopyTo(this.k, 0);
-            pMerged.Values.CopyTo(this.v, 0);
+            this.k = new CPosition3[pBlocks.Count];
+            this.v = new SBlockInfo[pBlocks.Count];
+            pBlocks.Keys.CopyTo(this.k, 0);
+            pBlocks.Values.CopyTo(this.v, 0);
         }
     }
 }
