@@ -39,7 +39,7 @@ namespace CraftingDead
             }
             if (rawDamage == 0)
                 rawDamage++;
-            base.Damage(rawDamage);
+            this.Damage(rawDamage);
             this.lastDamageSource = pDamageInfo.source;
         }
 
