@@ -89,10 +89,10 @@ namespace CraftingDead
                     return CPosition3.zero;
 
                 CPosition3 v = this.currentBlocks.RandomKey();
-                // y is replaced by the column height so the point sits on the surface, and y stays
+                // y is replaced by the column height so the point sits on the surface, and y is not
                 // local. GetMaxHeight must run before x and z are offset, because it indexes with
                 // local values.
-                v.y = this.GetMaxHeight(v.x, v.z);
+                v.y = this.position.y + this.GetMaxHeight(v.x, v.z);
                 v.x += this.position.x;
                 v.z += this.position.z;
                 return v;
