@@ -150,8 +150,8 @@ namespace CraftingDead {
 				var pos = transform.position;
 
 				// Ceiling rounds each coordinate up, so the block is read at a fixed corner of the
-				// animal's position.
-				eatingBlock = gameController.world.GetBlock((int)Math.Ceiling(pos.x), (int)Math.Ceiling(pos.y), (int)Math.Ceiling(pos.z));
+				// animal's position, one cell below the one it stands in.
+				eatingBlock = gameController.world.GetBlock((int)Math.Ceiling(pos.x), (int)Math.Ceiling(pos.y) - 1, (int)Math.Ceiling(pos.z));
 
 				// ak pod zvieraom nie je grass, nemoze najest
 				if (eatingBlock == null || eatingBlock.type != EBlockType.Grass) {
@@ -241,7 +241,7 @@ namespace CraftingDead {
 			// after 10 seconds if the animal has been destroyed. eatingBlock is cleared only then,
 			// so this animal cannot eat again until the regrowth.
 			CInGameController.Instance.Timer(() => {
-				eatingBlock.type = EBlockType.Grass;
+				eatingBlock.SetBlock(EBlockType.Grass);
 				eatingBlock.chunk.UpdateNext();
 				eatingBlock = null;
 			}, 10);
