@@ -13,6 +13,8 @@ namespace CraftingDead
 	public class CFirstPersonController : CMonoBehaviour
 	{
 		private const float C_GRAVITY = 20f;
+		// The body passes through trigger boxes (plants, ladders), as a character controller does.
+		private const QueryTriggerInteraction C_SOLID = QueryTriggerInteraction.Ignore;
 
 		[SerializeField]
 		private Joystick joystick;
@@ -113,7 +115,7 @@ namespace CraftingDead
 			for (int height = 1; height <= (this.highJumping ? 2 : 1); height++)
 			{
 				Vector3 raised = pPosition + Vector3.up * height;
-				if (Physics.Raycast(pPosition + Vector3.up * 1.3f, Vector3.up, height))
+				if (Physics.Raycast(pPosition + Vector3.up * 1.3f, Vector3.up, height, Physics.DefaultRaycastLayers, C_SOLID))
 				{
 					break;
 				}
@@ -130,8 +132,8 @@ namespace CraftingDead
 		/// </summary>
 		private bool IsBlocked(Vector3 pPosition, Vector3 pDirection, float pDistance)
 		{
-			return Physics.Raycast(pPosition + Vector3.down * 0.4f, pDirection, pDistance + this.radius)
-				|| Physics.Raycast(pPosition + Vector3.up * 1.3f, pDirection, pDistance + this.radius);
+			return Physics.Raycast(pPosition + Vector3.down * 0.4f, pDirection, pDistance + this.radius, Physics.DefaultRaycastLayers, C_SOLID)
+				|| Physics.Raycast(pPosition + Vector3.up * 1.3f, pDirection, pDistance + this.radius, Physics.DefaultRaycastLayers, C_SOLID);
 		}
 
 		private Vector3 Fall(Vector3 pPosition, float pForward)
@@ -147,7 +149,7 @@ namespace CraftingDead
 
 			RaycastHit hit;
 			// Nothing below: the chunk's collider is not built yet, so the player waits.
-			if (!Physics.Raycast(pPosition, Vector3.down, out hit, 1000f))
+			if (!Physics.Raycast(pPosition, Vector3.down, out hit, 1000f, Physics.DefaultRaycastLayers, C_SOLID))
 			{
 				this.fallSpeed = 0f;
 				return pPosition;

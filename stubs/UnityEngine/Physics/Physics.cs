@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine;
 
+public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
 public static class Physics
 {
     public const int IgnoreRaycastLayer = 1 << 2;
@@ -22,14 +24,17 @@ public static class Physics
         }
     }
 
-    public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-        Raycast(origin, direction, out _, maxDistance, layerMask);
+    public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
+        QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
+        Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
 
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
         Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
     // The nearest hit.
-    public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+    // Triggers are hit unless the query ignores them (Unity's global default hits them).
+    public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
+        QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
     {
         hitInfo = default;
         Vector3 dir = direction.normalized;
@@ -39,7 +44,7 @@ public static class Physics
         bool found = false;
         foreach (Collider c in Colliders(layerMask))
         {
-            if (!RayHitsBounds(c.WorldBounds(), origin, dir, best))
+            if (!RayHitsBounds(c.WorldBounds(), origin, dir, best) || (c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore))
                 continue;
             if (c.Raycast(origin, dir, best, out float d, out Vector3 n) && d <= best)
             {
