@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CraftingDead.Example;
+using SolvoTix;
+using UnityEngine;
+using Xunit;
+
+namespace CraftingDead.Tests
+{
+	/// <summary>
+	/// The player is immortal (the debug switch) wherever zombies could end a test early.
+	/// </summary>
+	public class NpcTests : IDisposable
+	{
+		private static CConfigDebug debug
+		{
+			get { return AutoSerializedAsset<CConfigDebug>.Instance; }
+		}
+
+		public void Dispose()
+		{
+			debug.ResetDefaults();
+		}
+
+		private static bool StandsFree(CWorld pWorld, CNpcBase pNpc)
+		{
+			var cell = (CPosition3)pNpc.transform.position;
+			CBlock below = pWorld.GetBlock(cell + CPosition3.down);
+			return pWorld.GetBlock(cell) == null && below != null && (below.type == EBlockType.Grass || below.type == EBlockType.Ground);
+		}
+
+		[Fact]
+		public void NpcsAppearWithTheChunksThenOverTimeWhileNotPausedUpToFifteenAndGoWithTheirChunk()
+		{
+			debug.immortality = true;
+			debug.flyMode = true;
+			CGameFixture.NewDataFolder();
+			CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
+			// A spawn try every few frames instead of every 15 seconds, as set in the inspector.
+			CScenes.Set(game.npcManager, "spawningTimer", 0.1f);
+			CGameFixture.RunUntilGenerated(game);
+			Assert.NotEmpty(CField.Npcs(game));
+			Assert.All(CField.Npcs(game), npc => Assert.True(StandsFree(game.world, npc)));
+
+			Assert.True(CInput.Click("HelpCloseButton"));
+			Assert.True(CInput.Click("PauseButton"));
+			int count = CField.Npcs(game).Count;
+			Vector3 position = CField.Npcs(game)[0].transform.position;
+			CInput.Wait(3f);
+			Assert.Equal(count, CField.Npcs(game).Count);
+			Assert.Equal(position, CField.Npcs(game)[0].transform.position);
+
+			Assert.True(CInput.Click("ContinueButton"));
+			Assert.True(EngineHost.RunUntil(() => CField.Npcs(game).Count == 15, 2000));
+			CInput.Wait(2f);
+			Assert.Equal(15, CField.Npcs(game).Count);
+			Assert.Equal(3, CField.Npcs(game).Select(npc => npc.type).Distinct().Count());
+
+			// Two chunks east (flying over the trees): the westmost column unloads with the NPCs resting in it.
+			CNpcBase[] west = CField.Npcs(game).Where(npc => npc.transform.position.x < -2f && npc.movingState == CNpcBase.EMovingState.Standing).ToArray();
+			Assert.NotEmpty(west);
+			CInput.Walk(1f, 0f, 5.5f);
+			CInput.Wait(1f);
+			Assert.True(game.playerManager.transform.position.x > 20f);
+			Assert.All(west, npc => Assert.True(npc == null));
+			Assert.All(CField.Npcs(game), npc => Assert.Contains(game.world.currentChunks.Keys,
+				key => key.x == Mathf.FloorToInt(npc.transform.position.x / 10f) && key.z == Mathf.FloorToInt(npc.transform.position.z / 10f)));
+		}
+
+		private static bool Spawns(CInGameController pGame, ENpcType pType, int x, int y, int z)
+		{
+			int count = CField.Npcs(pGame).Count;
+			pGame.npcManager.GenerateRandomNPC(pType, new CPosition3(x, y, z));
+			return CField.Npcs(pGame).Count > count;
+		}
+
+		[Fact]
+		public void NpcsSpawnOnlyInSurvivalOnGrassOrGroundWithRoomForTheirSizeAndAtMostFifteen()
+		{
+			debug.immortality = true;
+			CInGameController game = CField.Start();
+			// Side cells for a sheep, two cells up for a zombie, four up and the sides for a fat one.
+			CField.Put(game, EBlockType.PlankOak, 4, 18, -5);
+			Assert.False(Spawns(game, ENpcType.Sheep, 3, 18, -5));
+			Assert.True(Spawns(game, ENpcType.Zombie, 3, 18, -5));
+			CField.Put(game, EBlockType.PlankOak, 6, 19, -7);
+			Assert.False(Spawns(game, ENpcType.Zombie, 6, 18, -7));
+			Assert.True(Spawns(game, ENpcType.Sheep, 6, 18, -7));
+			CField.Put(game, EBlockType.PlankOak, 4, 21, -8);
+			Assert.False(Spawns(game, ENpcType.ZombieFatBoy, 4, 18, -7));
+			Assert.True(Spawns(game, ENpcType.Zombie, 4, 18, -7));
+			Assert.False(Spawns(game, ENpcType.Zombie, 4, 19, -5));
+			Assert.False(Spawns(game, ENpcType.Zombie, 5, 19, -6));
+
+			while (CField.Npcs(game).Count < 15)
+			{
+				Assert.True(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+			}
+			Assert.False(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+
+			game = CField.Start(CCraftingDead.EGameMode.CreativeMode);
+			Assert.Empty(CField.Npcs(game));
+			Assert.False(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+		}
+
+		[Fact]
+		public void AZombieComesToHitThePlayerAndASheepKilledByTheAxeTiltsOverVanishesAndRewardsByChance()
+		{
+			CInGameController game = CField.Start();
+			CPlayerManager player = game.playerManager;
+			Assert.True(Spawns(game, ENpcType.Zombie, 4, 18, -8));
+			CNpcBase zombie = CField.Npcs(game).Last();
+			Assert.True(EngineHost.RunUntil(() => player.damageHandler.health < 100, 500));
+			Assert.Equal(CNpcBase.EMovingState.Attacking, zombie.movingState);
+			Assert.InRange(Vector3.Distance(zombie.transform.position, player.transform.position), 0f, 1.5f);
+
+			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -4));
+			CNpcBase sheep = CField.Npcs(game).Last();
+			// Rewards as a prefab would list them.
+			CScenes.Set(sheep, "reward", new[] { EBlockType.Mushroom, EBlockType.Rose }, "rewardProbability", new[] { 1f, 0f });
+			Assert.True(CInput.Click("Slot3"));
+			// Looking down at the sheep two cells ahead, then one blow of the axe.
+			CInput.Drag(0f, -220f);
+			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
+			EngineHost.RunFrame();
+			Assert.True(sheep.dead);
+			Assert.Equal(1, player.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Mushroom));
+			Assert.Equal(0, player.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Rose));
+			CInput.Wait(0.3f);
+			Assert.Equal(300f, sheep.transform.localEulerAngles.x, 1);
+			Assert.True(sheep.transform.position.z > -4f);
+			CInput.Wait(1f);
+			Assert.True(sheep == null);
+			Assert.DoesNotContain(sheep, CField.Npcs(game));
+		}
+
+		private static void Call(CNpcBase pNpc, string pMethod, params object[] pArguments)
+		{
+			typeof(CAnimal).GetMethod(pMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pNpc, pArguments);
+		}
+
+		[Fact]
+		public void AHitSheepFleesAndEatenGrassTurnsToDirtAndGrowsBackAfterTenSeconds()
+		{
+			debug.immortality = true;
+			CInGameController game = CField.Start();
+			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -4));
+			CNpcBase sheep = CField.Npcs(game).Last();
+			// A bare hand (the empty fourth slot) only lifts it, so it stays near enough to flee.
+			Assert.True(CInput.Click("Slot4"));
+			CInput.Drag(0f, -220f);
+			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
+			EngineHost.RunFrame();
+			Assert.Equal(7, sheep.damageHandler.health);
+			CInput.Wait(0.1f);
+			Assert.True(sheep.transform.position.y > 18f);
+			Assert.True(EngineHost.RunUntil(() => sheep.movingState == CNpcBase.EMovingState.Running, 100));
+			Vector3 fleeing = sheep.transform.position;
+			CInput.Wait(0.5f);
+			Assert.NotEqual(fleeing, sheep.transform.position);
+
+			// Eating as the sheep's own decisions do it: start, finish, walk on.
+			Assert.True(Spawns(game, ENpcType.Sheep, 5, 18, -6));
+			CNpcBase eater = CField.Npcs(game).Last();
+			CBlock grass = game.world.GetBlock(5, 17, -6);
+			Call(eater, "Eat");
+			Assert.Equal(CNpcBase.EMovingState.Eating, eater.movingState);
+			Call(eater, "CompleteEat");
+			Call(eater, "MoveForward", false, false);
+			Assert.Equal(EBlockType.Dirt, grass.type);
+			Assert.Same(CConfigBlocks.GetBlockData(EBlockType.Dirt), grass.blockData);
+			CInput.Wait(9.5f);
+			Assert.Equal(EBlockType.Dirt, grass.type);
+			CInput.Wait(1f);
+			Assert.Equal(EBlockType.Grass, grass.type);
+			Assert.Same(CConfigBlocks.GetBlockData(EBlockType.Grass), grass.blockData);
+		}
+
+		[Fact]
+		public void TheClockRunsNightBringsAnNpcAndTheDayIsSavedWithTheWorld()
+		{
+			debug.immortality = true;
+			// Thirty-second days: night at hour 21, 17.5 seconds after the first morning's hour 7.
+			debug.quickDay = true;
+			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
+			CDayController day = game.dayController;
+			Assert.True(CInput.Click("HelpCloseButton"));
+			Assert.Equal(8.75f, day.seconds, 1);
+			Assert.True(CInput.Click("PauseButton"));
+			CInput.Wait(1f);
+			Assert.Equal(8.75f, day.seconds, 1);
+			Assert.True(CInput.Click("ContinueButton"));
+
+			Assert.True(EngineHost.RunUntil(() => day.seconds > 26.2f, 1000));
+			int count = CField.Npcs(game).Count;
+			// A seed whose random spot at nightfall has room: most spots lie underground or on leaves.
+			UnityEngine.Random.InitState(7);
+			Assert.True(EngineHost.RunUntil(() => !day.isDay, 1000));
+			Assert.InRange(day.seconds, 26.25f, 26.28f);
+			Assert.Equal(count + 1, CField.Npcs(game).Count);
+			Assert.True(EngineHost.RunUntil(() => day.isDay, 1000));
+			Assert.Equal(2, day.dayCount);
+			CInput.Wait(1f);
+			float seconds = day.seconds;
+
+			Assert.True(CInput.Click("PauseButton"));
+			Assert.True(CInput.Click("MainMenuButton"));
+			string[] files = { "world", "player", "NPC" };
+			Assert.True(EngineHost.RunUntil(() => files.All(name => new FileInfo(Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", name)) is { Exists: true, Length: > 0 }), 100000));
+			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
+			CGameFixture.RunUntilGenerated(game);
+			Assert.Equal(2, game.dayController.dayCount);
+			Assert.True(game.dayController.isDay);
+			Assert.InRange(game.dayController.seconds, seconds, seconds + 1f);
+		}
+	}
+}
