@@ -68,7 +68,9 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void TheDeathMenuRespawnsOpensTheLoadListAndGoesBackToTheMainMenu()
 		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode);
+			// Only survival hurts; the first-start help may have been seen earlier in the run.
+			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
+			CInput.Click("HelpCloseButton");
 			string player = Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", "player");
 			Die(game);
 			Assert.Equal("DeathMenu", Menu(game));
