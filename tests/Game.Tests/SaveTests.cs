@@ -163,7 +163,7 @@ namespace CraftingDead.Tests
 		/// Frames until the storage threads have had nothing queued, and every file in the folder
 		/// has been written out, for 20 frames in a row.
 		/// </summary>
-		public static void WaitForSaves(string pFolder)
+		internal static void WaitForSaves(string pFolder)
 		{
 			string folder = Path.Combine(CGameFixture.dataFolder, pFolder);
 			int settled = 0;
