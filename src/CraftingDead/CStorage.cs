@@ -17,8 +17,6 @@ namespace CraftingDead
 		private readonly WaitCallback jsonSaveChunkAdditiveCallback;
 		private readonly WaitCallback jsonSaveCallback;
 		private readonly WaitCallback jsonReadChunkCallback;
-		// Saves run one at a time: two saves of one chunk file would otherwise interleave.
-		private static readonly object saveLock = new object();
 		public string actualWorldFolderName
 		{
 			get;
@@ -49,8 +47,8 @@ namespace CraftingDead
 
 		public CStorage()
 		{
-			jsonSaveChunkAdditiveCallback = args => { lock (saveLock) JsonSaveChunkAdditive(args); };
-			jsonSaveCallback = args => { lock (saveLock) JsonSave(args); };
+			jsonSaveChunkAdditiveCallback = JsonSaveChunkAdditive;
+			jsonSaveCallback = JsonSave;
 			jsonReadChunkCallback = JsonReadChunk;
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads plugin's AdRequest: no ads are requested; the requests built are recorded.
+// Stand-in for the Google Mobile Ads plugin's AdRequest: no ads are requested; each request built is logged.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,14 +6,7 @@ namespace GoogleMobileAds.Api;
 
 public class AdRequest
 {
-    static readonly List<AdRequest> built = new List<AdRequest>();
-
-    // Every request built so far, in order.
-    public static IReadOnlyList<AdRequest> Built => built;
-
-    public IReadOnlyDictionary<string, string> Extras { get; }
-
-    AdRequest(Dictionary<string, string> extras) { Extras = extras; }
+    AdRequest() { }
 
     public class Builder
     {
@@ -27,10 +20,8 @@ public class AdRequest
 
         public AdRequest Build()
         {
-            var request = new AdRequest(new Dictionary<string, string>(extras));
-            built.Add(request);
             Debug.Log("AdRequest built: " + string.Join(", ", extras));
-            return request;
+            return new AdRequest();
         }
     }
 }

@@ -49,16 +49,10 @@ public static class LeanTween
         return r => go.transform.localEulerAngles = Vector3.LerpUnclamped(from, to, r);
     });
 
-    // The object's CanvasGroup alpha, else the alpha of its Graphic's colour.
+    // The alpha of the object's Graphic's colour.
     public static LTDescr alpha(RectTransform rt, float to, float time) => Add(rt.gameObject, time, () =>
     {
-        CanvasGroup group = rt.GetComponent<CanvasGroup>();
         Graphic graphic = rt.GetComponent<Graphic>();
-        if (group != null)
-        {
-            float from = group.alpha;
-            return r => group.alpha = from + (to - from) * r;
-        }
         if (graphic != null)
         {
             float from = graphic.color.a;

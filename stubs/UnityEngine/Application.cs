@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: data folders, opening an address and quitting.
+// Stand-in for Unity's Application: data folders and opening an address.
 using System;
 using System.IO;
 
@@ -12,5 +12,4 @@ public static class Application
 
     // No browser: the address is logged.
     public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-    public static void Quit() => Debug.Log("Application.Quit");
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Component: something attached to a GameObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine;
 

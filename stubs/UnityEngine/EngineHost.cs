@@ -11,7 +11,7 @@ public static class EngineHost
     internal static bool inFrame;
     static double fixedTime;
 
-    // One frame: Starts, FixedUpdate, Update, coroutines, tweens, LateUpdate, then destroys and a scene load.
+    // One frame: Starts, FixedUpdate, Update, coroutines, tweens, then destroys and a scene load.
     public static void RunFrame()
     {
         inFrame = true;
@@ -30,7 +30,6 @@ public static class EngineHost
                         if (c.Ready())
                             c.Step();
             LeanTween.Update();
-            ForEach("LateUpdate");
             Engine.ProcessDestroys();
             if (pendingScene != null)
             {
@@ -74,14 +73,6 @@ public static class EngineHost
     public static void RunFrames(int count)
     {
         for (int i = 0; i < count; i++)
-            RunFrame();
-    }
-
-    // Frames until that much scaled time has passed (stops early while time is frozen).
-    public static void RunSeconds(float seconds)
-    {
-        double end = Time.s_Time + seconds - 1e-6;
-        while (Time.s_Time < end && Time.timeScale > 0f)
             RunFrame();
     }
 

@@ -13,7 +13,6 @@ public sealed class GameObject : Object
     public int layer;
     public string tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, false) { }
 
     internal GameObject(string name, bool rect)

@@ -23,7 +23,6 @@ public static class Input
     static bool s_MouseDown, s_MouseHeld, s_MouseUp;
 
     public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-    public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 
     public static int touchCount => s_Touches.Count;
     public static Touch GetTouch(int index) => s_Touches[index];

@@ -9,15 +9,12 @@ namespace UnityEngine;
 
 public static class JsonUtility
 {
-    internal static readonly JsonSerializerOptions options = Make(false);
-    static readonly JsonSerializerOptions pretty = Make(true);
+    internal static readonly JsonSerializerOptions options = Make();
 
-    static JsonSerializerOptions Make(bool indented)
+    static JsonSerializerOptions Make()
     {
         var o = new JsonSerializerOptions
         {
-            WriteIndented = indented,
-            IndentSize = 4,
             NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { KeepUnityFields } },
         };
@@ -49,8 +46,9 @@ public static class JsonUtility
     }
 
     public static string ToJson(object obj) => ToJson(obj, false);
+    // No caller asks for pretty print: the text is always compact.
     public static string ToJson(object obj, bool prettyPrint) =>
-        obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options);
+        obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
 
     public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
     public static object FromJson(string json, Type type) =>

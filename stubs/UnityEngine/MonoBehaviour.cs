@@ -26,14 +26,6 @@ public class MonoBehaviour : Behaviour
 
     public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
-    public void StopCoroutine(IEnumerator routine)
-    {
-        if (m_Coroutines != null)
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (c.m_Routine == routine)
-                    c.Stop();
-    }
-
     public void StopAllCoroutines()
     {
         if (m_Coroutines != null)

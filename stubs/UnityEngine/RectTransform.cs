@@ -1,6 +1,4 @@
 // Stand-in for Unity's RectTransform: a UI rectangle laid out from its parent's rect, anchors and pivot.
-using System;
-
 namespace UnityEngine;
 
 public sealed class RectTransform : Transform

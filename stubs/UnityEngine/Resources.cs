@@ -21,7 +21,6 @@ public static class Resources
 
     // The same path gives the same object; a path that holds nothing gives null.
     public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-    public static Object Load(string path) => Load(path, typeof(Object));
 
     public static Object Load(string path, Type type)
     {

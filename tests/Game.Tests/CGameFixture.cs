@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using CraftingDead.Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,8 +30,6 @@ namespace CraftingDead.Tests
 			{
 			}
 			CScenes.Register();
-			// The runner and the test hold two pool threads; the game's storage threads need more.
-			ThreadPool.SetMinThreads(Environment.ProcessorCount + 2, Environment.ProcessorCount);
 		}
 
 		/// <summary>

@@ -14,7 +14,6 @@ public class UnityEvent
     List<UnityAction> m_Calls = new List<UnityAction>();
 
     public void AddListener(UnityAction call) => m_Calls.Add(call);
-    public void RemoveAllListeners() => m_Calls.Clear();
     public void Invoke()
     {
         foreach (UnityAction call in m_Calls.ToArray())
@@ -28,7 +27,6 @@ public class UnityEvent<T0>
     List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
     public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-    public void RemoveAllListeners() => m_Calls.Clear();
     public void Invoke(T0 arg0)
     {
         foreach (UnityAction<T0> call in m_Calls.ToArray())

@@ -7,7 +7,6 @@ public static class Mathf
 {
     public const float PI = (float)Math.PI;
     public const float Deg2Rad = PI / 180f;
-    public const float Rad2Deg = 180f / PI;
 
     public static int Abs(int v) => Math.Abs(v);
     public static float Abs(float v) => Math.Abs(v);

@@ -45,7 +45,6 @@ public struct Quaternion
         return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : identity;
     }
 
-    public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
     public static Quaternion LookRotation(Vector3 forward, Vector3 up)
     {
         Vector3 f = forward.normalized;
@@ -93,7 +92,6 @@ public struct Quaternion
                 ey = Math.Atan2(-2 * (qx * qz - qw * qy), 1 - 2 * (qy * qy + qz * qz));
             return new Vector3(Wrap(Math.Atan2(-m12, cx)), Wrap(ey), Wrap(ez));
         }
-        set => this = Euler(value);
     }
 
     // Radians to degrees in [0, 360).

@@ -9,7 +9,6 @@ public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePosition
 public sealed class Rigidbody : Component
 {
     public RigidbodyConstraints constraints;
-    public Vector3 velocity;
 
     public Vector3 position { get => transform.position; set => transform.position = value; }
 }

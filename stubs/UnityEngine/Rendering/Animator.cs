@@ -19,13 +19,6 @@ public sealed class Animator : Behaviour
     }
 
     public void SetTrigger(int id) => m_Parameters[id] = true;
-    public void SetTrigger(string name) => SetTrigger(StringToHash(name));
     public void ResetTrigger(int id) => m_Parameters[id] = false;
-    public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-    public void SetBool(int id, bool value) => m_Parameters[id] = value;
-    public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
     public bool GetBool(int id) => m_Parameters.TryGetValue(id, out object v) && v is bool b && b;
-    public bool GetBool(string name) => GetBool(StringToHash(name));
-    public void SetFloat(string name, float value) => m_Parameters[StringToHash(name)] = value;
-    public void SetInteger(string name, int value) => m_Parameters[StringToHash(name)] = value;
 }

@@ -18,7 +18,6 @@ public class Material : Object
     internal override Object CloneAsset() => new Material(this);
 
     public Color color = Color.white;
-    public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
     public void SetTexture(string name, Texture value) => m_Textures[name] = value;
     public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out Texture t) ? t : null;
 }

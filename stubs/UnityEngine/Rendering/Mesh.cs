@@ -9,7 +9,6 @@ public sealed class Mesh : Object
     internal Vector3[] m_Vertices = new Vector3[0];
     internal int[] m_Triangles = new int[0];
     Vector2[] m_Uv = new Vector2[0];
-    Vector3[] m_Normals = new Vector3[0];
     Bounds? m_Bounds;
 
     public Mesh() { }
@@ -20,21 +19,18 @@ public sealed class Mesh : Object
         m.m_Vertices = (Vector3[])m_Vertices.Clone();
         m.m_Triangles = (int[])m_Triangles.Clone();
         m.m_Uv = (Vector2[])m_Uv.Clone();
-        m.m_Normals = (Vector3[])m_Normals.Clone();
         return m;
     }
 
     public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])value.Clone(); m_Bounds = null; } }
     public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
     public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])value.Clone(); }
-    public Vector3[] normals => (Vector3[])m_Normals.Clone();
 
     public void Clear()
     {
         m_Vertices = new Vector3[0];
         m_Triangles = new int[0];
         m_Uv = new Vector2[0];
-        m_Normals = new Vector3[0];
         m_Bounds = null;
     }
 
@@ -46,20 +42,8 @@ public sealed class Mesh : Object
             m_Uv = uvs.ToArray();
     }
 
-    // Face normals of each triangle, averaged per vertex.
-    public void RecalculateNormals()
-    {
-        var n = new Vector3[m_Vertices.Length];
-        for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-        {
-            int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-            Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]).normalized;
-            n[a] += face; n[b] += face; n[c] += face;
-        }
-        for (int i = 0; i < n.Length; i++)
-            n[i] = n[i].normalized;
-        m_Normals = n;
-    }
+    // Normals are for lighting: there is no renderer.
+    public void RecalculateNormals() { }
 
     public Bounds bounds
     {

@@ -13,9 +13,4 @@ public sealed class Canvas : Behaviour
 
 public sealed class CanvasRenderer : Component { }
 
-public sealed class CanvasGroup : Behaviour
-{
-    public float alpha = 1f;
-    public bool interactable = true;
-    public bool blocksRaycasts = true;
-}
+public sealed class CanvasGroup : Behaviour { }

@@ -3,11 +3,8 @@ namespace UnityEngine;
 
 public static class RectTransformUtility
 {
-    public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
-        RectangleContainsScreenPoint(rect, screenPoint, null);
-
     // Rotation is ignored: the rect's corners are mapped to the screen and compared.
-    public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+    public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
     {
         Rect r = rect.rect;
         Vector2 a = rect.TransformPoint(r.min), b = rect.TransformPoint(r.max);
