@@ -1,4 +1,3 @@
-using System;
 using SolvoTix;
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
@@ -15,11 +14,6 @@ namespace CraftingDead
 		private const int C_NO_FINGER = -1;
 		private const int C_MOUSE = -2;
 		private const float C_MAX_PITCH = 80f;
-
-		/// <summary>
-		/// Facings by a quarter turn each (a turn to the right from Front gives Left, as Front is -z).
-		/// </summary>
-		private static readonly EDirection[] C_TURNS = { EDirection.Front, EDirection.Left, EDirection.Back, EDirection.Right };
 
 		[SerializeField]
 		private Joystick joystick;
@@ -143,12 +137,7 @@ namespace CraftingDead
 		/// </summary>
 		public EDirection ComputeBlockDirection(EDirection pFrontSide)
 		{
-			int side = Array.IndexOf(C_TURNS, pFrontSide);
-			if (side < 0)
-			{
-				return pFrontSide;
-			}
-			return C_TURNS[(side + Array.IndexOf(C_TURNS, this.GetPlayerDirection())) % C_TURNS.Length];
+			return CUtility.RotateEDirection(pFrontSide, (ERotation)(int)CUtility.ConvertDirectionIntoFloat(this.GetPlayerDirection()));
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace CraftingDead
 {
@@ -9,30 +9,18 @@ namespace CraftingDead
 	/// </summary>
 	public class CMainThreadDispatcher
 	{
-		private readonly Queue<Action> actions = new Queue<Action>();
+		private readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
 
 		public void Enqueue(Action pAction)
 		{
-			lock (this.actions)
-			{
-				this.actions.Enqueue(pAction);
-			}
+			this.actions.Enqueue(pAction);
 		}
 
 		public void RunActions()
 		{
-			while (true)
+			Action action;
+			while (this.actions.TryDequeue(out action))
 			{
-				Action action;
-				// The lock is not held while an action runs, so it may queue more work.
-				lock (this.actions)
-				{
-					if (this.actions.Count == 0)
-					{
-						return;
-					}
-					action = this.actions.Dequeue();
-				}
 				action();
 			}
 		}

@@ -1,4 +1,3 @@
-using SolvoTix;
 using UnityEngine;
 
 namespace CraftingDead {

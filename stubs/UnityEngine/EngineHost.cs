@@ -104,6 +104,7 @@ public static class EngineHost
         Time.s_Frame = 0;
         Time.timeScale = 1f;
         Random.InitState(0);
+        Object.s_LastInstanceID = 0;
     }
 
     public static void RegisterScene(string name, Action build) => scenes[name] = build;

@@ -7,13 +7,16 @@ public class Object
 {
     [NonSerialized] internal bool m_Destroyed;
     [NonSerialized] string m_Name = "";
+    // Like Unity's instance ID, it is the hash: set iteration follows creation order, so runs repeat.
+    [NonSerialized] int m_InstanceID = System.Threading.Interlocked.Increment(ref s_LastInstanceID);
+    internal static int s_LastInstanceID;
 
     public virtual string name { get => m_Name; set => m_Name = value; }
 
     internal static bool Alive(Object o) => (object)o != null && !o.m_Destroyed;
 
     // A copy of an asset that is not a GameObject or component (a mesh, a material, ...).
-    internal virtual Object CloneAsset() { var o = (Object)MemberwiseClone(); o.m_Destroyed = false; return o; }
+    internal virtual Object CloneAsset() { var o = (Object)MemberwiseClone(); o.m_Destroyed = false; o.m_InstanceID = System.Threading.Interlocked.Increment(ref s_LastInstanceID); return o; }
 
     public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, false, default, default);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
@@ -60,6 +63,6 @@ public class Object
     public static implicit operator bool(Object o) => Alive(o);
 
     public override bool Equals(object other) => other is Object o ? this == o : other == null && !Alive(this);
-    public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+    public override int GetHashCode() => m_InstanceID;
     public override string ToString() => name + " (" + GetType().FullName + ")";
 }

@@ -146,7 +146,7 @@ namespace CraftingDead.Tests
 			game.world.RemoveBlock(CHand.Ahead(game, 1), ESource.PlayerOrNPC);
 
 			// The door's art is blank: a small hinged plate shows its swing.
-			Mesh art = Resources.Load<GameObject>("Prefabs/Door01").GetComponent<MeshFilter>().sharedMesh;
+			Mesh art = ((CGameObjectBlockData)CConfigBlocks.GetBlockData(EBlockType.Door01)).gameObject.GetComponent<MeshFilter>().sharedMesh;
 			try
 			{
 				art.vertices = new[] { new Vector3(0.5f, 0f, 0f), new Vector3(0.5f, 1f, 0f), new Vector3(0.5f, 0f, 0.1f) };

@@ -208,7 +208,8 @@ namespace CraftingDead.Tests
 			Assert.True(CInput.Click("PauseButton"));
 			Assert.True(CInput.Click("MainMenuButton"));
 			string[] files = { "world", "player", "NPC" };
-			Assert.True(EngineHost.RunUntil(() => files.All(name => new FileInfo(Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", name)) is { Exists: true, Length: > 0 }), 100000));
+			Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && files.All(name => File.Exists(Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", name))), 5000));
+			SaveTests.WaitForSaves("Saves/TestWorld");
 			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
 			CGameFixture.RunUntilGenerated(game);
 			Assert.Equal(2, game.dayController.dayCount);
