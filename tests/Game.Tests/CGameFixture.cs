@@ -81,5 +81,15 @@ namespace CraftingDead.Tests
 			RunUntilGenerated(controller);
 			return controller;
 		}
+
+		/// <summary>
+		/// A new survival world, generated, with the first-start help closed over the HUD.
+		/// </summary>
+		public static CInGameController StartSurvival(string pWorldName = "TestWorld", float pRenderDistance = 20f)
+		{
+			CInGameController controller = Start(CCraftingDead.EGameMode.SurvivalMode, pWorldName, pRenderDistance);
+			Assert.True(CInput.Click("HelpCloseButton"));
+			return controller;
+		}
 	}
 }

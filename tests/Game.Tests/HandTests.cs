@@ -12,13 +12,6 @@ namespace CraftingDead.Tests
 	/// </summary>
 	internal static class CHand
 	{
-		public static CInGameController Survival()
-		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
-			Assert.True(CInput.Click("HelpCloseButton"));
-			return game;
-		}
-
 		/// <summary>
 		/// The cell pZ ahead at head height (pY 1) or its offset.
 		/// </summary>
@@ -76,7 +69,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void TapOnAFacePlacesTheHeldBlockInFrontOfItUnlessThePlayerStandsThere()
 		{
-			CInGameController game = CHand.Survival();
+			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
 			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
 			Assert.Equal(CHand.Ahead(game, 2), game.handPicker.aimedBlockPos);
@@ -98,7 +91,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void HoldingAWeaponOrAnEmptyHandBreaksTheAimedBlockIntoTheInventory()
 		{
-			CInGameController game = CHand.Survival();
+			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
 			CBlock plank = CHand.Put(game, EBlockType.PlankOak, CHand.Ahead(game, 2));
 			Assert.True(CInput.Click("Slot3"));
@@ -217,7 +210,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void IndestructibleBlocksStandAndWoodSpikesGiveNoPiece()
 		{
-			CInGameController game = CHand.Survival();
+			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
 			Assert.True(CInput.Click("Slot3"));
 			CBlock stone = CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));

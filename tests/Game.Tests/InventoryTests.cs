@@ -55,7 +55,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void TheInventoryMenuSwapsItsItemsWithTheSelectedSlot()
 		{
-			CInGameController game = CHand.Survival();
+			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
 			Assert.True(CInput.Click("CrossMenuButton"));
 			Assert.Equal(new[] { "1", "50" }, Counts().OrderBy(count => count.Length));

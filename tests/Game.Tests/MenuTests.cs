@@ -68,9 +68,8 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void TheDeathMenuRespawnsOpensTheLoadListAndGoesBackToTheMainMenu()
 		{
-			// Only survival hurts; the first-start help may have been seen earlier in the run.
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
-			CInput.Click("HelpCloseButton");
+			// Only survival hurts.
+			CInGameController game = CGameFixture.StartSurvival();
 			string player = Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", "player");
 			Die(game);
 			Assert.Equal("DeathMenu", Menu(game));
@@ -191,8 +190,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void TheCraftingListShowsWhatTheStationInUseCanMake()
 		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
-			Assert.True(CInput.Click("HelpCloseButton"));
+			CInGameController game = CGameFixture.StartSurvival();
 			Transform list = game.crossMenu.GetCraftManager().transform;
 			Assert.True(CInput.Click("CrossMenuButton"));
 			Assert.True(CInput.Click("CraftButton"));

@@ -184,9 +184,8 @@ namespace CraftingDead.Tests
 			debug.immortality = true;
 			// Thirty-second days: night at hour 21, 17.5 seconds after the first morning's hour 7.
 			debug.quickDay = true;
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
+			CInGameController game = CGameFixture.StartSurvival();
 			CDayController day = game.dayController;
-			Assert.True(CInput.Click("HelpCloseButton"));
 			Assert.Equal(8.75f, day.seconds, 1);
 			Assert.True(CInput.Click("PauseButton"));
 			CInput.Wait(1f);

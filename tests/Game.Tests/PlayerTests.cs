@@ -260,8 +260,7 @@ namespace CraftingDead.Tests
 			Assert.Equal(new CPosition3(2, 20, -6), (CPosition3)game.playerManager.transform.position);
 
 			AutoSerializedAsset<CConfigDebug>.Instance.flyMode = true;
-			game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
-			CInput.Click("HelpCloseButton");
+			game = CGameFixture.StartSurvival();
 			CField.Put(game, EBlockType.Dirt, 0, 23, 2);
 			CField.Put(game, EBlockType.Dirt, 0, 24, 2);
 			// From the tree top level through the wall and on over the drop without falling.

@@ -13,8 +13,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void ASavedGameContinuesWithItsWorldPlayerNpcsAndChunks()
 		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode, "Saved");
-			CInput.Click("HelpCloseButton");
+			CInGameController game = CGameFixture.StartSurvival("Saved");
 			// A plank two blocks ahead, a zombie's hit, the third slot, then a walk that leaves the
 			// start's columns behind (the recycler saves them as it drops them).
 			CPosition3 plank = (CPosition3)game.playerManager.transform.position + CPosition3.back * 2;
@@ -93,8 +92,7 @@ namespace CraftingDead.Tests
 		{
 			// At render distance 50 trees reach into columns made after them: those chunks are
 			// saved additively, and the scene is gone before the storage threads write them.
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode, "Trees", 50f);
-			CInput.Click("HelpCloseButton");
+			CInGameController game = CGameFixture.StartSurvival("Trees", 50f);
 			List<CChunk> additive = game.world.currentChunks.Values.Where(chunk => chunk.saveAdditive).ToList();
 			Assert.NotEmpty(additive);
 			var blocks = additive.ToDictionary(chunk => chunk.saveFileName, chunk => chunk.currentBlocks.Count);
@@ -116,8 +114,7 @@ namespace CraftingDead.Tests
 		[Fact]
 		public void AWorldLeftBeforeItWasSavedContinuesWithANewPlayerOnItsGround()
 		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode, "Left");
-			CInput.Click("HelpCloseButton");
+			CInGameController game = CGameFixture.StartSurvival("Left");
 			WaitForSaves("Saves/Left");
 			// The program ends without the main menu: no world, player or NPC file.
 			EngineHost.Reset();
