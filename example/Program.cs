@@ -62,6 +62,8 @@ namespace CraftingDead.Example
 				}
 				Console.WriteLine(Play(words) ? Status() : "? " + line.Trim());
 			}
+			// The saves are written on pool threads, which end with the program.
+			EngineHost.RunUntil(() => game.threadPool.idle, int.MaxValue);
 			return 0;
 		}
 
@@ -104,7 +106,8 @@ namespace CraftingDead.Example
 			CInGameController controller = CInGameController.Instance;
 			if (controller == null)
 			{
-				return string.Format(CultureInfo.InvariantCulture, "t={0:0.00} scene={1}", Time.time, CMainGameController.Instance != null ? CScenes.C_MAIN_MENU : "?");
+				CMainGameController main = CMainGameController.Instance;
+				return string.Format(CultureInfo.InvariantCulture, "t={0:0.00} scene={1}", Time.time, main != null ? CScenes.C_MAIN_MENU + " menu=" + main.menuManager.GetActualMenu() : "?");
 			}
 
 			CPlayerManager player = controller.playerManager;

@@ -215,8 +215,8 @@ namespace CraftingDead {
 					break;
 				}
 
-				// Only here does eating end, and CompleteEat depends on eatingBlock, which Eat set
-				// before it entered this state.
+				// Only here does eating end. CompleteEat uses the eatingBlock that Eat set before it
+				// entered this state; a sheep continued eating has none.
 				case EMovingState.Eating: {
 					if (random < 0.001f) {
 						// eating is finished
@@ -233,6 +233,11 @@ namespace CraftingDead {
 		/// Vyhodnoti zjedenie bloku.
 		/// </summary>
 		private void CompleteEat() {
+			// A sheep continued in the Eating state has no block: it only stops eating.
+			if (eatingBlock == null) {
+				return;
+			}
+
 			// The grass turns to dirt at once. The chunk update makes the change visible.
 			eatingBlock.SetBlock(EBlockType.Dirt);
 			eatingBlock.chunk.UpdateNext();

@@ -448,6 +448,12 @@ namespace CraftingDead
             }
             this.inventory.Init(items);
             this.bottomBar.Init(pPlayerData.backpackItems, pPlayerData.backpackSelectedIndex);
+
+            // A player saved dead is continued dead, with the death menu as dying shows it.
+            if (this.dead)
+            {
+                this.OnPlayerDead();
+            }
         }
 
         /// <summary>

@@ -11,6 +11,20 @@ namespace SolvoTix
 	{
 		private readonly Queue<KeyValuePair<WaitCallback, object>> tasks = new Queue<KeyValuePair<WaitCallback, object>>();
 
+		/// <summary>
+		/// True when no task is queued or running: a task leaves the queue only once it is done.
+		/// </summary>
+		public bool idle
+		{
+			get
+			{
+				lock (this.tasks)
+				{
+					return this.tasks.Count == 0;
+				}
+			}
+		}
+
 		public void QueueTask(WaitCallback pCallback, object pState)
 		{
 			lock (this.tasks)

@@ -115,16 +115,16 @@ namespace CraftingDead.Tests
 			CInput.Walk(0f, -1f, 0.5f);
 			Assert.True(EngineHost.RunUntil(() => game.world.currentChunks.Keys.Any(key => key.z == -3), 100));
 
-			// The main menu's options (no button of its own shows them) set the settings alone.
+			// The main menu's options set the settings alone and close back to the main menu.
 			CInput.Key(KeyCode.Escape);
 			Assert.True(CInput.Click("MainMenuButton"));
-			Transform canvas = CMainGameController.Instance.menuManager.transform;
-			canvas.GetChild(canvas.childCount - 1).gameObject.SetActive(true);
+			Assert.True(CInput.Click("OptionsButton"));
 			distance = GameObject.Find("RenderDistanceSlider").GetComponent<Slider>();
 			Assert.Equal(4f, distance.value);
 			distance.value = 6f;
 			Assert.Equal(60f, settings.renderDistance);
 			Assert.True(CInput.Click("OptionsBackButton"));
+			Assert.Equal("MainMenu", CMainGameController.Instance.menuManager.GetActualMenu());
 		}
 
 		[Fact]

@@ -179,6 +179,21 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
+		public void ASheepSavedWhileEatingComesBackEatingAndStopsWithoutItsGrass()
+		{
+			debug.immortality = true;
+			CInGameController game = CField.Start();
+			Assert.True(Spawns(game, ENpcType.Sheep, 5, 18, -6));
+			Call(CField.Npcs(game).Last(), "Eat");
+			Assert.True(CInput.Click("PauseButton"));
+			Assert.True(CInput.Click("MainMenuButton"));
+			SaveTests.WaitForSaves("Saves/TestWorld");
+			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
+			CGameFixture.RunUntilGenerated(game);
+			Call(CField.Npcs(game).First(npc => npc.movingState == CNpcBase.EMovingState.Eating), "CompleteEat");
+		}
+
+		[Fact]
 		public void TheClockRunsNightBringsAnNpcAndTheDayIsSavedWithTheWorld()
 		{
 			debug.immortality = true;

@@ -129,6 +129,30 @@ namespace CraftingDead.Tests
 			Assert.NotNull(game.world.GetBlock((CPosition3)game.playerManager.transform.position + CPosition3.down));
 		}
 
+		[Fact]
+		public void TheLoadListsContinueASaveAndADeadPlayerComesBackToTheDeathMenu()
+		{
+			CGameFixture.StartSurvival("Other");
+			CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode, "Dead");
+			CGameFixture.RunUntilGenerated(game);
+			game.playerManager.GetDamage(new DamageInfo(1000, EWeaponType.Hand));
+			Assert.True(CInput.Click("DeathMainMenuButton"));
+			WaitForSaves("Saves/Dead");
+
+			Assert.True(CInput.Click("LoadGameButton"));
+			Assert.True(CInput.Click("ButtonLoadGame_Dead"));
+			game = CInGameController.Instance;
+			CGameFixture.RunUntilGenerated(game);
+			Assert.Equal("DeathMenu", game.inGameManager.GetActualMenu());
+			Assert.Equal(0, game.playerManager.damageHandler.health);
+			Assert.True(CInput.Click("LoadGameButton"));
+			Assert.True(CInput.Click("ButtonLoadGame_Other"));
+			game = CInGameController.Instance;
+			CGameFixture.RunUntilGenerated(game);
+			Assert.Equal("Other", game.world.worldName);
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+		}
+
 		private static string Player(CInGameController pGame)
 		{
 			return JsonUtility.ToJson(pGame.playerManager.Save());

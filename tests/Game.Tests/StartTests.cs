@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using CraftingDead.Example;
 using Xunit;
@@ -39,6 +41,24 @@ namespace CraftingDead.Tests
 			HashSet<(int, int)> before = Columns(world);
 			CInput.Walk(0f, 1f, 4f);
 			Assert.Contains(Columns(world), column => !before.Contains(column));
+		}
+
+		[Fact]
+		public void TheExampleReturnsAtTheEndOfItsInputOnceItsSavesAreWritten()
+		{
+			string folder = CGameFixture.NewDataFolder();
+			TextReader input = Console.In;
+			Console.SetIn(new StringReader("click HelpCloseButton\nkey Escape\nclick MainMenuButton\n"));
+			try
+			{
+				Assert.Equal(0, Program.Main(new[] { "--world", "Ended", "--data", folder }));
+			}
+			finally
+			{
+				Console.SetIn(input);
+			}
+			Assert.True(CCraftingDead.Instance.threadPool.idle);
+			Assert.All(Directory.GetFiles(Path.Combine(folder, "Saves", "Ended")), file => Assert.True(file.EndsWith("ok") || File.ReadAllText(file).EndsWith("}")));
 		}
 
 		private static HashSet<(int, int)> Columns(CWorld pWorld)
