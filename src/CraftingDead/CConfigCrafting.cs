@@ -166,19 +166,19 @@ namespace CraftingDead
             {ECraftingCombo.StoneAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneAxe, 1), 15)},
             {ECraftingCombo.StonePickAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StonePickAxe, 1), 20)},
             {ECraftingCombo.StoneHammer01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneHammer, 1), 15)},
-            {ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.Spikes, 1), 5)},
+            {ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.WoodSpikes, 1), 5)},
 
             {ECraftingCombo.StoneBrick01, new SCraftingProduct(new SCraftingResource(EBlockType.BrownBrick, 1), 5)},
 
             {ECraftingCombo.Bed01, new SCraftingProduct(new SCraftingResource(EBlockType.Bed, 1), 5)},
-            {ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.WoodDoor, 1), 5)},
-            {ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.WoodDoor2, 1), 5)},
+            {ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door01, 1), 5)},
+            {ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door02, 1), 5)},
 
             {ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftingTable, 1), 10)},
             {ECraftingCombo.Furnace, new SCraftingProduct(new SCraftingResource(EBlockType.Furnace, 1), 10)},
             {ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.Bookshelf, 1), 15)},
             {ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.WoodLadder, 1), 5)},
-            {ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence, 1), 5)},
+            {ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence01, 1), 5)},
         };
 
         /// <summary>

@@ -304,13 +304,13 @@ namespace CraftingDead {
 							gameController.crossMenu.GetCraftManager().SetSourceObject(ECraftingSource.Furnace);
 							gameController.crossMenu.CraftClick();
 							gameController.bottomBar.Item6Click();
-							break;
+							return;
 
 						case EBlockType.CraftingTable:
 							gameController.crossMenu.GetCraftManager().SetSourceObject(ECraftingSource.CraftingTable);
 							gameController.crossMenu.CraftClick();
 							gameController.bottomBar.Item6Click();
-							break;
+							return;
 
 						case EBlockType.Bed:
 							// The respawn point is one cell above the bed so the player does not

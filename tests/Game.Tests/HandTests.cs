@@ -180,9 +180,30 @@ namespace CraftingDead.Tests
 			CHand.Take(EBlockType.Glass);
 			CHand.Tap();
 			Assert.Equal("CrossMenu", game.inGameManager.GetActualMenu());
+			Assert.Null(CHand.At(game, 1));
 			Button[] recipes = CHand.Items("CraftPanel");
 			Assert.Contains(recipes, recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.HalfStone).sprite);
 			Assert.DoesNotContain(recipes, recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.StonePickAxe).sprite);
+		}
+
+		[Fact]
+		public void ACraftedDoorIsTheDoorThatOpens()
+		{
+			CInGameController game = CGameFixture.StartSurvival();
+			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 3));
+			Assert.True(CInput.Click("CrossMenuButton"));
+			Assert.True(CInput.Click("CraftButton"));
+			// Two: the last one placed would leave the hand empty, and an empty hand hits.
+			Button door = CHand.Items("CraftPanel").First(recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.Door02).sprite);
+			door.onClick.Invoke();
+			door.onClick.Invoke();
+			CInput.Wait(5f);
+			Assert.True(CInput.Click("InventoryButton"));
+			CInput.Key(KeyCode.Escape);
+			CHand.Take(EBlockType.Door02);
+			CHand.Tap();
+			CHand.Tap();
+			Assert.True(game.world.IsDoorOpen(CHand.Ahead(game, 2)));
 		}
 
 		[Fact]

@@ -27,14 +27,15 @@ namespace CraftingDead.Tests
 			Vector3[] shown = CHand.Vertices(preview);
 			for (int i = 0; i < 12; i++)
 			{
-				player.SwitchAxisMode(true);
+				Assert.True(CInput.Click("RotateButton"));
 				seen.Add((player.frontSide, player.rotationX, player.rotationZ));
 				Assert.NotEqual(shown, CHand.Vertices(preview));
 				shown = CHand.Vertices(preview);
 			}
 			Assert.Equal(12, seen.Count);
 			Assert.Equal((EDirection.Front, ERotation.R0, ERotation.R0), (player.frontSide, player.rotationX, player.rotationZ));
-			player.SwitchAxisMode(false);
+			Assert.True(CInput.Click("RotateBackButton"));
+			Assert.True(game.inGameManager.IntersectsWithUI(new Vector2(1220f, 410f)));
 			Assert.Equal((EDirection.Back, ERotation.R180, ERotation.R90), (player.frontSide, player.rotationX, player.rotationZ));
 
 			// Placed facing +z, the held block's Back side turns to Front; its tilts stay.
