@@ -300,14 +300,15 @@ namespace CraftingDead
         }
 
         /// <summary>
-        /// Neighbour flags mean only that a neighbouring chunk exists, not what it contains. The
-        /// three loops cover y = 0/9 (200 cells), z = 0/9 with y 1..8 (160), and x = 0/9 with y and
-        /// z 1..8 (128). That visits each of the 488 shell cells exactly once.
+        /// Neighbour flags mean only that a neighbouring chunk exists, not what it contains; up is
+        /// always on, as a top under open sky shows. The three loops cover y = 0/9 (200 cells), z =
+        /// 0/9 with y 1..8 (160), and x = 0/9 with y and z 1..8 (128). That visits each of the 488
+        /// shell cells exactly once.
         /// </summary>
         private void FillBlockOnSides(CMeshData pMeshData)
         {
             this.existNeighbours.down = this.world.GetChunkFromChunkPosition(this.position, CPosition3.down).IsNotNull();
-            this.existNeighbours.up = this.world.GetChunkFromChunkPosition(this.position, CPosition3.up).IsNotNull();
+            this.existNeighbours.up = true;
             this.existNeighbours.back = this.world.GetChunkFromChunkPosition(this.position, CPosition3.back).IsNotNull();
             this.existNeighbours.forward = this.world.GetChunkFromChunkPosition(this.position, CPosition3.forward).IsNotNull();
             this.existNeighbours.left = this.world.GetChunkFromChunkPosition(this.position, CPosition3.left).IsNotNull();

@@ -174,6 +174,8 @@ namespace CraftingDead
 			{
 				chunkRecycler.PreinstantiateChunks(10);
 			}
+			// As LoadMap does after loading a map.
+			SetEditorHelpers();
 		}
 
 		/// <summary>
@@ -313,6 +315,8 @@ namespace CraftingDead
 					world.CreateBlock(pTopBlock, x, pHeight, z, SDirectionInfo.defaultDirection, ESource.WorldGenerator);
 				}
 			}
+			// Recorded as CGenerateChunk does, so a saved map loads this column back.
+			world.allProcessedChunks2D.Add(new CPosition2(pChunkPosX / 10, pChunkPosZ / 10));
 		}
 		#endregion
 	}

@@ -105,6 +105,8 @@ namespace CraftingDead
 			}
 
 			MonoSingletonPersistent<CCraftingDead>.Instance.storage.LoadWorld(pName, false);
+			// The map's columns are read from the maps folder.
+			inGame.world.StartGenerate(true);
 
 			int maxWidth = inGame.world.gMapSize.x;
 			int maxDepth = inGame.world.gMapSize.z;
@@ -183,6 +185,40 @@ namespace CraftingDead
 
 			// The POI is placed at the world origin.
 			GeneratePoi(inGame.world, CPosition3.zero, 0, pName);
+		}
+
+		/// <summary>
+		/// Saves what stands on the POI editor's floor as the template pName, as GeneratePoi reads
+		/// it from the origin: the two corners first, then the blocks.
+		/// </summary>
+		public void SavePoi(string pName)
+		{
+			List<CPosition3> keys = new List<CPosition3> { CPosition3.zero, CPosition3.zero };
+			List<SBlockInfo> values = new List<SBlockInfo> { new SBlockInfo(), new SBlockInfo() };
+			foreach (CChunk chunk in world.currentChunks.Values)
+			{
+				CSerializedChunk blocks = new CSerializedChunk(chunk.currentBlocks);
+				for (int i = 0; i < blocks.k.Length; i++)
+				{
+					CPosition3 position = blocks.k[i] + chunk.position;
+					// The floor is the layer at y 0, as LoadPoi keeps it.
+					if (position.y > 0)
+					{
+						keys.Add(position);
+						values.Add(blocks.v[i]);
+						keys[0] = new CPosition3(Mathf.Min(keys[0].x, position.x), 0, Mathf.Min(keys[0].z, position.z));
+						keys[1] = new CPosition3(Mathf.Max(keys[1].x, position.x), 0, Mathf.Max(keys[1].z, position.z));
+					}
+				}
+			}
+
+			// Equal limits are an empty POI, as in SetPoi.
+			if (keys[0].x == keys[1].x && keys[0].z == keys[1].z)
+				return;
+
+			CSerializedPoi poi = new CSerializedPoi { _k = keys.ToArray(), _v = values.ToArray() };
+			MonoSingletonPersistent<CCraftingDead>.Instance.storage.SavePoi(poi, pName);
+			UpdatePoi(pName, poi);
 		}
 		#endregion
 	}

@@ -139,8 +139,23 @@ namespace CraftingDead
 
 		public void GoToMainMenu()
 		{
-			// SaveGame writes into the save folder, which a map of the map editor does not have.
-			if (this.gameMode != CCraftingDead.EGameMode.EditorMap)
+			CStorage storage = MonoSingletonPersistent<CCraftingDead>.Instance.storage;
+			string name = MonoSingletonPersistent<CCraftingDead>.Instance.worldName;
+			// A map is saved under the name it was started with, in the maps folder only; the POI
+			// editor keeps a template, not a saved game.
+			if (this.gameMode == CCraftingDead.EGameMode.EditorMap)
+			{
+				this.world.SetName(name);
+				storage.CheckMapFolder();
+				storage.CreateWorldFolder(name, false);
+				storage.SaveWorld(this.world, false);
+				storage.OnWorldGenerated(name, false);
+			}
+			else if (this.gameMode == CCraftingDead.EGameMode.EditorPoi)
+			{
+				this.levelGenerator.poiGenerator.SavePoi(name);
+			}
+			else
 			{
 				MonoSingletonPersistent<CCraftingDead>.Instance.storage.SaveGame();
 			}

@@ -75,7 +75,7 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void AFullChunkBuildsOnlyItsShellTowardLoadedNeighbours()
+		public void AFullChunkBuildsOnlyItsShellTowardLoadedNeighboursAndTheSky()
 		{
 			CWorld world = Flat();
 			for (int i = 0; i < 1000; i++)
@@ -85,8 +85,9 @@ namespace CraftingDead.Tests
 			Rebuild(world);
 			CChunk chunk = world.GetChunkFromChunkPosition(new CPosition3(0, 10, 0));
 			Assert.True(chunk.isChunkFull);
-			// Only the chunk below is loaded.
-			Assert.Equal(Enumerable.Range(0, 100).Select(i => Face(i % 10, 10, i / 10, CPosition3.down)), Faces(Solid(chunk), chunk).OrderBy(f => f.z * 100 + f.x));
+			// Only the chunk below is loaded; the top is under open sky.
+			Assert.Equal(Enumerable.Range(0, 100).SelectMany(i => new[] { Face(i % 10, 10, i / 10, CPosition3.down), Face(i % 10, 19, i / 10, CPosition3.up) }).ToHashSet(),
+				Faces(Solid(chunk), chunk));
 
 			foreach (CPosition3 side in sides.Where(side => side != CPosition3.down))
 			{

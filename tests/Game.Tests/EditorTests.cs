@@ -12,33 +12,34 @@ namespace CraftingDead.Tests
 		private const string C_BUTTON = "ButtonLoadWorldPoi_";
 
 		[Fact]
-		public void AMapSavedInTheMapEditorIsListedAndLoadedFromTheEditorMenu()
+		public void AMapLeftThroughItsMenuIsListedUnderItsNameAndComesBackBlockForBlock()
 		{
-			// The map editor's menu saves a map 20 wide each way and 3 high under its name.
-			CInGameController game = StartMapEditor(new CPosition3(20, 3, 20));
-			CStorage storage = CCraftingDead.Instance.storage;
-			game.world.SetName("Valley");
-			storage.CheckMapFolder();
-			storage.CreateWorldFolder("Valley", false);
-			storage.SaveWorld(game.world, false);
-			foreach (CChunk chunk in game.world.currentChunks.Values)
-			{
-				storage.SaveChunk(chunk.position, chunk, "Valley", false);
-			}
-			storage.OnWorldGenerated("Valley", false);
+			// A map 20 wide each way and 10 high, its helpers shown; its full chunks have a top.
+			CInGameController game = StartMapEditor(new CPosition3(20, 10, 20), "Valley");
+			Assert.NotNull(GameObject.Find("EditorHelpers"));
+			RaycastHit hit = default;
+			Assert.True(EngineHost.RunUntil(() => Physics.Raycast(new Vector3(5f, 30f, 5f), Vector3.down, out hit), 300));
+			Assert.Equal(9.5f, hit.point.y);
+			CPosition3 brick = new CPosition3(1, 10, 1), hole = new CPosition3(2, 9, 2);
+			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, brick, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+			Assert.True(game.world.RemoveBlock(hole, ESource.PlayerOrNPC));
+			CInput.Key(KeyCode.Escape);
+			Assert.True(CInput.Click("EditorMainMenuButton"));
 			SaveTests.WaitForSaves("Maps/Valley");
 			Assert.Equal(new[] { "Valley" }, CStorage.GetSavedWorlds());
 
-			game = StartMapEditor(new CPosition3(50, 1, 50), false);
+			game = StartMapEditor(new CPosition3(50, 1, 50), "Map", false);
 			Assert.NotNull(game.world.GetBlock(new CPosition3(45, 0, 45)));
 			Open(game);
 			Assert.True(CInput.Click(C_BUTTON + "Valley"));
 			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
 			Assert.Null(GameObject.Find(C_BUTTON + "Valley"));
 			Assert.Equal("Valley", game.world.worldName);
-			Assert.Equal(new CPosition3(20, 3, 20), game.world.gMapSize);
-			Assert.Equal(EBlockType.Grass, game.world.GetBlock(new CPosition3(20, 2, -20)).type);
-			Assert.Equal(EBlockType.Ground, game.world.GetBlock(new CPosition3(0, 1, 0)).type);
+			Assert.Equal(new CPosition3(20, 10, 20), game.world.gMapSize);
+			Assert.Equal(EBlockType.Stones, game.world.GetBlock(new CPosition3(20, 8, -20)).type);
+			Assert.Equal(EBlockType.Dirt, game.world.GetBlock(new CPosition3(20, 9, -20)).type);
+			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(brick).type);
+			Assert.Null(game.world.GetBlock(hole));
 			Assert.Null(game.world.GetBlock(new CPosition3(45, 0, 45)));
 		}
 
@@ -75,7 +76,7 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void ThePoiEditorStampsAListedTemplateAndListsOneItSaves()
+		public void ThePoiEditorStampsAListedTemplateAndSavesWhatStandsOnItsFloorAsOne()
 		{
 			CGameFixture.NewDataFolder();
 			string shipped = Application.dataPath;
@@ -90,32 +91,41 @@ namespace CraftingDead.Tests
 			Application.dataPath = copy;
 			try
 			{
-				CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Poi");
+				// An empty floor is no template.
+				CGameFixture.RunUntilGenerated(CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Empty"));
+				CInput.Key(KeyCode.Escape);
+				Assert.True(CInput.Click("EditorMainMenuButton"));
+
+				CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Hut");
 				CGameFixture.RunUntilGenerated(game);
+				Assert.NotNull(GameObject.Find("EditorHelpers"));
 				Open(game);
 				Assert.True(CInput.Click(C_BUTTON + "House01"));
 				Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
 				CSerializedPoi house = CStorage.LoadPoi("House01");
-				CPosition3 roof = house._k.Skip(2).OrderBy(position => position.y).Last();
 				for (int i = 2; i < house._k.Length; i++)
 				{
 					Assert.Equal(house._v[i].t, game.world.GetBlock(house._k[i]).type);
 				}
 
-				// The editor's save menu writes a template that the list then offers.
-				var hut = new CSerializedPoi
-				{
-					_k = new[] { new CPosition3(-1, 0, -1), new CPosition3(1, 0, 1), new CPosition3(0, 1, 0), new CPosition3(0, 2, 0) },
-					_v = new[] { new SBlockInfo(), new SBlockInfo(), new SBlockInfo { t = EBlockType.Stones }, new SBlockInfo { t = EBlockType.GrayBrick } }
-				};
-				CCraftingDead.Instance.storage.SavePoi(hut, "Hut");
-				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && CCraftingDead.Instance.storage.GetSavedPOI().Contains("Hut")
-					&& File.ReadAllText(Path.Combine(CStorage.savePOIFolderName, "Hut.txt")).EndsWith("}"), 3000));
+				// Leaving saves the house above the floor as a template named after the world.
+				CInput.Key(KeyCode.Escape);
+				Assert.True(CInput.Click("EditorMainMenuButton"));
+				string hut = Path.Combine(CStorage.savePOIFolderName, "Hut.txt");
+				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && File.Exists(hut) && File.ReadAllText(hut).EndsWith("}"), 3000));
+				Assert.Equal(house._k.Take(2), CStorage.LoadPoi("Hut")._k.Take(2));
+				Assert.False(File.Exists(Path.Combine(CStorage.saveFolderName, "Hut", "world")));
+
+				game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Poi");
+				CGameFixture.RunUntilGenerated(game);
 				Open(game);
+				Assert.Null(GameObject.Find(C_BUTTON + "Empty"));
 				Assert.True(CInput.Click(C_BUTTON + "Hut"));
-				Assert.Equal(EBlockType.Stones, game.world.GetBlock(new CPosition3(0, 1, 0)).type);
-				Assert.Equal(EBlockType.GrayBrick, game.world.GetBlock(new CPosition3(0, 2, 0)).type);
-				Assert.Null(game.world.GetBlock(roof));
+				for (int i = 2; i < house._k.Length; i++)
+				{
+					// The house's own floor at y 0 is the editor's floor, not part of the template.
+					Assert.Equal(house._k[i].y > 0, house._v[i].t == game.world.GetBlock(house._k[i]).type);
+				}
 			}
 			finally
 			{
@@ -127,14 +137,14 @@ namespace CraftingDead.Tests
 		/// The map editor as the main menu starts it: the map's size and blocks go to the world
 		/// before it generates.
 		/// </summary>
-		private static CInGameController StartMapEditor(CPosition3 pSize, bool pNewDataFolder = true)
+		private static CInGameController StartMapEditor(CPosition3 pSize, string pName = "Map", bool pNewDataFolder = true)
 		{
 			if (pNewDataFolder)
 			{
 				CGameFixture.NewDataFolder();
 			}
-			CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.EditorMap, "Map");
-			game.world.SetGeneratorInfo(pSize, EBlockType.Ground, EBlockType.Grass);
+			CInGameController game = CGameFixture.Load(CCraftingDead.EGameMode.EditorMap, pName);
+			game.world.SetGeneratorInfo(pSize, EBlockType.Stones, EBlockType.Dirt);
 			game.world.StartGenerate(false);
 			CGameFixture.RunUntilGenerated(game);
 			return game;
