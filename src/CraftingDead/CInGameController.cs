@@ -109,7 +109,11 @@ namespace CraftingDead
 				yield return null;
 			}
 
-			storage.OnWorldGenerated(this.world.worldName, isSave);
+			// An editor keeps its map or template when it is left: its world is no saved game.
+			if (this.gameMode != CCraftingDead.EGameMode.EditorPoi && this.gameMode != CCraftingDead.EGameMode.EditorMap)
+			{
+				storage.OnWorldGenerated(this.world.worldName, isSave);
+			}
 			// Only dynamic terrain has a recycler set up by CGenerateLevel.Start.
 			if (this.levelGenerator.generatorType == ETerrainType.Dynamic)
 			{
@@ -154,6 +158,8 @@ namespace CraftingDead
 			else if (this.gameMode == CCraftingDead.EGameMode.EditorPoi)
 			{
 				this.levelGenerator.poiGenerator.SavePoi(name);
+				SceneManager.LoadScene("MainMenu");
+				return;
 			}
 			else
 			{

@@ -114,7 +114,9 @@ namespace CraftingDead.Tests
 				string hut = Path.Combine(CStorage.savePOIFolderName, "Hut.txt");
 				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && File.Exists(hut) && File.ReadAllText(hut).EndsWith("}"), 3000));
 				Assert.Equal(house._k.Take(2), CStorage.LoadPoi("Hut")._k.Take(2));
-				Assert.False(File.Exists(Path.Combine(CStorage.saveFolderName, "Hut", "world")));
+				// Its world is no saved game.
+				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && CCraftingDead.Instance.threadPool.idle, 3000));
+				Assert.Empty(CStorage.GetSavedWorlds());
 
 				game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Poi");
 				CGameFixture.RunUntilGenerated(game);
