@@ -28,5 +28,13 @@ namespace CraftingDead
 		{
 			this.button.SetActive(false);
 		}
+
+		/// <summary>
+		/// Health is given only when the ad reports its reward.
+		/// </summary>
+		public void ButtonClick()
+		{
+			Enhance.ShowRewardedAd(() => MonoSingleton<CInGameController>.Instance.playerManager.GainHealth(CConfigGame.Ads.C_AD_HEALTH_GAIN));
+		}
 	}
 }

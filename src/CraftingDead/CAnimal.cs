@@ -128,9 +128,9 @@ namespace CraftingDead {
 				var state = ((float)damageHandler.health / damageHandler.maxHealth) > 0.25f ? EMovingState.Running : EMovingState.Moving;
 				SetMovingState(state);
 
-				// This negates the world position of the source rather than the vector from the
-				// source to the animal, and the height is set to our own so LookAt stays level.
-				var pos = -source;
+				// Looks along the vector from the source to the animal, at our own height so LookAt
+				// stays level.
+				var pos = transform.position + (transform.position - source);
 				pos.y = transform.position.y;
 
 				SetLookingDirection(pos);
@@ -149,9 +149,8 @@ namespace CraftingDead {
 				// zisti, ci je blok grass
 				var pos = transform.position;
 
-				// Ceiling rounds each coordinate up, so the block is read at a fixed corner of the
-				// animal's position, one cell below the one it stands in.
-				eatingBlock = gameController.world.GetBlock((int)Math.Ceiling(pos.x), (int)Math.Ceiling(pos.y) - 1, (int)Math.Ceiling(pos.z));
+				// The cell below the nearest cell to the animal's position.
+				eatingBlock = gameController.world.GetBlock((CPosition3)pos + CPosition3.down);
 
 				// ak pod zvieraom nie je grass, nemoze najest
 				if (eatingBlock == null || eatingBlock.type != EBlockType.Grass) {

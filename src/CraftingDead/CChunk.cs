@@ -89,12 +89,11 @@ namespace CraftingDead
                     return CPosition3.zero;
 
                 CPosition3 v = this.currentBlocks.RandomKey();
-                // y is replaced by the column height so the point sits on the surface, and y is not
-                // local. GetMaxHeight must run before x and z are offset, because it indexes with
-                // local values.
-                v.y = this.position.y + this.GetMaxHeight(v.x, v.z);
+                // y is one above the world's highest block at that x and z, so the point sits on the
+                // surface whichever chunk of the column was picked.
                 v.x += this.position.x;
                 v.z += this.position.z;
+                v.y = this.world.GetHighestBlock(v.x, v.z) + 1;
                 return v;
             }
         }

@@ -6,7 +6,7 @@ using UnityStandardAssets.CrossPlatformInput;
 namespace CraftingDead
 {
 	/// <summary>
-	/// Walks the player (its own object) from the joystick. There is no physics simulation, so
+	/// Walks the player (its own object) from the joystick. The player has no physics body, so
 	/// falling, stepping up and climbing are worked out here with ray casts against the chunk
 	/// colliders. The player's position is the middle of its lower cell; its body fills two cells.
 	/// </summary>

@@ -11,7 +11,7 @@ public static class EngineHost
     internal static bool inFrame;
     static double fixedTime;
 
-    // One frame: Starts, FixedUpdate, Update, coroutines, tweens, then destroys and a scene load.
+    // One frame: Starts, FixedUpdate and physics, Update, coroutines, tweens, then destroys and a scene load.
     public static void RunFrame()
     {
         inFrame = true;
@@ -19,9 +19,12 @@ public static class EngineHost
         try
         {
             ForEach(null);
-            // FixedUpdate runs once per fixed step of scaled time: once a frame at timeScale 1.
+            // FixedUpdate and the physics step run once per fixed step of scaled time: once a frame at timeScale 1.
             for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime)
+            {
                 ForEach("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
+            }
             ForEach("Update");
             List<MonoBehaviour> list = Engine.behaviours;
             for (int i = 0, n = list.Count; i < n; i++)

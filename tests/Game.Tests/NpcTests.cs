@@ -59,6 +59,8 @@ namespace CraftingDead.Tests
 			Assert.Equal(3, CField.Npcs(game).Select(npc => npc.type).Distinct().Count());
 
 			// Two chunks east (flying over the trees): the westmost column unloads with the NPCs resting in it.
+			// Zombies leave the player alone, as one chasing it over the edge of the land falls into the void.
+			game.npcManager.IgnorePlayerFor(10f);
 			CNpcBase[] west = CField.Npcs(game).Where(npc => npc.transform.position.x < -2f && npc.movingState == CNpcBase.EMovingState.Standing).ToArray();
 			Assert.NotEmpty(west);
 			CInput.Walk(1f, 0f, 5.5f);
@@ -106,7 +108,7 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void AZombieComesToHitThePlayerAndASheepKilledByTheAxeTiltsOverVanishesAndRewardsByChance()
+		public void AZombieComesToHitThePlayerAndASheepKilledByTheAxeTiltsOverVanishesAndGivesItsReward()
 		{
 			CInGameController game = CField.Start();
 			CPlayerManager player = game.playerManager;
@@ -118,16 +120,14 @@ namespace CraftingDead.Tests
 
 			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -4));
 			CNpcBase sheep = CField.Npcs(game).Last();
-			// Rewards as a prefab would list them.
-			CScenes.Set(sheep, "reward", new[] { EBlockType.Mushroom, EBlockType.Rose }, "rewardProbability", new[] { 1f, 0f });
 			Assert.True(CInput.Click("Slot3"));
 			// Looking down at the sheep two cells ahead, then one blow of the axe.
 			CInput.Drag(0f, -220f);
 			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
 			EngineHost.RunFrame();
 			Assert.True(sheep.dead);
-			Assert.Equal(1, player.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Mushroom));
-			Assert.Equal(0, player.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Rose));
+			// The prefab's reward: a bed, always.
+			Assert.Equal(1, player.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Bed));
 			CInput.Wait(0.3f);
 			Assert.Equal(300f, sheep.transform.localEulerAngles.x, 1);
 			Assert.True(sheep.transform.position.z > -4f);
@@ -142,11 +142,14 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void AHitSheepFleesAndEatenGrassTurnsToDirtAndGrowsBackAfterTenSeconds()
+		public void AHitSheepFleesAwayAndOneThatFallsOntoGrassEatsItTillItGrowsBackAfterTenSeconds()
 		{
 			debug.immortality = true;
 			CInGameController game = CField.Start();
-			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -4));
+			// Turned round to face -z: away from the player is on to -z.
+			CInput.Drag(640f, 0f);
+			CInput.Drag(640f, 0f);
+			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -7));
 			CNpcBase sheep = CField.Npcs(game).Last();
 			// A bare hand (the empty fourth slot) only lifts it, so it stays near enough to flee.
 			Assert.True(CInput.Click("Slot4"));
@@ -159,11 +162,16 @@ namespace CraftingDead.Tests
 			Assert.True(EngineHost.RunUntil(() => sheep.movingState == CNpcBase.EMovingState.Running, 100));
 			Vector3 fleeing = sheep.transform.position;
 			CInput.Wait(0.5f);
-			Assert.NotEqual(fleeing, sheep.transform.position);
+			Assert.True(sheep.transform.position.z < fleeing.z - 0.5f);
 
-			// Eating as the sheep's own decisions do it: start, finish, walk on.
-			Assert.True(Spawns(game, ENpcType.Sheep, 5, 18, -6));
+			// A sheep on a block falls onto the grass below when the block goes.
+			CField.Put(game, EBlockType.Grass, 5, 18, -6);
+			Assert.True(Spawns(game, ENpcType.Sheep, 5, 19, -6));
 			CNpcBase eater = CField.Npcs(game).Last();
+			Assert.True(game.world.RemoveBlock(new CPosition3(5, 18, -6), ESource.PlayerOrNPC));
+			CInput.Wait(0.6f);
+			Assert.InRange(eater.transform.position.y, 18f, 18.01f);
+			// Eating the grass under it as the sheep's own decisions do it: start, finish, walk on.
 			CBlock grass = game.world.GetBlock(5, 17, -6);
 			Call(eater, "Eat");
 			Assert.Equal(CNpcBase.EMovingState.Eating, eater.movingState);
@@ -194,7 +202,7 @@ namespace CraftingDead.Tests
 
 			Assert.True(EngineHost.RunUntil(() => day.seconds > 26.2f, 1000));
 			int count = CField.Npcs(game).Count;
-			// A seed whose random spot at nightfall has room: most spots lie underground or on leaves.
+			// A seed whose random spot at nightfall has room: spots on leaves or by trees have none.
 			UnityEngine.Random.InitState(7);
 			Assert.True(EngineHost.RunUntil(() => !day.isDay, 1000));
 			Assert.InRange(day.seconds, 26.25f, 26.28f);

@@ -134,6 +134,19 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
+		public void TheAdHealthButtonAsksForARewardedAdAndHealsOnlyOnItsReward()
+		{
+			AutoSerializedAsset<CConfigDebug>.Instance.noGenerateEnemies = true;
+			CInGameController game = CGameFixture.StartSurvival();
+			game.playerManager.GetDamage(new DamageInfo(50, EWeaponType.Hand));
+			Assert.True(CInput.Click("AdHealthButton"));
+			CInput.Wait(1f);
+			Assert.Equal("50", CField.Text("HealthText"));
+			Enhance.GrantReward();
+			Assert.Equal("70", CField.Text("HealthText"));
+		}
+
+		[Fact]
 		public void ArmourScalesHitsByWeaponAndHealthAndArmourStayInTheirBounds()
 		{
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
@@ -172,8 +185,13 @@ namespace CraftingDead.Tests
 			CInGameController game = CField.Start();
 			CPlayerManager player = game.playerManager;
 			Vector3 first = player.respawnPosition;
-			// On the surface of a loaded column.
+			// On the surface of a loaded column, as every random point is.
 			Assert.Equal(game.world.GetHighestBlock((int)first.x, (int)first.z) + 1, (int)first.y);
+			for (int i = 0; i < 20; i++)
+			{
+				CPosition3 point = game.world.randomExistingPosition3D;
+				Assert.Equal(game.world.GetHighestBlock(point.x, point.z) + 1, point.y);
+			}
 			player.GetDamage(new DamageInfo(100, EWeaponType.Hand));
 			CInput.Wait(1f);
 			Assert.True(CInput.Click("RespawnButton"));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider: a shape that physics queries test against (no simulation).
+// Stand-in for Unity's Collider: a shape that physics queries test against and bodies rest on.
 namespace UnityEngine;
 
 public abstract class Collider : Component

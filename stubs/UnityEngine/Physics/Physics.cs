@@ -1,4 +1,4 @@
-// Stand-in for Unity's Physics: ray casts and overlap tests on the existing colliders (no simulation).
+// Stand-in for Unity's Physics: ray casts and overlap tests on the existing colliders, and bodies that fall onto them (no other simulation).
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -87,6 +87,31 @@ public static class Physics
             if (c.WorldBounds().Intersects(area) && c.OverlapsSphere(position, radius))
                 result.Add(c);
         return result.ToArray();
+    }
+
+    // Unity's simulation step, after FixedUpdate: each active body moves.
+    internal static void Simulate(float step)
+    {
+        foreach (GameObject go in Engine.sceneObjects)
+            if (!go.m_Destroyed && go.activeInHierarchy && go.GetComponent<Rigidbody>() is Rigidbody body)
+                body.Step(step);
+    }
+
+    // Whether the body's solid boxes, moved, would overlap a solid collider of something else.
+    internal static bool Blocks(Rigidbody body, Vector3 move)
+    {
+        foreach (Component c in body.gameObject.m_Components)
+        {
+            if (!(c is BoxCollider own) || !own.enabled || own.isTrigger)
+                continue;
+            Box box = own.WorldBox();
+            box.center += move;
+            Bounds area = box.Bounds();
+            foreach (Collider other in Colliders(AllLayers))
+                if (!other.isTrigger && other.WorldBounds().Intersects(area) && other.attachedRigidbody != body && other.OverlapsBox(box))
+                    return true;
+        }
+        return false;
     }
 
     public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rigidbody: a body the code moves by hand; its position is its transform's (no simulation).
+// Stand-in for Unity's Rigidbody: in the fixed step gravity and its velocity move it, and the existing colliders stop it (no other simulation).
 using System;
 
 namespace UnityEngine;
@@ -9,6 +9,19 @@ public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePosition
 public sealed class Rigidbody : Component
 {
     public RigidbodyConstraints constraints;
+    public bool useGravity = true;
+    public Vector3 velocity;
 
     public Vector3 position { get => transform.position; set => transform.position = value; }
+
+    // A step that would bring the body into another solid collider is not taken, and the body stops.
+    internal void Step(float step)
+    {
+        if (useGravity)
+            velocity += new Vector3(0f, -9.81f, 0f) * step;
+        if (Physics.Blocks(this, velocity * step))
+            velocity = Vector3.zero;
+        else
+            position += velocity * step;
+    }
 }
