@@ -30,12 +30,12 @@ namespace CraftingDead.Example
 		public static void Hold(float pX, float pY, float pSeconds)
 		{
 			var position = new Vector2(pX, pY);
-			Touch(C_AIM_FINGER, position, position, TouchPhase.Began);
+			Touch(C_AIM_FINGER, position, TouchPhase.Began);
 			for (int i = Frames(pSeconds); i > 0; i--)
 			{
-				Touch(C_AIM_FINGER, position, position, TouchPhase.Stationary);
+				Touch(C_AIM_FINGER, position, TouchPhase.Stationary);
 			}
-			Touch(C_AIM_FINGER, position, position, TouchPhase.Ended);
+			Touch(C_AIM_FINGER, position, TouchPhase.Ended);
 		}
 
 		/// <summary>
@@ -44,14 +44,14 @@ namespace CraftingDead.Example
 		public static void Drag(float pX, float pY)
 		{
 			Vector2 last = screenCentre;
-			Touch(C_AIM_FINGER, last, last, TouchPhase.Began);
+			Touch(C_AIM_FINGER, last, TouchPhase.Began);
 			for (int i = 1; i <= C_DRAG_FRAMES; i++)
 			{
 				Vector2 position = screenCentre + new Vector2(pX, pY) * i / C_DRAG_FRAMES;
-				Touch(C_AIM_FINGER, position, last, TouchPhase.Moved);
+				Touch(C_AIM_FINGER, position, TouchPhase.Moved);
 				last = position;
 			}
-			Touch(C_AIM_FINGER, last, last, TouchPhase.Ended);
+			Touch(C_AIM_FINGER, last, TouchPhase.Ended);
 		}
 
 		/// <summary>
@@ -64,13 +64,13 @@ namespace CraftingDead.Example
 			var rect = (RectTransform)joystick.transform;
 			Vector2 start = rect.TransformPoint((rect.rect.min + rect.rect.max) / 2f);
 			Vector2 held = start + new Vector2(pX, pY) * joystick.movementRange;
-			Touch(C_JOYSTICK_FINGER, start, start, TouchPhase.Began);
-			Touch(C_JOYSTICK_FINGER, held, start, TouchPhase.Moved);
+			Touch(C_JOYSTICK_FINGER, start, TouchPhase.Began);
+			Touch(C_JOYSTICK_FINGER, held, TouchPhase.Moved);
 			for (int i = Frames(pSeconds) - 1; i > 0; i--)
 			{
-				Touch(C_JOYSTICK_FINGER, held, held, TouchPhase.Stationary);
+				Touch(C_JOYSTICK_FINGER, held, TouchPhase.Stationary);
 			}
-			Touch(C_JOYSTICK_FINGER, held, held, TouchPhase.Ended);
+			Touch(C_JOYSTICK_FINGER, held, TouchPhase.Ended);
 		}
 
 		public static void Key(KeyCode pKey)
@@ -106,9 +106,9 @@ namespace CraftingDead.Example
 			return Mathf.RoundToInt(pSeconds / Time.unscaledDeltaTime);
 		}
 
-		private static void Touch(int pFinger, Vector2 pPosition, Vector2 pLast, TouchPhase pPhase)
+		private static void Touch(int pFinger, Vector2 pPosition, TouchPhase pPhase)
 		{
-			EngineHost.AddTouch(new Touch { fingerId = pFinger, position = pPosition, deltaPosition = pPosition - pLast, phase = pPhase });
+			EngineHost.AddTouch(new Touch { fingerId = pFinger, position = pPosition, phase = pPhase });
 			EngineHost.RunFrame();
 		}
 	}

@@ -29,12 +29,6 @@ namespace CraftingDead
 
 		private void Start()
 		{
-			// A copy brought by a later scene is not the instance; the program starts only once.
-			if (this != MonoSingletonPersistent<CCraftingDead>.Instance)
-			{
-				return;
-			}
-
 			CConfigGame.Start();
 			gdpr.function();
 		}

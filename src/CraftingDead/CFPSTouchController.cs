@@ -5,14 +5,13 @@ using UnityStandardAssets.CrossPlatformInput;
 namespace CraftingDead
 {
 	/// <summary>
-	/// Reads the finger that aims and looks (the first one that did not begin on the joystick, or
-	/// the mouse): a short touch is a tap, a resting one a hold, and dragging it turns the player
+	/// Reads the finger that aims and looks (the first one that did not begin on the joystick): a
+	/// short touch is a tap, a resting one a hold, and dragging it turns the player
 	/// and the camera.
 	/// </summary>
 	public class CFPSTouchController : CMonoBehaviour
 	{
 		private const int C_NO_FINGER = -1;
-		private const int C_MOUSE = -2;
 		private const float C_MAX_PITCH = 80f;
 
 		[SerializeField]
@@ -53,12 +52,6 @@ namespace CraftingDead
 				{
 					Touch touch = Input.GetTouch(i);
 					found = this.Follow(touch.fingerId, touch.phase, touch.position);
-				}
-				// Without touches the left mouse button stands in for a finger.
-				if (!found && Input.touchCount == 0 && (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)))
-				{
-					TouchPhase phase = Input.GetMouseButtonDown(0) ? TouchPhase.Began : Input.GetMouseButtonUp(0) ? TouchPhase.Ended : TouchPhase.Moved;
-					found = this.Follow(C_MOUSE, phase, Input.mousePosition);
 				}
 			}
 			if (!found)

@@ -18,10 +18,6 @@ namespace CraftingDead
         public bool isDay;
         public int dayCount;
 
-        public CSerializedWorld()
-        {
-        }
-
         public CSerializedWorld(CWorld pWorld, CDayController pDayController)
         {
             this.gameMode = pWorld.gameMode;

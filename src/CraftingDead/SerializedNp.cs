@@ -12,10 +12,6 @@ namespace CraftingDead
     {
         public List<CSerializedNPC> npcs;
 
-        public SerializedNp()
-        {
-        }
-
         public SerializedNp(List<CSerializedNPC> pNpcs)
         {
             this.npcs = pNpcs;

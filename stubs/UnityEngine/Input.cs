@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys, touches and mouse for the current frame, fed by EngineHost.
+// Stand-in for Unity's Input: keys and touches for the current frame, fed by EngineHost.
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -9,7 +9,6 @@ public struct Touch
 {
     public int fingerId { get; set; }
     public Vector2 position { get; set; }
-    public Vector2 deltaPosition { get; set; }
     public TouchPhase phase { get; set; }
 }
 
@@ -20,19 +19,12 @@ public static class Input
 {
     internal static List<KeyCode> s_NextKeys = new List<KeyCode>(), s_Keys = new List<KeyCode>();
     internal static List<Touch> s_NextTouches = new List<Touch>(), s_Touches = new List<Touch>();
-    static bool s_MouseDown, s_MouseHeld, s_MouseUp;
 
     public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
 
     public static int touchCount => s_Touches.Count;
     public static Touch GetTouch(int index) => s_Touches[index];
     public static Touch[] touches => s_Touches.ToArray();
-
-    // Finger 0 drives mouse button 0, as on a device.
-    public static Vector3 mousePosition { get; private set; }
-    public static bool GetMouseButton(int button) => button == 0 && s_MouseHeld;
-    public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseDown;
-    public static bool GetMouseButtonUp(int button) => button == 0 && s_MouseUp;
 
     // Makes the input queued by the host current for one frame.
     internal static void BeginFrame()
@@ -41,20 +33,11 @@ public static class Input
         (s_Touches, s_NextTouches) = (s_NextTouches, s_Touches);
         s_NextKeys.Clear();
         s_NextTouches.Clear();
-        foreach (Touch t in s_Touches)
-            if (t.fingerId == 0)
-            {
-                mousePosition = t.position;
-                s_MouseDown = t.phase == TouchPhase.Began;
-                s_MouseHeld = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
-                s_MouseUp = !s_MouseHeld;
-            }
     }
 
     internal static void EndFrame()
     {
         s_Keys.Clear();
         s_Touches.Clear();
-        s_MouseDown = s_MouseHeld = s_MouseUp = false;
     }
 }

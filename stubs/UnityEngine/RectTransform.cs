@@ -17,8 +17,7 @@ public sealed class RectTransform : Transform
         {
             if (m_Parent is RectTransform || m_GameObject == null)
                 return false;
-            Canvas c = m_GameObject.GetComponent<Canvas>();
-            return c != null && c.renderMode != RenderMode.WorldSpace;
+            return m_GameObject.GetComponent<Canvas>() != null;
         }
     }
 

@@ -7,7 +7,6 @@ public struct Bounds
 
     public Vector3 center { get; set; }
     public Vector3 extents { get; set; }
-    public Vector3 size => extents * 2f;
     public Vector3 min => center - extents;
     public Vector3 max => center + extents;
 

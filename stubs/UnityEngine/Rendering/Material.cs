@@ -19,5 +19,4 @@ public class Material : Object
 
     public Color color = Color.white;
     public void SetTexture(string name, Texture value) => m_Textures[name] = value;
-    public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out Texture t) ? t : null;
 }

@@ -22,6 +22,5 @@ public sealed class Sprite : Object
 
 public sealed class Font : Object
 {
-    public Font() { }
     public Material material { get; set; } = new Material();
 }

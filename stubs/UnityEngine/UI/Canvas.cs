@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas, CanvasRenderer and CanvasGroup: UI roots and draw state; nothing is drawn.
 namespace UnityEngine;
 
-public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+public enum RenderMode { ScreenSpaceOverlay = 0 }
 
 // A canvas with no RectTransform parent covers the screen (see RectTransform).
 [RequireComponent(typeof(RectTransform))]

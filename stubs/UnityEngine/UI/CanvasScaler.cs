@@ -3,7 +3,7 @@ namespace UnityEngine.UI;
 
 public class CanvasScaler : MonoBehaviour
 {
-    public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+    public enum ScaleMode { ScaleWithScreenSize = 1 }
 
     public ScaleMode uiScaleMode;
     public Vector2 referenceResolution = new Vector2(800f, 600f);

@@ -1,6 +1,6 @@
 // Stand-in for Unity's text style enums (UnityEngine namespace), used by the UI Text.
 namespace UnityEngine;
 
-public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-public enum VerticalWrapMode { Truncate, Overflow }
+public enum FontStyle { Bold = 1, BoldAndItalic = 3 }
+public enum TextAnchor { UpperCenter = 1, MiddleCenter = 4 }
+public enum VerticalWrapMode { Overflow = 1 }

@@ -14,7 +14,4 @@ public class Image : Graphic
     public Sprite sprite;
 }
 
-public class RawImage : Graphic
-{
-    public Texture texture;
-}
+public class RawImage : Graphic { }
