@@ -1,23 +1,13 @@
 namespace CraftingDead
 {
-    using UnityEngine;
     using UnityEngine.SceneManagement;
-    using UnityEngine.UI;
 
-    public class CUILoadGameButton : CMonoBehaviour
+    public class CUILoadGameButton : CUILoadWorldPoiButton
     {
-        [SerializeField]
-        private Text nameText;
-
-        public void SetWorld(string pWorldName)
-        {
-            this.nameText.text = pWorldName;
-        }
-
         /// <summary>
         /// The game scene continues a world of that name that exists on disk.
         /// </summary>
-        public void ButtonClick()
+        public override void ButtonClick()
         {
             CCraftingDead.Instance.worldName = this.nameText.text;
             SceneManager.LoadScene("Game");

@@ -7,7 +7,7 @@ namespace CraftingDead
     public class CUILoadWorldPoiButton : CMonoBehaviour
     {
         [SerializeField]
-        private Text nameText;
+        protected Text nameText;
 
         public void SetPoi(string pPoiName)
         {
@@ -18,7 +18,7 @@ namespace CraftingDead
         /// In map-editor mode the name is loaded as a map, in every other mode as a point of
         /// interest.
         /// </summary>
-        public void ButtonClick()
+        public virtual void ButtonClick()
         {
             var controller = SolvoTix.MonoSingleton<CInGameController>.Instance;
 

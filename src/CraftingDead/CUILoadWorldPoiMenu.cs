@@ -26,17 +26,7 @@ namespace CraftingDead
         /// </summary>
         private void OnEnable()
         {
-            List<string> poi;
-
-			if (CCraftingDead.Instance.gameMode == CCraftingDead.EGameMode.EditorMap)
-			{
-				poi = CCraftingDead.Instance.storage.GetSavedMaps();
-			}
-			else
-			{
-				poi = CCraftingDead.Instance.storage.GetSavedPOI();
-			}
-
+            List<string> poi = this.GetNames();
 
             int poiCount = poi.Count;
 
@@ -52,6 +42,25 @@ namespace CraftingDead
 
             // Four or fewer entries fit without scrolling, so the scrollbar is disabled for them.
             scrollBarGameObject.interactable = poiCount > 4;
+        }
+
+        /// <summary>
+        /// The names listed: the saved maps in the map editor, the POI templates otherwise.
+        /// </summary>
+        protected virtual List<string> GetNames()
+        {
+            List<string> poi;
+
+			if (CCraftingDead.Instance.gameMode == CCraftingDead.EGameMode.EditorMap)
+			{
+				poi = CCraftingDead.Instance.storage.GetSavedMaps();
+			}
+			else
+			{
+				poi = CCraftingDead.Instance.storage.GetSavedPOI();
+			}
+
+            return poi;
         }
 
         /// <summary>

@@ -140,13 +140,13 @@ namespace CraftingDead.Tests
 			WaitForSaves("Saves/Dead");
 
 			Assert.True(CInput.Click("LoadGameButton"));
-			Assert.True(CInput.Click("ButtonLoadGame_Dead"));
+			Assert.True(CInput.Click("ButtonLoadWorldPoi_Dead"));
 			game = CInGameController.Instance;
 			CGameFixture.RunUntilGenerated(game);
 			Assert.Equal("DeathMenu", game.inGameManager.GetActualMenu());
 			Assert.Equal(0, game.playerManager.damageHandler.health);
 			Assert.True(CInput.Click("LoadGameButton"));
-			Assert.True(CInput.Click("ButtonLoadGame_Other"));
+			Assert.True(CInput.Click("ButtonLoadWorldPoi_Other"));
 			game = CInGameController.Instance;
 			CGameFixture.RunUntilGenerated(game);
 			Assert.Equal("Other", game.world.worldName);
