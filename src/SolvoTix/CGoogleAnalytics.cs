@@ -1,16 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace SolvoTix
 {
 	/// <summary>
-	/// Stand-in for the Google Analytics service: it sends nothing, it logs each hit and keeps it
-	/// in hits.
+	/// Stand-in for the Google Analytics service: it sends nothing, it logs each hit.
 	/// </summary>
 	public class CGoogleAnalytics : MonoSingletonPersistent<CGoogleAnalytics>
 	{
-		public readonly List<string> hits = new List<string>();
-
 		public void SendScreenHit(string pScreenName)
 		{
 			Hit("screen " + pScreenName);
@@ -23,7 +19,6 @@ namespace SolvoTix
 
 		private void Hit(string pHit)
 		{
-			hits.Add(pHit);
 			Debug.Log("Analytics: " + pHit);
 		}
 	}

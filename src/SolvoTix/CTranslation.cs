@@ -48,16 +48,6 @@ namespace SolvoTix
 
 		private Dictionary<string, CText> texts;
 
-		public void SetLanguage(string pLanguage)
-		{
-			this.language = pLanguage;
-			this.texts = null;
-			if (this.OnLanguageChanged != null)
-			{
-				this.OnLanguageChanged(this);
-			}
-		}
-
 		/// <summary>
 		/// Null when the key has no text in the language.
 		/// </summary>

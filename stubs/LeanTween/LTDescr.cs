@@ -9,7 +9,6 @@ public class LTDescr
     readonly Func<Action<float>> m_Start;
     Action<float> m_Apply;
     double m_Passed;
-    bool m_IgnoreTimeScale;
     internal bool m_Finished;
     internal Action m_OnComplete;
 
@@ -26,11 +25,8 @@ public class LTDescr
         return this;
     }
 
-    public LTDescr setIgnoreTimeScale(bool useUnscaledTime)
-    {
-        m_IgnoreTimeScale = useUnscaledTime;
-        return this;
-    }
+    // Nothing scales time here: scaled and unscaled time are one.
+    public LTDescr setIgnoreTimeScale(bool useUnscaledTime) => this;
 
     // The tween already runs once created; kept because the code ends each chain with it.
     public void init() { }
@@ -44,7 +40,7 @@ public class LTDescr
         if (m_Target == null)
             return true;
         m_Apply ??= m_Start();
-        m_Passed += m_IgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        m_Passed += Time.deltaTime;
         float r = m_Passed >= m_Time - 1e-5 ? 1f : (float)(m_Passed / m_Time);
         m_Apply(r);
         return m_Finished = r >= 1f;

@@ -9,7 +9,6 @@ public static class EngineHost
     internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
     internal static string pendingScene;
     internal static bool inFrame;
-    static double fixedTime;
 
     // One frame: Starts, FixedUpdate and physics, Update, coroutines, tweens, then destroys and a scene load.
     public static void RunFrame()
@@ -19,12 +18,9 @@ public static class EngineHost
         try
         {
             ForEach(null);
-            // FixedUpdate and the physics step run once per fixed step of scaled time: once a frame at timeScale 1.
-            for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime)
-            {
-                ForEach("FixedUpdate");
-                Physics.Simulate(Time.fixedDeltaTime);
-            }
+            // Time moves by one fixed step a frame: FixedUpdate and the physics step run once.
+            ForEach("FixedUpdate");
+            Physics.Simulate(Time.deltaTime);
             ForEach("Update");
             List<MonoBehaviour> list = Engine.behaviours;
             for (int i = 0, n = list.Count; i < n; i++)
@@ -46,7 +42,6 @@ public static class EngineHost
         {
             Input.EndFrame();
             Time.s_Time += Time.deltaTime;
-            Time.s_UnscaledTime += Time.Step;
             Time.s_Frame++;
             inFrame = false;
         }
@@ -103,9 +98,8 @@ public static class EngineHost
         LeanTween.Clear();
         Input.BeginFrame();
         Input.EndFrame();
-        Time.s_Time = Time.s_UnscaledTime = fixedTime = 0;
+        Time.s_Time = 0;
         Time.s_Frame = 0;
-        Time.timeScale = 1f;
         Random.InitState(0);
         Object.s_LastInstanceID = 0;
     }

@@ -45,7 +45,6 @@ public static class JsonUtility
             info.CreateObject = () => Serialization.Create(info.Type);
     }
 
-    public static string ToJson(object obj) => ToJson(obj, false);
     // No caller asks for pretty print: the text is always compact.
     public static string ToJson(object obj, bool prettyPrint) =>
         obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);

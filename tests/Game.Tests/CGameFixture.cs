@@ -91,5 +91,15 @@ namespace CraftingDead.Tests
 			Assert.True(CInput.Click("HelpCloseButton"));
 			return controller;
 		}
+
+		/// <summary>
+		/// Creates the block in the cell as the player or an NPC does.
+		/// </summary>
+		public static CBlock Put(CWorld pWorld, EBlockType pType, CPosition3 pCell, SDirectionInfo pDirection = default)
+		{
+			CBlock block = pWorld.CreateBlock(pType, pCell, pDirection, ESource.PlayerOrNPC);
+			Assert.NotNull(block);
+			return block;
+		}
 	}
 }

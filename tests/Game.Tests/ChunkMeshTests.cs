@@ -19,7 +19,7 @@ namespace CraftingDead.Tests
 			CWorld world = Flat();
 			CChunk chunk = world.GetChunkFromChunkPosition(CPosition3.zero);
 			Assert.Equal(200, Faces(Solid(chunk), chunk).Count);
-			Place(world, EBlockType.Stones, 2, 1, 2);
+			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(2, 1, 2));
 			Rebuild(world);
 
 			HashSet<CPosition3> faces = Faces(Solid(chunk), chunk);
@@ -39,12 +39,12 @@ namespace CraftingDead.Tests
 		public void FacesHideOnlyBehindOpaqueNeighboursAndAtTheOuterRing()
 		{
 			CWorld world = Flat();
-			Place(world, EBlockType.Stones, 9, 1, 5);
-			Place(world, EBlockType.Stones, 10, 1, 5);
-			Place(world, EBlockType.Stones, 19, 1, 3);
-			Place(world, EBlockType.Water01, 4, 1, 4);
-			Place(world, EBlockType.Stones, 5, 1, 4);
-			Place(world, EBlockType.Bush, 6, 1, 7);
+			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(9, 1, 5));
+			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(10, 1, 5));
+			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(19, 1, 3));
+			CGameFixture.Put(world, EBlockType.Water01, new CPosition3(4, 1, 4));
+			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(5, 1, 4));
+			CGameFixture.Put(world, EBlockType.Bush, new CPosition3(6, 1, 7));
 			Rebuild(world);
 			CChunk chunk = world.GetChunkFromChunkPosition(CPosition3.zero);
 			CChunk east = world.GetChunkFromChunkPosition(new CPosition3(10, 0, 0));
@@ -80,7 +80,7 @@ namespace CraftingDead.Tests
 			CWorld world = Flat();
 			for (int i = 0; i < 1000; i++)
 			{
-				Place(world, EBlockType.Stones, i % 10, 10 + i / 100, i / 10 % 10);
+				CGameFixture.Put(world, EBlockType.Stones, new CPosition3(i % 10, 10 + i / 100, i / 10 % 10));
 			}
 			Rebuild(world);
 			CChunk chunk = world.GetChunkFromChunkPosition(new CPosition3(0, 10, 0));
@@ -91,7 +91,7 @@ namespace CraftingDead.Tests
 
 			foreach (CPosition3 side in sides.Where(side => side != CPosition3.down))
 			{
-				Place(world, EBlockType.Stones, 5 + side.x * 10, 15 + side.y * 10, 5 + side.z * 10);
+				CGameFixture.Put(world, EBlockType.Stones, new CPosition3(5 + side.x * 10, 15 + side.y * 10, 5 + side.z * 10));
 			}
 			Rebuild(world);
 			var shell = new HashSet<CPosition3>();
@@ -114,9 +114,9 @@ namespace CraftingDead.Tests
 		public void StairsAndTurnedBlocksTurnTheirMeshTheirColliderAndTheirCulling()
 		{
 			CWorld world = Flat();
-			Place(world, EBlockType.StairStone, 3, 1, 3);
-			Place(world, EBlockType.StairStone, 5, 1, 3, new SDirectionInfo(EDirection.Right, ERotation.R0, ERotation.R0));
-			Place(world, EBlockType.StairStone, 7, 1, 3, new SDirectionInfo(EDirection.Default, ERotation.R0, ERotation.R180));
+			CGameFixture.Put(world, EBlockType.StairStone, new CPosition3(3, 1, 3));
+			CGameFixture.Put(world, EBlockType.StairStone, new CPosition3(5, 1, 3), new SDirectionInfo(EDirection.Right, ERotation.R0, ERotation.R0));
+			CGameFixture.Put(world, EBlockType.StairStone, new CPosition3(7, 1, 3), new SDirectionInfo(EDirection.Default, ERotation.R0, ERotation.R180));
 			Rebuild(world);
 			CChunk chunk = world.GetChunkFromChunkPosition(CPosition3.zero);
 
@@ -151,7 +151,7 @@ namespace CraftingDead.Tests
 				model.vertices = new[] { new Vector3(-0.1f, -0.5f, 0f), new Vector3(0f, 0.3f, 0f), new Vector3(0.1f, -0.5f, 0f) };
 				model.triangles = new[] { 0, 1, 2 };
 				model.uv = new Vector2[3];
-				Place(world, EBlockType.Torch, 7, 1, 7);
+				CGameFixture.Put(world, EBlockType.Torch, new CPosition3(7, 1, 7));
 				Rebuild(world);
 			}
 			finally
@@ -173,11 +173,6 @@ namespace CraftingDead.Tests
 			CWorld world = CGameFixture.Start(CCraftingDead.EGameMode.EditorPoi).world;
 			Rebuild(world);
 			return world;
-		}
-
-		private static void Place(CWorld pWorld, EBlockType pType, int x, int y, int z, SDirectionInfo pDirection = default)
-		{
-			Assert.NotNull(pWorld.CreateBlock(pType, x, y, z, pDirection, ESource.PlayerOrNPC));
 		}
 
 		private static void Rebuild(CWorld pWorld)

@@ -25,7 +25,7 @@ namespace CraftingDead.Tests
 			Assert.True(game.world.RemoveBlock(hole, ESource.PlayerOrNPC));
 			CInput.Key(KeyCode.Escape);
 			Assert.True(CInput.Click("EditorMainMenuButton"));
-			SaveTests.WaitForSaves("Maps/Valley");
+			SaveTests.WaitForSaves();
 			Assert.Equal(new[] { "Valley" }, CStorage.GetSavedWorlds());
 
 			game = StartMapEditor(new CPosition3(50, 1, 50), "Map", false);
@@ -71,7 +71,7 @@ namespace CraftingDead.Tests
 			Assert.Equal(Enumerable.Range(0, 7).Select(i => new Vector3(i % 2 == 0 ? -170f : 170f, -60f - i / 2 * 120f)),
 				CCraftingDead.Instance.storage.GetSavedMaps().Select(map => GameObject.Find(C_BUTTON + map).transform.localPosition));
 			// Scrolled to the end, the content moves up by its height past the view.
-			scrollBar.value = 1f;
+			scrollBar.onValueChanged.Invoke(1f);
 			Assert.Equal(new Vector2(0f, 90f), ((RectTransform)content).anchoredPosition);
 		}
 

@@ -20,13 +20,6 @@ namespace CraftingDead.Tests
 			return (CPosition3)pGame.playerManager.transform.position + new CPosition3(0, pY, pZ);
 		}
 
-		public static CBlock Put(CInGameController pGame, EBlockType pType, CPosition3 pPosition)
-		{
-			CBlock block = pGame.world.CreateBlock(pType, pPosition, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC);
-			CInput.Wait(0.1f);
-			return block;
-		}
-
 		/// <summary>
 		/// A tap on the screen's centre, then time for the hand to be ready and the meshes to follow.
 		/// </summary>
@@ -71,7 +64,8 @@ namespace CraftingDead.Tests
 		{
 			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
+			CInput.Wait(0.1f);
 			Assert.Equal(CHand.Ahead(game, 2), game.handPicker.aimedBlockPos);
 
 			CHand.Tap();
@@ -93,7 +87,7 @@ namespace CraftingDead.Tests
 		{
 			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
-			CBlock plank = CHand.Put(game, EBlockType.PlankOak, CHand.Ahead(game, 2));
+			CBlock plank = CGameFixture.Put(game.world, EBlockType.PlankOak, CHand.Ahead(game, 2));
 			Assert.True(CInput.Click("Slot3"));
 			Assert.NotNull(GameObject.Find("StoneAxe"));
 
@@ -109,7 +103,7 @@ namespace CraftingDead.Tests
 
 			// A hand hits once per handSpeed (0.25 s) from the moment the touch is a hold (0.3 s).
 			Assert.True(CInput.Click("Slot4"));
-			CBlock stone = CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CBlock stone = CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
 			CInput.Hold(CInput.screenCentre.x, CInput.screenCentre.y, 1f);
 			Assert.Equal(17, stone.damageHandler.health);
 		}
@@ -118,7 +112,7 @@ namespace CraftingDead.Tests
 		public void ModelBlocksTakeTheirCellsAndAnswerTaps()
 		{
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode);
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 3));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 3));
 
 			CHand.Take(EBlockType.Bed);
 			CHand.Tap();
@@ -133,7 +127,7 @@ namespace CraftingDead.Tests
 			CHand.Tap();
 			Assert.Null(CHand.At(game, 1));
 			Assert.Null(CHand.At(game, 2));
-			CBlock reused = CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 1));
+			CBlock reused = CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 1));
 			Assert.Null(reused.parentBlock);
 			Assert.Equal(20, reused.damageHandler.health);
 			game.world.RemoveBlock(CHand.Ahead(game, 1), ESource.PlayerOrNPC);
@@ -173,31 +167,26 @@ namespace CraftingDead.Tests
 			CBlock torch = CHand.At(game, 2);
 			Assert.Equal(EBlockType.Torch, torch.type);
 			Assert.Equal(ERotation.R315, torch.directions.blockRotationX);
-
-			CHand.Take(EBlockType.Knife);
-			CHand.Tap();
-			CHand.Put(game, EBlockType.Furnace, CHand.Ahead(game, 2));
-			CHand.Take(EBlockType.Glass);
-			CHand.Tap();
-			Assert.Equal("CrossMenu", game.inGameManager.GetActualMenu());
-			Assert.Null(CHand.At(game, 1));
-			Button[] recipes = CHand.Items("CraftPanel");
-			Assert.Contains(recipes, recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.HalfStone).sprite);
-			Assert.DoesNotContain(recipes, recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.StonePickAxe).sprite);
 		}
 
 		[Fact]
-		public void ACraftedDoorIsTheDoorThatOpens()
+		public void ACraftedDoorTakesItsPlanksComesAfterItsTimeAndIsTheDoorThatOpens()
 		{
 			CInGameController game = CGameFixture.StartSurvival();
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 3));
+			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 3));
 			Assert.True(CInput.Click("CrossMenuButton"));
 			Assert.True(CInput.Click("CraftButton"));
 			// Two: the last one placed would leave the hand empty, and an empty hand hits.
 			Button door = CHand.Items("CraftPanel").First(recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(EBlockType.Door02).sprite);
 			door.onClick.Invoke();
 			door.onClick.Invoke();
-			CInput.Wait(5f);
+			// Five oak planks each at once, the door five seconds later.
+			Assert.Equal(40, inventory.GetItemAmount(EBlockType.PlankOak));
+			CInput.Wait(4.9f);
+			Assert.False(inventory.IsInInventory(EBlockType.Door02));
+			CInput.Wait(0.2f);
+			Assert.Equal(2, inventory.GetItemAmount(EBlockType.Door02));
 			Assert.True(CInput.Click("InventoryButton"));
 			CInput.Key(KeyCode.Escape);
 			CHand.Take(EBlockType.Door02);
@@ -234,7 +223,7 @@ namespace CraftingDead.Tests
 			CInGameController game = CGameFixture.StartSurvival();
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
 			Assert.True(CInput.Click("Slot3"));
-			CBlock stone = CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CBlock stone = CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
 			Assert.IsType<CDamageHardHandler>(stone.damageHandler);
 			CConfigBlocks.GetBlockData(EBlockType.Stones).isIndestructible = true;
 			try
@@ -248,7 +237,7 @@ namespace CraftingDead.Tests
 			}
 
 			game.world.RemoveBlock(CHand.Ahead(game, 2), ESource.PlayerOrNPC);
-			CHand.Put(game, EBlockType.WoodSpikes, CHand.Ahead(game, 2));
+			CGameFixture.Put(game.world, EBlockType.WoodSpikes, CHand.Ahead(game, 2));
 			CHand.Tap();
 			CHand.Tap();
 			Assert.Null(CHand.At(game, 2));
@@ -261,7 +250,7 @@ namespace CraftingDead.Tests
 		{
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode);
 			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
 			Assert.True(CInput.Click("Slot2"));
 			CHand.Tap();
 			Assert.Equal(EBlockType.GreyBrick, CHand.At(game, 1).type);
@@ -282,10 +271,10 @@ namespace CraftingDead.Tests
 			CPosition3 centre = CHand.Ahead(game, 3, 0) + new CPosition3(3, 0, 0);
 			CPosition3[] sides = { new CPosition3(1, 0, 0), new CPosition3(-1, 0, 0), new CPosition3(0, 0, 1), new CPosition3(0, 0, -1) };
 			CGameObjectComponent[] more = { fence.OneSide, fence.TwoSide, fence.ThreeSide, fence.FourSide };
-			Assert.Same(fence.NoSide, CHand.Put(game, EBlockType.Fence01, centre).gameObjectComponent);
+			Assert.Same(fence.NoSide, CGameFixture.Put(game.world, EBlockType.Fence01, centre).gameObjectComponent);
 			for (int i = 0; i < sides.Length; i++)
 			{
-				Assert.Same(fence.OneSide, CHand.Put(game, EBlockType.Fence01, centre + sides[i]).gameObjectComponent);
+				Assert.Same(fence.OneSide, CGameFixture.Put(game.world, EBlockType.Fence01, centre + sides[i]).gameObjectComponent);
 				Assert.Same(more[i], game.world.GetBlock(centre).gameObjectComponent);
 			}
 
@@ -305,7 +294,7 @@ namespace CraftingDead.Tests
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode);
 			// As the hand places it facing +z: the bed's foot lies toward the player.
 			var facing = new SDirectionInfo(EDirection.Back, EDirection.Front, ERotation.R0, ERotation.R0);
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 1));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 1));
 			Assert.Null(game.world.CreateBlock(EBlockType.Bed, CHand.Ahead(game, 2), facing, ESource.PlayerOrNPC));
 			Assert.Null(CHand.At(game, 2));
 

@@ -39,7 +39,7 @@ namespace CraftingDead.Tests
 			Assert.Equal((EDirection.Back, ERotation.R180, ERotation.R90), (player.frontSide, player.rotationX, player.rotationZ));
 
 			// Placed facing +z, the held block's Back side turns to Front; its tilts stay.
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
 			CHand.Tap();
 			SDirectionInfo placed = CHand.At(game, 1).directions;
 			Assert.Equal((EDirection.Front, ERotation.R180, ERotation.R90), (placed.blockDirection, placed.blockRotationX, placed.blockRotationZ));
@@ -79,7 +79,7 @@ namespace CraftingDead.Tests
 
 			// The last flint placed empties its slot and the hand.
 			Assert.True(CInput.Click("CrossCloseButton"));
-			CHand.Put(game, EBlockType.Stones, CHand.Ahead(game, 2));
+			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 2));
 			CHand.Tap();
 			Assert.Equal(EBlockType.Flint, CHand.At(game, 1).type);
 			Assert.False(inventory.IsInInventory(EBlockType.Flint));
@@ -90,7 +90,7 @@ namespace CraftingDead.Tests
 
 		private static IEnumerable<string> Counts()
 		{
-			return CHand.Items("InventoryPanel").Select(item => item.GetComponentInChildren<Text>().text).ToArray();
+			return CHand.Items("InventoryPanel").Select(item => item.gameObject.GetComponentInChildren<Text>().text).ToArray();
 		}
 
 		private static Button Item(EBlockType pType)

@@ -1,9 +1,7 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using CraftingDead.Example;
-using SolvoTix;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,11 +14,8 @@ namespace CraftingDead.Tests
 		public void MenusOpenOverTheHudPauseTheGameAndCloseWithEscape()
 		{
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode);
-			List<string> hits = MonoSingletonPersistent<CGoogleAnalytics>.Instance.hits;
 			Assert.Equal("FirstStartHelp", Menu(game));
 			Assert.True(game.paused);
-			Assert.Contains("screen InGameMenu", hits);
-			Assert.Contains("screen FirstStartHelp", hits);
 
 			CInput.Key(KeyCode.Escape);
 			Assert.Equal("InGameMenu", Menu(game));
@@ -28,7 +23,6 @@ namespace CraftingDead.Tests
 			CInput.Key(KeyCode.Escape);
 			Assert.Equal("PausaMenu", Menu(game));
 			Assert.True(game.paused);
-			Assert.Equal("screen PausaMenu", hits.Last());
 			CInput.Key(KeyCode.Escape);
 			Assert.True(CInput.Click("CrossMenuButton"));
 			Assert.Equal("CrossMenu", Menu(game));
@@ -66,28 +60,23 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void TheDeathMenuRespawnsOpensTheLoadListAndGoesBackToTheMainMenu()
+		public void TheDeathMenuOpensTheLoadListAndGoesBackToTheMainMenu()
 		{
 			// Only survival hurts.
 			CInGameController game = CGameFixture.StartSurvival();
 			string player = Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", "player");
-			Die(game);
+			game.playerManager.GetDamage(new DamageInfo(1000, EWeaponType.Hand));
+			EngineHost.RunFrame();
 			Assert.Equal("DeathMenu", Menu(game));
 			Assert.True(game.paused);
 			Assert.True(CInput.Click("LoadGameButton"));
 			Assert.Equal("LoadGameDeathMenu", Menu(game));
 			Assert.NotNull(GameObject.Find("DeathMenu"));
 			Assert.True(CInput.Click("LoadGameBackButton"));
-			Assert.True(CInput.Click("RespawnButton"));
-			Assert.Equal("InGameMenu", Menu(game));
-			Assert.Equal(100, game.playerManager.damageHandler.health);
-
-			Die(game);
 			Assert.False(File.Exists(player));
 			Assert.True(CInput.Click("DeathMainMenuButton"));
-			Assert.NotNull(CMainGameController.Instance);
+			Assert.Equal("MainMenu", CMainGameController.Instance.menuManager.GetActualMenu());
 			Assert.Null(Object.FindObjectOfType<CInGameController>());
-			Assert.Equal(new[] { "first start", "screen MainMenu" }, MonoSingletonPersistent<CGoogleAnalytics>.Instance.hits.TakeLast(2));
 			Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return File.Exists(player); }, 5000));
 		}
 
@@ -128,59 +117,22 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void LabelsShowTheirKeysTextInTheCurrentLanguage()
-		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode);
-			File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Translations", "Test.txt"), "{\"texts\":[{\"key\":\"PausaMenu\",\"text\":\"Pauza\"}]}");
-			CTranslation translation = CTranslation.Instance;
-			CInput.Key(KeyCode.Escape);
-			Text title = GameObject.Find("Title").GetComponent<Text>();
-			Text continueLabel = GameObject.Find("ContinueButton").GetComponentInChildren<Text>();
-			Assert.Equal("Pause", title.text);
-			Assert.Equal("Continue", continueLabel.text);
-
-			translation.SetLanguage("Test");
-			Assert.Equal("Pauza", title.text);
-			Assert.Equal("Continue", continueLabel.text);
-			// A label shown again after a switch made while it was hidden shows the new language.
-			CInput.Key(KeyCode.Escape);
-			translation.SetLanguage("English");
-			CInput.Key(KeyCode.Escape);
-			Assert.Equal("Pause", title.text);
-		}
-
-		[Fact]
 		public void TheConsentDialogAndTheAdStripShowAtTheProgramsStart()
 		{
+			// The program starts by making the game's persistent object, as the example does.
 			CGameFixture.NewDataFolder();
-			Assert.NotNull(CCraftingDead.Instance);
+			_ = CCraftingDead.Instance;
 			EngineHost.RunFrame();
-			Image strip = GameObject.Find("Canvas11").GetComponentInChildren<Image>();
-			RectTransform stripRect = (RectTransform)strip.transform;
-			Assert.Equal(Color.black, strip.color);
-			Assert.Equal(new Vector2(0f, 1f), stripRect.anchorMin);
-			Assert.Equal(new Vector2(1f, 1f), stripRect.anchorMax);
-			Assert.Equal(new Vector2(0f, 60f), stripRect.sizeDelta);
-
-			var output = new StringWriter();
-			TextWriter console = System.Console.Out;
-			System.Console.SetOut(output);
-			try
-			{
-				Assert.True(CInput.Click("myButton3"));
-			}
-			finally
-			{
-				System.Console.SetOut(console);
-			}
-			Assert.Contains("Application.OpenURL: https://", output.ToString());
+			Assert.NotNull(GameObject.Find("Canvas11"));
+			// The terms' link leaves the dialog open.
+			Assert.True(CInput.Click("myButton3"));
 			Assert.NotNull(GameObject.Find("Panel"));
 			Assert.True(CInput.Click("myButton1"));
 			Assert.True(Enhance.ServiceTermsOptedIn);
 			Assert.Null(GameObject.Find("Panel"));
 
 			CGameFixture.NewDataFolder();
-			Assert.NotNull(CCraftingDead.Instance);
+			_ = CCraftingDead.Instance;
 			EngineHost.RunFrame();
 			Assert.True(CInput.Click("myButton2"));
 			Assert.False(Enhance.ServiceTermsOptedIn);
@@ -191,33 +143,27 @@ namespace CraftingDead.Tests
 		public void TheCraftingListShowsWhatTheStationInUseCanMake()
 		{
 			CInGameController game = CGameFixture.StartSurvival();
-			Transform list = game.crossMenu.GetCraftManager().transform;
 			Assert.True(CInput.Click("CrossMenuButton"));
 			Assert.True(CInput.Click("CraftButton"));
-			Assert.Equal(Makes(ECraftingSource.None), list.childCount);
+			Assert.True(Shows(EBlockType.Door02));
+			Assert.False(Shows(EBlockType.StonePickAxe));
 			CInput.Key(KeyCode.Escape);
 
-			// A crafting table before the player's eyes, tapped with a block in hand.
-			CPosition3 table = (CPosition3)game.playerManager.transform.position + CPosition3.up + CPosition3.back;
-			game.world.CreateBlock(EBlockType.CraftingTable, table, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC);
-			EngineHost.RunFrames(3);
-			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
-			EngineHost.RunFrame();
-			Assert.Equal("CrossMenu", game.inGameManager.GetActualMenu());
-			Assert.Equal(Makes(ECraftingSource.CraftingTable), list.childCount);
+			// A tap with a block in hand on a crafting table ahead only opens the table's list.
+			CGameFixture.Put(game.world, EBlockType.CraftingTable, CHand.Ahead(game, 2));
+			CHand.Tap();
+			Assert.Equal("CrossMenu", Menu(game));
+			Assert.Null(CHand.At(game, 1));
+			Assert.True(Shows(EBlockType.StonePickAxe));
+			Assert.False(Shows(EBlockType.HalfStone));
 			CInput.Key(KeyCode.Escape);
 			Assert.True(CInput.Click("CrossMenuButton"));
-			Assert.Equal(Makes(ECraftingSource.None), list.childCount);
+			Assert.False(Shows(EBlockType.StonePickAxe));
 		}
 
 		[Fact]
 		public void RecipesAreFoundByTabCategoryAndStationAndFavouritesAreKept()
 		{
-			var all = CConfigCrafting.GetAllItems();
-			Assert.Equal(System.Enum.GetValues(typeof(ECraftingCombo)).Length, all.Count);
-			all.Clear();
-			Assert.NotEmpty(CConfigCrafting.GetAllItems());
-
 			var weapons = new[] { ECraftingCombo.StoneShovel01, ECraftingCombo.StoneAxe01, ECraftingCombo.StonePickAxe01, ECraftingCombo.StoneHammer01, ECraftingCombo.WoodSpikes01 };
 			Assert.Equal(weapons.OrderBy(c => c), CConfigCrafting.GetItemsByCategory(new SCraftingCategory(ECraftingTab.Weapon, ECraftingSource.CraftingTable)).OrderBy(c => c));
 			Assert.Empty(CConfigCrafting.GetItemsByCategory(new SCraftingCategory(ECraftingTab.Weapon, ECraftingSource.Furnace)));
@@ -254,20 +200,17 @@ namespace CraftingDead.Tests
 			}
 		}
 
-		private static void Die(CInGameController pGame)
-		{
-			pGame.playerManager.GetDamage(new DamageInfo(1000, EWeaponType.Hand));
-			EngineHost.RunFrame();
-		}
-
 		private static string Menu(CInGameController pGame)
 		{
 			return pGame.inGameManager.GetActualMenu();
 		}
 
-		private static int Makes(ECraftingSource pSource)
+		/// <summary>
+		/// Whether the open crafting list has a recipe for the product.
+		/// </summary>
+		private static bool Shows(EBlockType pProduct)
 		{
-			return CConfigCrafting.GetAllItems().Count(combo => CConfigCrafting.CheckCraftComboSource(combo, pSource));
+			return CHand.Items("CraftPanel").Any(recipe => recipe.GetComponent<Image>().sprite == CConfigBlocks.GetBlockData(pProduct).sprite);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CraftingDead.Example;
 using SolvoTix;
 using UnityEngine;
@@ -71,55 +70,41 @@ namespace CraftingDead.Tests
 				key => key.x == Mathf.FloorToInt(npc.transform.position.x / 10f) && key.z == Mathf.FloorToInt(npc.transform.position.z / 10f)));
 		}
 
-		private static bool Spawns(CInGameController pGame, ENpcType pType, int x, int y, int z)
-		{
-			int count = CField.Npcs(pGame).Count;
-			pGame.npcManager.GenerateRandomNPC(pType, new CPosition3(x, y, z));
-			return CField.Npcs(pGame).Count > count;
-		}
-
 		[Fact]
 		public void NpcsSpawnOnlyInSurvivalOnGrassOrGroundWithRoomForTheirSizeAndAtMostFifteen()
 		{
 			debug.immortality = true;
 			CInGameController game = CField.Start();
 			// Side cells for a sheep, two cells up for a zombie, four up and the sides for a fat one.
-			CField.Put(game, EBlockType.PlankOak, 4, 18, -5);
-			Assert.False(Spawns(game, ENpcType.Sheep, 3, 18, -5));
-			Assert.True(Spawns(game, ENpcType.Zombie, 3, 18, -5));
-			CField.Put(game, EBlockType.PlankOak, 6, 19, -7);
-			Assert.False(Spawns(game, ENpcType.Zombie, 6, 18, -7));
-			Assert.True(Spawns(game, ENpcType.Sheep, 6, 18, -7));
-			CField.Put(game, EBlockType.PlankOak, 4, 21, -8);
-			Assert.False(Spawns(game, ENpcType.ZombieFatBoy, 4, 18, -7));
-			Assert.True(Spawns(game, ENpcType.Zombie, 4, 18, -7));
-			Assert.False(Spawns(game, ENpcType.Zombie, 4, 19, -5));
-			Assert.False(Spawns(game, ENpcType.Zombie, 5, 19, -6));
+			CGameFixture.Put(game.world, EBlockType.PlankOak, new CPosition3(4, 18, -5));
+			Assert.Null(CField.Spawn(game, ENpcType.Sheep, new CPosition3(3, 18, -5)));
+			Assert.NotNull(CField.Spawn(game, ENpcType.Zombie, new CPosition3(3, 18, -5)));
+			CGameFixture.Put(game.world, EBlockType.PlankOak, new CPosition3(6, 19, -7));
+			Assert.Null(CField.Spawn(game, ENpcType.Zombie, new CPosition3(6, 18, -7)));
+			Assert.NotNull(CField.Spawn(game, ENpcType.Sheep, new CPosition3(6, 18, -7)));
+			CGameFixture.Put(game.world, EBlockType.PlankOak, new CPosition3(4, 21, -8));
+			Assert.Null(CField.Spawn(game, ENpcType.ZombieFatBoy, new CPosition3(4, 18, -7)));
+			Assert.NotNull(CField.Spawn(game, ENpcType.Zombie, new CPosition3(4, 18, -7)));
+			Assert.Null(CField.Spawn(game, ENpcType.Zombie, new CPosition3(4, 19, -5)));
+			Assert.Null(CField.Spawn(game, ENpcType.Zombie, new CPosition3(5, 19, -6)));
 
 			while (CField.Npcs(game).Count < 15)
 			{
-				Assert.True(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+				Assert.NotNull(CField.Spawn(game, ENpcType.Zombie, new CPosition3(5, 18, -6)));
 			}
-			Assert.False(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+			Assert.Null(CField.Spawn(game, ENpcType.Zombie, new CPosition3(5, 18, -6)));
 
 			game = CField.Start(CCraftingDead.EGameMode.CreativeMode);
 			Assert.Empty(CField.Npcs(game));
-			Assert.False(Spawns(game, ENpcType.Zombie, 5, 18, -6));
+			Assert.Null(CField.Spawn(game, ENpcType.Zombie, new CPosition3(5, 18, -6)));
 		}
 
 		[Fact]
-		public void AZombieComesToHitThePlayerAndASheepKilledByTheAxeTiltsOverVanishesAndGivesItsReward()
+		public void ASheepKilledByTheAxeTiltsOverVanishesAndGivesItsReward()
 		{
 			CInGameController game = CField.Start();
 			CPlayerManager player = game.playerManager;
-			Assert.True(Spawns(game, ENpcType.Zombie, 4, 18, -8));
-			CNpcBase zombie = CField.Npcs(game).Last();
-			Assert.True(EngineHost.RunUntil(() => player.damageHandler.health < 100, 500));
-			Assert.Equal(CNpcBase.EMovingState.Attacking, zombie.movingState);
-			Assert.InRange(Vector3.Distance(zombie.transform.position, player.transform.position), 0f, 1.5f);
-
-			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -4));
-			CNpcBase sheep = CField.Npcs(game).Last();
+			CNpcBase sheep = CField.Spawn(game, ENpcType.Sheep, new CPosition3(0, 18, -4));
 			Assert.True(CInput.Click("Slot3"));
 			// Looking down at the sheep two cells ahead, then one blow of the axe.
 			CInput.Drag(0f, -220f);
@@ -136,9 +121,13 @@ namespace CraftingDead.Tests
 			Assert.DoesNotContain(sheep, CField.Npcs(game));
 		}
 
-		private static void Call(CNpcBase pNpc, string pMethod, params object[] pArguments)
+		/// <summary>
+		/// Frames from the seed until the sheep's random decisions take it into or out of eating.
+		/// </summary>
+		private static void Decides(int pSeed, CNpcBase pSheep, bool pEating)
 		{
-			typeof(CAnimal).GetMethod(pMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pNpc, pArguments);
+			UnityEngine.Random.InitState(pSeed);
+			Assert.True(EngineHost.RunUntil(() => (pSheep.movingState == CNpcBase.EMovingState.Eating) == pEating, 200));
 		}
 
 		[Fact]
@@ -149,8 +138,7 @@ namespace CraftingDead.Tests
 			// Turned round to face -z: away from the player is on to -z.
 			CInput.Drag(640f, 0f);
 			CInput.Drag(640f, 0f);
-			Assert.True(Spawns(game, ENpcType.Sheep, 0, 18, -7));
-			CNpcBase sheep = CField.Npcs(game).Last();
+			CNpcBase sheep = CField.Spawn(game, ENpcType.Sheep, new CPosition3(0, 18, -7));
 			// A bare hand (the empty fourth slot) only lifts it, so it stays near enough to flee.
 			Assert.True(CInput.Click("Slot4"));
 			CInput.Drag(0f, -220f);
@@ -165,18 +153,15 @@ namespace CraftingDead.Tests
 			Assert.True(sheep.transform.position.z < fleeing.z - 0.5f);
 
 			// A sheep on a block falls onto the grass below when the block goes.
-			CField.Put(game, EBlockType.Grass, 5, 18, -6);
-			Assert.True(Spawns(game, ENpcType.Sheep, 5, 19, -6));
-			CNpcBase eater = CField.Npcs(game).Last();
+			CGameFixture.Put(game.world, EBlockType.Grass, new CPosition3(5, 18, -6));
+			CNpcBase eater = CField.Spawn(game, ENpcType.Sheep, new CPosition3(5, 19, -6));
 			Assert.True(game.world.RemoveBlock(new CPosition3(5, 18, -6), ESource.PlayerOrNPC));
 			CInput.Wait(0.6f);
 			Assert.InRange(eater.transform.position.y, 18f, 18.01f);
-			// Eating the grass under it as the sheep's own decisions do it: start, finish, walk on.
-			CBlock grass = game.world.GetBlock(5, 17, -6);
-			Call(eater, "Eat");
-			Assert.Equal(CNpcBase.EMovingState.Eating, eater.movingState);
-			Call(eater, "CompleteEat");
-			Call(eater, "MoveForward", false, false);
+			// Its random decisions, from seeds that come to it soon, make it eat the grass under it and walk on.
+			Decides(10, eater, true);
+			CBlock grass = game.world.GetBlock((CPosition3)eater.transform.position + CPosition3.down);
+			Decides(36, eater, false);
 			Assert.Equal(EBlockType.Dirt, grass.type);
 			Assert.Same(CConfigBlocks.GetBlockData(EBlockType.Dirt), grass.blockData);
 			CInput.Wait(9.5f);
@@ -191,14 +176,13 @@ namespace CraftingDead.Tests
 		{
 			debug.immortality = true;
 			CInGameController game = CField.Start();
-			Assert.True(Spawns(game, ENpcType.Sheep, 5, 18, -6));
-			Call(CField.Npcs(game).Last(), "Eat");
+			Decides(12, CField.Spawn(game, ENpcType.Sheep, new CPosition3(5, 18, -6)), true);
 			Assert.True(CInput.Click("PauseButton"));
 			Assert.True(CInput.Click("MainMenuButton"));
-			SaveTests.WaitForSaves("Saves/TestWorld");
+			SaveTests.WaitForSaves();
 			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
 			CGameFixture.RunUntilGenerated(game);
-			Call(CField.Npcs(game).First(npc => npc.movingState == CNpcBase.EMovingState.Eating), "CompleteEat");
+			Decides(14, CField.Npcs(game).First(npc => npc.movingState == CNpcBase.EMovingState.Eating), false);
 		}
 
 		[Fact]
@@ -231,7 +215,7 @@ namespace CraftingDead.Tests
 			Assert.True(CInput.Click("MainMenuButton"));
 			string[] files = { "world", "player", "NPC" };
 			Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && files.All(name => File.Exists(Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", name))), 5000));
-			SaveTests.WaitForSaves("Saves/TestWorld");
+			SaveTests.WaitForSaves();
 			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
 			CGameFixture.RunUntilGenerated(game);
 			Assert.Equal(2, game.dayController.dayCount);

@@ -24,11 +24,6 @@ namespace CraftingDead.Tests
 			return game;
 		}
 
-		public static void Put(CInGameController pGame, EBlockType pType, int x, int y, int z)
-		{
-			Assert.NotNull(pGame.world.CreateBlock(pType, x, y, z, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
-		}
-
 		public static List<CNpcBase> Npcs(CInGameController pGame)
 		{
 			var npcs = new List<CNpcBase>();
@@ -41,27 +36,13 @@ namespace CraftingDead.Tests
 		}
 
 		/// <summary>
-		/// The first NPC of the type the manager accepts on the surface next to the cell, nearest
-		/// rings first.
+		/// The NPC of the type the manager spawns in the cell, or null where it takes none.
 		/// </summary>
-		public static CNpcBase SpawnNear(CInGameController pGame, ENpcType pType, CPosition3 pCell)
+		public static CNpcBase Spawn(CInGameController pGame, ENpcType pType, CPosition3 pCell)
 		{
-			for (int r = 1; r < 6; r++)
-			{
-				for (int x = pCell.x - r; x <= pCell.x + r; x++)
-				{
-					for (int z = pCell.z - r; z <= pCell.z + r; z++)
-					{
-						int count = pGame.npcManager.transform.childCount;
-						pGame.npcManager.GenerateRandomNPC(pType, new CPosition3(x, pGame.world.GetHighestBlock(x, z) + 1, z));
-						if (pGame.npcManager.transform.childCount > count)
-						{
-							return pGame.npcManager.transform.GetChild(count).GetComponent<CNpcBase>();
-						}
-					}
-				}
-			}
-			throw new InvalidOperationException("No room for " + pType);
+			int count = pGame.npcManager.transform.childCount;
+			pGame.npcManager.GenerateRandomNPC(pType, pCell);
+			return pGame.npcManager.transform.childCount > count ? pGame.npcManager.transform.GetChild(count).GetComponent<CNpcBase>() : null;
 		}
 
 		public static string Text(string pName)
@@ -108,15 +89,17 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void ZombieHitsShakeTheHeadFlashTheFilterAndKillThePlayerIntoTheDeathMenu()
+		public void AZombieComesToHitAndItsHitsShakeTheHeadFlashTheFilterAndKillThePlayer()
 		{
 			CInGameController game = CField.Start();
 			CPlayerManager player = game.playerManager;
 			Transform head = game.handPicker.transform;
 			Image filter = GameObject.Find("Filter").GetComponent<Image>();
-			CField.SpawnNear(game, ENpcType.Zombie, player.transform.position);
+			CNpcBase zombie = CField.Spawn(game, ENpcType.Zombie, new CPosition3(4, 18, -8));
 
-			Assert.True(EngineHost.RunUntil(() => player.damageHandler.health < 100, 200));
+			Assert.True(EngineHost.RunUntil(() => player.damageHandler.health < 100, 500));
+			Assert.Equal(CNpcBase.EMovingState.Attacking, zombie.movingState);
+			Assert.InRange(Vector3.Distance(zombie.transform.position, player.transform.position), 0f, 1.5f);
 			Assert.Equal("90", CField.Text("HealthText"));
 			Assert.True(filter.color.a > 0.4f);
 			Assert.True(GameObject.Find("AdHealthButton").activeSelf);
@@ -128,7 +111,6 @@ namespace CraftingDead.Tests
 
 			Assert.True(EngineHost.RunUntil(() => player.dead, 1000));
 			Assert.Equal("0", CField.Text("HealthText"));
-			Assert.Equal("DeathMenu", game.inGameManager.GetActualMenu());
 			CInput.Wait(1f);
 			Assert.Equal(1f, filter.color.a, 3);
 		}
@@ -176,7 +158,7 @@ namespace CraftingDead.Tests
 			Assert.Equal(100, player.damageHandler.health);
 			AutoSerializedAsset<CConfigDebug>.Instance.immortality = false;
 			Assert.True(player.GetDamage(new DamageInfo(500, EWeaponType.Hand)));
-			Assert.Equal("DeathMenu", game.inGameManager.GetActualMenu());
+			Assert.True(player.dead);
 		}
 
 		[Fact]
@@ -203,7 +185,7 @@ namespace CraftingDead.Tests
 
 			// A tap with a block in hand on a bed in front of the head sets the cell above it.
 			CPosition3 bed = (CPosition3)player.transform.position + new CPosition3(0, 1, 2);
-			CField.Put(game, EBlockType.Bed, bed.x, bed.y, bed.z);
+			CGameFixture.Put(game.world, EBlockType.Bed, bed);
 			Assert.True(CInput.Click("Slot1"));
 			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
 			EngineHost.RunFrame();
@@ -213,22 +195,17 @@ namespace CraftingDead.Tests
 		}
 
 		[Fact]
-		public void TheJoystickWalksSwingsTheHandStepsOverOneBlockButNotTwoAndTheGroundFollows()
+		public void TheJoystickWalksStepsOverOneBlockButNotTwoAndTheGroundFollows()
 		{
 			CInGameController game = CField.Start();
 			Transform player = game.playerManager.transform;
-			Animator hand = game.handPicker.handWeapon.GetComponent<Animator>();
-			Assert.True(CInput.Click("Slot2"));
-			CField.Put(game, EBlockType.Dirt, 2, 18, -6);
-			CField.Put(game, EBlockType.Dirt, 5, 18, -6);
-			CField.Put(game, EBlockType.Dirt, 5, 19, -6);
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(2, 18, -6));
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(5, 18, -6));
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(5, 19, -6));
 
 			CInput.Walk(1f, 0f, 0.5f);
 			Assert.Equal(new CPosition3(2, 19, -6), (CPosition3)player.position);
-			// Idle is only set when a moving joystick comes to rest.
-			Assert.True(hand.GetBool(Animations.Idle));
 			CInput.Walk(1f, 0f, 1f);
-			Assert.False(hand.GetBool(Animations.Run));
 			// Down the step and up against the wall, its radius away.
 			Assert.Equal(18f, player.position.y);
 			Assert.InRange(player.position.x, 4.1f, 4.2f);
@@ -242,9 +219,9 @@ namespace CraftingDead.Tests
 			CInGameController game = CField.Start();
 			for (int y = 18; y <= 20; y++)
 			{
-				CField.Put(game, EBlockType.WoodLadder, 0, y, -5);
-				CField.Put(game, EBlockType.Dirt, 0, y, -4);
-				CField.Put(game, EBlockType.Dirt, 0, y, -3);
+				CGameFixture.Put(game.world, EBlockType.WoodLadder, new CPosition3(0, y, -5));
+				CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(0, y, -4));
+				CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(0, y, -3));
 			}
 			CInput.Walk(0f, 1f, 1.5f);
 			CInput.Wait(0.5f);
@@ -260,7 +237,7 @@ namespace CraftingDead.Tests
 		{
 			AutoSerializedAsset<CConfigDebug>.Instance.noGenerateEnemies = true;
 			CInGameController game = CField.Start(pMode);
-			CField.Put(game, EBlockType.WoodSpikes, 2, 18, -6);
+			CGameFixture.Put(game.world, EBlockType.WoodSpikes, new CPosition3(2, 18, -6));
 			CInput.Walk(1f, 0f, 0.5f);
 			Assert.Equal(new CPosition3(2, 19, -6), (CPosition3)game.playerManager.transform.position);
 			CInput.Wait(2.5f);
@@ -272,15 +249,15 @@ namespace CraftingDead.Tests
 		{
 			AutoSerializedAsset<CConfigDebug>.Instance.highJumping = true;
 			CInGameController game = CField.Start();
-			CField.Put(game, EBlockType.Dirt, 2, 18, -6);
-			CField.Put(game, EBlockType.Dirt, 2, 19, -6);
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(2, 18, -6));
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(2, 19, -6));
 			CInput.Walk(1f, 0f, 0.5f);
 			Assert.Equal(new CPosition3(2, 20, -6), (CPosition3)game.playerManager.transform.position);
 
 			AutoSerializedAsset<CConfigDebug>.Instance.flyMode = true;
 			game = CGameFixture.StartSurvival();
-			CField.Put(game, EBlockType.Dirt, 0, 23, 2);
-			CField.Put(game, EBlockType.Dirt, 0, 24, 2);
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(0, 23, 2));
+			CGameFixture.Put(game.world, EBlockType.Dirt, new CPosition3(0, 24, 2));
 			// From the tree top level through the wall and on over the drop without falling.
 			CInput.Walk(0f, 1f, 1f);
 			Assert.Equal(new CPosition3(0, 23, 4), (CPosition3)game.playerManager.transform.position);

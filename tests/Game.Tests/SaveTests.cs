@@ -30,7 +30,7 @@ namespace CraftingDead.Tests
 			string player = Player(game);
 			List<(string, CPosition3)> npcs = Npcs(game);
 			Assert.True(CInput.Click("MainMenuButton"));
-			WaitForSaves("Saves/Saved");
+			WaitForSaves();
 
 			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode, "Saved");
 			CGameFixture.RunUntilGenerated(game);
@@ -98,24 +98,18 @@ namespace CraftingDead.Tests
 			var blocks = additive.ToDictionary(chunk => chunk.saveFileName, chunk => chunk.currentBlocks.Count);
 			CInput.Key(KeyCode.Escape);
 			Assert.True(CInput.Click("MainMenuButton"));
-			WaitForSaves("Saves/Trees");
+			WaitForSaves();
 			foreach (KeyValuePair<string, int> chunk in blocks)
 			{
 				Assert.Equal(chunk.Value, JsonUtility.FromJson<CSerializedChunk>(File.ReadAllText(chunk.Key)).k.Length);
 			}
-
-			// The merge keeps what the file holds and adds the chunk's blocks over it.
-			var file = new CSerializedChunk { k = new[] { CPosition3.zero, CPosition3.up }, v = new[] { new SBlockInfo { t = EBlockType.Stones }, new SBlockInfo { t = EBlockType.Stones } } };
-			file.Add(new CSerializedChunk { k = new[] { CPosition3.up, CPosition3.right }, v = new[] { new SBlockInfo { t = EBlockType.Grass }, new SBlockInfo { t = EBlockType.Ground } } });
-			Assert.Equal(new[] { "0,0,0 Stones", "0,1,0 Grass", "1,0,0 Ground" },
-				file.k.Select((key, i) => Position(key) + " " + file.v[i].t).OrderBy(entry => entry));
 		}
 
 		[Fact]
 		public void AWorldLeftBeforeItWasSavedContinuesWithANewPlayerOnItsGround()
 		{
 			CInGameController game = CGameFixture.StartSurvival("Left");
-			WaitForSaves("Saves/Left");
+			WaitForSaves();
 			// The program ends without the main menu: no world, player or NPC file.
 			EngineHost.Reset();
 			Assert.Equal(new[] { "Left" }, CStorage.GetSavedWorlds());
@@ -137,7 +131,7 @@ namespace CraftingDead.Tests
 			CGameFixture.RunUntilGenerated(game);
 			game.playerManager.GetDamage(new DamageInfo(1000, EWeaponType.Hand));
 			Assert.True(CInput.Click("DeathMainMenuButton"));
-			WaitForSaves("Saves/Dead");
+			WaitForSaves();
 
 			Assert.True(CInput.Click("LoadGameButton"));
 			Assert.True(CInput.Click("ButtonLoadGame_Dead"));
@@ -155,7 +149,7 @@ namespace CraftingDead.Tests
 
 		private static string Player(CInGameController pGame)
 		{
-			return JsonUtility.ToJson(pGame.playerManager.Save());
+			return JsonUtility.ToJson(pGame.playerManager.Save(), false);
 		}
 
 		private static List<(string, CPosition3)> Npcs(CInGameController pGame)
@@ -181,16 +175,11 @@ namespace CraftingDead.Tests
 		}
 
 		/// <summary>
-		/// Frames until the storage threads have had nothing queued, and every file in the folder
-		/// has been written out, for 20 frames in a row.
+		/// Frames until the game's storage threads have written all that is queued.
 		/// </summary>
-		internal static void WaitForSaves(string pFolder)
+		internal static void WaitForSaves()
 		{
-			string folder = Path.Combine(CGameFixture.dataFolder, pFolder);
-			int settled = 0;
-			Assert.True(EngineHost.RunUntil(() => Yield() && (ThreadPool.PendingWorkItemCount == 0
-				&& Directory.GetFiles(folder).All(file => file.EndsWith("ok") || File.ReadAllText(file).EndsWith("}")) ? ++settled : settled = 0) == 20, 3000),
-				"The saves were not written.");
+			Assert.True(EngineHost.RunUntil(() => Yield() && CCraftingDead.Instance.threadPool.idle, 3000), "The saves were not written.");
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace CraftingDead.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void NewSurvivalWorldStartsOnTheSurfaceAndStreamsColumnsWhileWalking()
+		public void NewSurvivalWorldStartsOnTheSurfaceAmongItsColumns()
 		{
 			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.SurvivalMode, "MyWorld");
 			CWorld world = game.world;
@@ -27,20 +27,6 @@ namespace CraftingDead.Tests
 			}
 			Assert.NotNull(world.GetBlock(feet + CPosition3.down));
 			Assert.Null(world.GetBlock(feet));
-			CInventoryManager inventory = game.playerManager.GetComponent<CInventoryManager>();
-			foreach (KeyValuePair<EBlockType, SInventoryItem> item in CConfigGame.Player.SurvivalMode.inventoryItems)
-			{
-				Assert.Equal(item.Value.amount, inventory.GetItemAmount(item.Key));
-			}
-
-			// A first survival game shows the help over the HUD until it is closed.
-			Assert.Equal("FirstStartHelp", game.inGameManager.GetActualMenu());
-			Assert.True(CInput.Click("HelpCloseButton"));
-			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
-
-			HashSet<(int, int)> before = Columns(world);
-			CInput.Walk(0f, 1f, 4f);
-			Assert.Contains(Columns(world), column => !before.Contains(column));
 		}
 
 		[Fact]

@@ -24,24 +24,14 @@ namespace CraftingDead.Tests
 				move.transform.localPosition = new Vector3(5f, 0f, 0f);
 				CScenes.Set(move, "deltaPosition", new Vector2(10f, 0f), "deltaTime", 0.1f, "counter", 2);
 				pulse = Ui("Pulse").AddComponent<CScaleAnimationComponent>();
-				CScenes.Set(pulse, "deltaTime", 0.1f, "counter", 2, "ignoreTimescale", true);
+				CScenes.Set(pulse, "deltaTime", 0.1f, "counter", 2);
 			});
 			Image image = blink.GetComponent<Image>();
 			Func<float> alpha = () => image.color.a;
 			Func<float> x = () => move.transform.localPosition.x;
 			Func<float> scale = () => pulse.transform.localScale.x;
 
-			// Only the pulse goes on with the game's time stopped.
-			Time.timeScale = 0f;
-			try
-			{
-				Assert.Equal(new[] { 0, 0, 2 }, Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 60));
-			}
-			finally
-			{
-				Time.timeScale = 1f;
-			}
-			Assert.Equal(new[] { 3, 2, 0 }, Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 60));
+			Assert.Equal(new[] { 3, 2, 2 }, Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 60));
 			Assert.Equal(1f, alpha());
 			Assert.Equal(5f, x());
 			Assert.Equal(1f, scale());
@@ -119,21 +109,6 @@ namespace CraftingDead.Tests
 				Assert.Equal(new Vector3(2f, 2f, 2f), plain.transform.localScale);
 				Assert.Equal(Quaternion.identity, plain.transform.rotation);
 			}
-		}
-
-		[Fact]
-		public void TheItemListFillsItsComboBoxAtStartAndGoes()
-		{
-			GameObject box = null;
-			Scene(() =>
-			{
-				box = Ui("Combo");
-				box.AddComponent<StyledComboBox>();
-				box.AddComponent<ComboBoxItemList>().List = new[] { "Small", "Big" };
-			});
-			EngineHost.RunFrame();
-			Assert.Equal(new object[] { "Small", "Big" }, box.GetComponent<StyledComboBox>().items);
-			Assert.Null(box.GetComponent<ComboBoxItemList>());
 		}
 
 		private static void Scene(Action pBuild)

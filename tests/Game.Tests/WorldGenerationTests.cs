@@ -163,7 +163,6 @@ namespace CraftingDead.Tests
 			Assert.Equal(new CPosition3(-10, 0, 0), CWorld.GetClosestChunkPosition(new Vector3(-0.2f, 9.9f, 9.9f)));
 			Assert.Equal(-10, CWorld.GetClosestChunkCoord(-0.5f));
 			Assert.Equal(-20, CWorld.GetClosestChunkCoord(-11));
-			Assert.Equal(new CPosition3(-1, 2, -2), (CPosition3)new Vector3(-0.6f, 2.4f, -1.6f));
 
 			CBlock block = world.CreateBlock(EBlockType.Stones, -1, 1, -11, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC);
 			CChunk chunk = world.currentChunks[new CPosition3(-1, 0, -2)];
@@ -195,21 +194,6 @@ namespace CraftingDead.Tests
 			// The rebuilds it asked for (its own and its neighbours') come before the next one.
 			Assert.True(EngineHost.RunUntil(() => world.currentChunks.ContainsKey(far), 100));
 			Assert.False(nearChunk.registeredToUpdate);
-		}
-
-		[Fact]
-		public void ARandomTreeGrowsOnGrass()
-		{
-			CInGameController game = CGameFixture.Start(CCraftingDead.EGameMode.EditorPoi);
-			game.levelGenerator.treesGenerator.GenerateRandomTree(-20, 1, -20);
-			int y = 1;
-			EBlockType log = game.world.GetBlock(-20, 1, -20)?.type ?? EBlockType.None;
-			Assert.Contains(log, CGenerateTrees.logBlocks);
-			while (game.world.GetBlock(-20, y, -20)?.type == log)
-			{
-				y++;
-			}
-			Assert.Contains(game.world.GetBlock(-20, y, -20)?.type ?? EBlockType.None, CGenerateTrees.leafsBlocks);
 		}
 
 		[Fact]

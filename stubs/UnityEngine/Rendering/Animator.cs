@@ -20,5 +20,4 @@ public sealed class Animator : Behaviour
 
     public void SetTrigger(int id) => m_Parameters[id] = true;
     public void ResetTrigger(int id) => m_Parameters[id] = false;
-    public bool GetBool(int id) => m_Parameters.TryGetValue(id, out object v) && v is bool b && b;
 }

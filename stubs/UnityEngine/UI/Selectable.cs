@@ -43,19 +43,5 @@ public class Scrollbar : Selectable
 {
     [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
-    [SerializeField] float m_Value;
     public ScrollEvent onValueChanged = new ScrollEvent();
-
-    public float value
-    {
-        get => m_Value;
-        set
-        {
-            float v = Mathf.Clamp01(value);
-            if (v == m_Value)
-                return;
-            m_Value = v;
-            onValueChanged.Invoke(v);
-        }
-    }
 }
