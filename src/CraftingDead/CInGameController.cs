@@ -163,7 +163,7 @@ namespace CraftingDead
 			}
 			else
 			{
-				MonoSingletonPersistent<CCraftingDead>.Instance.storage.SaveGame();
+				storage.SaveGame();
 			}
 			this.world.SaveAllChunks();
 			SceneManager.LoadScene("MainMenu");

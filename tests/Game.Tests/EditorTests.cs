@@ -111,11 +111,9 @@ namespace CraftingDead.Tests
 				// Leaving saves the house above the floor as a template named after the world.
 				CInput.Key(KeyCode.Escape);
 				Assert.True(CInput.Click("EditorMainMenuButton"));
-				string hut = Path.Combine(CStorage.savePOIFolderName, "Hut.txt");
-				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && File.Exists(hut) && File.ReadAllText(hut).EndsWith("}"), 3000));
+				SaveTests.WaitForSaves();
 				Assert.Equal(house._k.Take(2), CStorage.LoadPoi("Hut")._k.Take(2));
 				// Its world is no saved game.
-				Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && CCraftingDead.Instance.threadPool.idle, 3000));
 				Assert.Empty(CStorage.GetSavedWorlds());
 
 				game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Poi");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using CraftingDead.Example;
 using SolvoTix;
@@ -213,8 +212,6 @@ namespace CraftingDead.Tests
 
 			Assert.True(CInput.Click("PauseButton"));
 			Assert.True(CInput.Click("MainMenuButton"));
-			string[] files = { "world", "player", "NPC" };
-			Assert.True(EngineHost.RunUntil(() => SaveTests.Yield() && files.All(name => File.Exists(Path.Combine(CGameFixture.dataFolder, "Saves", "TestWorld", name))), 5000));
 			SaveTests.WaitForSaves();
 			game = CGameFixture.Load(CCraftingDead.EGameMode.SurvivalMode);
 			CGameFixture.RunUntilGenerated(game);

@@ -45,7 +45,7 @@ namespace CraftingDead.Tests
 			for (int i = 0; i < 4; i++)
 			{
 				CInput.Walk(0f, 1f, 1f);
-				Assert.True(EngineHost.RunUntil(() => Yield() && ThreadPool.PendingWorkItemCount == 0, 3000));
+				WaitForSaves();
 			}
 			Assert.True(EngineHost.RunUntil(() => Yield() && game.world.GetBlock(plank) != null, 3000));
 			Assert.Equal(EBlockType.PlankBirch, game.world.GetBlock(plank).type);
@@ -175,7 +175,7 @@ namespace CraftingDead.Tests
 		}
 
 		/// <summary>
-		/// Frames until the game's storage threads have written all that is queued.
+		/// Frames until the game's storage threads have done all that is queued: saves and reads.
 		/// </summary>
 		internal static void WaitForSaves()
 		{
