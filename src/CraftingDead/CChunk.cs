@@ -599,6 +599,9 @@ namespace CraftingDead
             // Cleared first so SaveNext can queue again. The last argument is false only in editor
             // map mode.
             this.registeredToSave = false;
+            // The POI editor keeps its work only as the template it saves when it is left.
+            if (this.world.gameMode == CCraftingDead.EGameMode.EditorPoi)
+                return;
             if (this.saveAdditive)
                 this.storage.SaveChunkAdditive(this.world.worldName, this, !(this.world.gameMode == CCraftingDead.EGameMode.EditorMap));
             else

@@ -79,7 +79,7 @@ namespace CraftingDead
 				storage.LoadWorld(worldName, isSave);
 				storage.LoadPlayer(worldName, isSave);
 			}
-			else
+			else if (this.gameMode != CCraftingDead.EGameMode.EditorPoi)
 			{
 				storage.CreateWorldFolder(worldName, isSave);
 			}
@@ -177,6 +177,7 @@ namespace CraftingDead
 		public void OnGameLoaded(CCraftingDead.EGameMode pGameMode)
 		{
 			MonoSingletonPersistent<CCraftingDead>.Instance.gameMode = pGameMode;
+			this.world.gameMode = pGameMode;
 		}
 	}
 }

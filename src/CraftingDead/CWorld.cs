@@ -11,7 +11,7 @@ namespace CraftingDead
 
 		public string worldName { get; private set; }
 		public int version { get; set; }
-		public CCraftingDead.EGameMode gameMode { get; private set; }
+		public CCraftingDead.EGameMode gameMode { get; set; }
 		public GameObject chunkPrefab { get {return chunkPrefabGO; } }
 
 		/// <summary>

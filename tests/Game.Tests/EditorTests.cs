@@ -113,8 +113,8 @@ namespace CraftingDead.Tests
 				Assert.True(CInput.Click("EditorMainMenuButton"));
 				SaveTests.WaitForSaves();
 				Assert.Equal(house._k.Take(2), CStorage.LoadPoi("Hut")._k.Take(2));
-				// Its world is no saved game.
-				Assert.Empty(CStorage.GetSavedWorlds());
+				// Its world is no saved game: nothing of it is in the saves.
+				Assert.False(Directory.Exists(CStorage.saveFolderName));
 
 				game = CGameFixture.Load(CCraftingDead.EGameMode.EditorPoi, "Poi");
 				CGameFixture.RunUntilGenerated(game);
@@ -137,7 +137,7 @@ namespace CraftingDead.Tests
 		/// The map editor as the main menu starts it: the map's size and blocks go to the world
 		/// before it generates.
 		/// </summary>
-		private static CInGameController StartMapEditor(CPosition3 pSize, string pName = "Map", bool pNewDataFolder = true)
+		internal static CInGameController StartMapEditor(CPosition3 pSize, string pName = "Map", bool pNewDataFolder = true)
 		{
 			if (pNewDataFolder)
 			{

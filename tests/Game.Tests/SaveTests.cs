@@ -147,6 +147,28 @@ namespace CraftingDead.Tests
 			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
 		}
 
+		[Fact]
+		public void TheMainMenusListOffersSavedGamesOnlyAndContinuesEachInItsOwnMode()
+		{
+			CGameFixture.Start(CCraftingDead.EGameMode.CreativeMode, "Built");
+			CInput.Key(KeyCode.Escape);
+			Assert.True(CInput.Click("MainMenuButton"));
+			WaitForSaves();
+			EditorTests.StartMapEditor(new CPosition3(20, 3, 20), "Valley", false);
+			CInput.Key(KeyCode.Escape);
+			Assert.True(CInput.Click("EditorMainMenuButton"));
+			WaitForSaves();
+
+			Assert.True(CInput.Click("LoadGameButton"));
+			Assert.Null(GameObject.Find("ButtonLoadWorldPoi_Valley"));
+			Assert.True(CInput.Click("ButtonLoadWorldPoi_Built"));
+			CInGameController game = CInGameController.Instance;
+			CGameFixture.RunUntilGenerated(game);
+			Assert.Equal(CCraftingDead.EGameMode.CreativeMode, game.world.gameMode);
+			Assert.True(game.playerManager.damageHandler.immortal);
+			Assert.Equal(99, game.playerManager.GetComponent<CInventoryManager>().GetItemAmount(EBlockType.Stones));
+		}
+
 		private static string Player(CInGameController pGame)
 		{
 			return JsonUtility.ToJson(pGame.playerManager.Save(), false);
