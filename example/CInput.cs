@@ -80,18 +80,34 @@ namespace CraftingDead.Example
 		}
 
 		/// <summary>
-		/// Clicks the active button of that name, as a touch on it would; false when there is none.
+		/// Clicks the active button of that name, or the list entry that shows the icon of the
+		/// block type of that name, as a touch on it would; false when there is none.
 		/// </summary>
 		public static bool Click(string pName)
 		{
 			GameObject found = GameObject.Find(pName);
 			Button button = found != null ? found.GetComponent<Button>() : null;
+			EBlockType type;
+			if (button == null && System.Enum.TryParse(pName, out type) && CConfigBlocks.GetBlockData(type) != null)
+			{
+				// The entries of a list are copies of one prefab, told apart by their icons.
+				Sprite icon = CConfigBlocks.GetBlockData(type).sprite;
+				button = System.Array.Find(Object.FindObjectsOfType<Button>(), pEntry => pEntry.GetComponent<Image>()?.sprite == icon);
+			}
 			if (button == null || !button.isActiveAndEnabled || !button.interactable)
 			{
 				return false;
 			}
 
-			button.onClick.Invoke();
+			try
+			{
+				button.onClick.Invoke();
+			}
+			catch (System.Exception e)
+			{
+				// As Unity's event system does, a listener's exception is logged and play goes on.
+				Debug.LogException(e);
+			}
 			EngineHost.RunFrame();
 			return true;
 		}

@@ -75,7 +75,7 @@ namespace CraftingDead
             {
                 return damageInfo;
             }
-            return (pType == EBlockType.WoodSpikes || pType == EBlockType.Spikes) ? new DamageInfo(10, EWeaponType.Sharp) : new DamageInfo(1, EWeaponType.Hand);
+            return pType == EBlockType.WoodSpikes ? new DamageInfo(10, EWeaponType.Sharp) : new DamageInfo(1, EWeaponType.Hand);
         }
 
         /// <summary>
@@ -147,21 +147,13 @@ namespace CraftingDead
             CPosition3[] doorCells = { CPosition3.zero, CPosition3.up };
             Add(EBlockType.Door01, wood, new CGameObjectDoorData(Tile(), Tile(), "Door01", Model(10), doorCells));
             Add(EBlockType.Door02, wood, new CGameObjectDoorData(Tile(), Tile(), "Door02", Model(10), doorCells));
-            Add(EBlockType.WoodDoor, wood, new CGameObjectDoorData(Tile(), Tile(), "Door01", Model(10), doorCells));
-            Add(EBlockType.WoodDoor2, wood, new CGameObjectDoorData(Tile(), Tile(), "Door02", Model(10), doorCells));
             Add(EBlockType.Bed, wood, new CGameObjectBlockData(Tile(), Tile(), "Bed", Model(10), new[] { CPosition3.zero, CPosition3.back }));
-            foreach (EBlockType type in new[] { EBlockType.Fence01, EBlockType.Fence })
-            {
-                Add(type, wood, new CGameObjectFenceData(Tile(), Tile(), "Fence01_NoSide", "Fence01_OneSide", "Fence01_TwoSide",
-                    "Fence01_ThreeSide", "Fence01_FourSide", "Fence01_TwoSide90", Model(8)));
-            }
+            Add(EBlockType.Fence01, wood, new CGameObjectFenceData(Tile(), Tile(), "Fence01_NoSide", "Fence01_OneSide", "Fence01_TwoSide",
+                "Fence01_ThreeSide", "Fence01_FourSide", "Fence01_TwoSide90", Model(8)));
             Add(EBlockType.Torch, wood, new CGameObjectTorchData(Tile(), Tile(), "Torch", Model(1)));
             Add(EBlockType.WoodLadder, wood, new CGameObjectBlockData(Tile(), Tile(), "WoodLadder", Model(5)));
             // Spikes are stood on: a solid box (no mesh collider makes the box solid).
-            foreach (EBlockType type in new[] { EBlockType.WoodSpikes, EBlockType.Spikes })
-            {
-                Add(type, wood, new CGameObjectBlockData(Tile(), Tile(), "WoodSpikes", new CBlockDataBase.SBlockInfo(10, false, true, true, true)));
-            }
+            Add(EBlockType.WoodSpikes, wood, new CGameObjectBlockData(Tile(), Tile(), "WoodSpikes", new CBlockDataBase.SBlockInfo(10, false, true, true, true)));
             // Weapons are only held; CBlock shows a placed one as its own object.
             foreach (EBlockType type in weaponsDamage.Keys)
             {

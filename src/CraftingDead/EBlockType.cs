@@ -1,8 +1,8 @@
 namespace CraftingDead
 {
     /// <summary>
-    /// Block and item types. The numbers are stored in saves and POI templates, so members are
-    /// only ever added at the end; no two names share a number.
+    /// Block and item types. The numbers are stored in saves, POI templates and the NPC prefabs'
+    /// rewards; no two names share a number.
     /// </summary>
     public enum EBlockType
     {
@@ -22,8 +22,8 @@ namespace CraftingDead
         Bush, Mushroom, Deadbush, MushroomBrown, MushroomRed, SaplingOak,
         WheatStage4, WheatStage6, WheatStage7, Rose, Flower,
         Chest, CraftingTable, Furnace, Bookshelf,
-        Door01, Door02, WoodDoor, WoodDoor2, Bed,
-        Fence01, Fence, Torch, WoodLadder, WoodSpikes, Spikes,
+        Door01, Door02, Bed,
+        Fence01, Torch, WoodLadder, WoodSpikes,
         Knife, StoneAxe, StonePickAxe, StoneShovel, StoneHammer
     }
 }

@@ -52,6 +52,15 @@ public class Object
         return null;
     }
 
+    public static T[] FindObjectsOfType<T>() where T : Component
+    {
+        var found = new System.Collections.Generic.List<T>();
+        foreach (GameObject go in Engine.sceneObjects)
+            if (go.activeInHierarchy && go.GetComponent<T>() is T c)
+                found.Add(c);
+        return found.ToArray();
+    }
+
     public static bool operator ==(Object a, Object b)
     {
         bool an = !Alive(a), bn = !Alive(b);

@@ -133,6 +133,14 @@ namespace CraftingDead.Tests
 			}
 		}
 
+		[Fact]
+		public void TheMapsWallsStopThePlayerAtItsEdge()
+		{
+			CInGameController game = StartMapEditor(new CPosition3(20, 3, 20));
+			CInput.Walk(0f, 1f, 10f);
+			Assert.InRange(game.playerManager.transform.position.z, 19.5f, 20.5f);
+		}
+
 		/// <summary>
 		/// The map editor as the main menu starts it: the map's size and blocks go to the world
 		/// before it generates.

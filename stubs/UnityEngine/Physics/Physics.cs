@@ -11,12 +11,14 @@ public static class Physics
     public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
     public const int AllLayers = ~0;
 
-    // Enabled colliders on active scene objects whose layer is in the mask.
+    // Enabled colliders on active scene objects whose layer is in the mask; an object scaled to
+    // nothing along an axis has no shape.
     static IEnumerable<Collider> Colliders(int layerMask)
     {
         foreach (GameObject go in Engine.sceneObjects)
         {
-            if ((layerMask & (1 << go.layer)) == 0 || go.m_Destroyed || !go.activeInHierarchy)
+            Vector3 scale = go.transform.lossyScale;
+            if ((layerMask & (1 << go.layer)) == 0 || go.m_Destroyed || !go.activeInHierarchy || scale.x * scale.y * scale.z == 0f)
                 continue;
             foreach (Component c in go.m_Components)
                 if (c is Collider col && col.enabled && !col.m_Destroyed)
