@@ -17,14 +17,15 @@ public static class Physics
     {
         foreach (GameObject go in Engine.sceneObjects)
         {
-            Vector3 scale = go.transform.lossyScale;
-            if ((layerMask & (1 << go.layer)) == 0 || go.m_Destroyed || !go.activeInHierarchy || scale.x * scale.y * scale.z == 0f)
+            if ((layerMask & (1 << go.layer)) == 0 || go.m_Destroyed || !go.activeInHierarchy || Flat(go.transform.lossyScale))
                 continue;
             foreach (Component c in go.m_Components)
                 if (c is Collider col && col.enabled && !col.m_Destroyed)
                     yield return col;
         }
     }
+
+    static bool Flat(Vector3 scale) => scale.x * scale.y * scale.z == 0f;
 
     public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
         QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
