@@ -158,8 +158,6 @@ namespace CraftingDead
 			else if (this.gameMode == CCraftingDead.EGameMode.EditorPoi)
 			{
 				this.levelGenerator.poiGenerator.SavePoi(name);
-				SceneManager.LoadScene("MainMenu");
-				return;
 			}
 			else
 			{
