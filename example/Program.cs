@@ -60,6 +60,8 @@ namespace CraftingDead.Example
 				{
 					continue;
 				}
+				// A touch comes long after a file write ends; game time stands still meanwhile.
+				System.Threading.SpinWait.SpinUntil(() => game.threadPool.idle);
 				Console.WriteLine(Play(words) ? Status() : "? " + line.Trim());
 			}
 			// The saves are written on pool threads, which end with the program.
