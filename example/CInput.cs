@@ -88,11 +88,11 @@ namespace CraftingDead.Example
 			GameObject found = GameObject.Find(pName);
 			Button button = found != null ? found.GetComponent<Button>() : null;
 			EBlockType type;
-			if (button == null && System.Enum.TryParse(pName, out type) && CConfigBlocks.GetBlockData(type) != null)
+			CBlockDataBase block = button == null && System.Enum.TryParse(pName, out type) ? CConfigBlocks.GetBlockData(type) : null;
+			if (block != null)
 			{
 				// The entries of a list are copies of one prefab, told apart by their icons.
-				Sprite icon = CConfigBlocks.GetBlockData(type).sprite;
-				button = System.Array.Find(Object.FindObjectsOfType<Button>(), pEntry => pEntry.GetComponent<Image>()?.sprite == icon);
+				button = System.Array.Find(Object.FindObjectsOfType<Button>(), pEntry => pEntry.GetComponent<Image>()?.sprite == block.sprite);
 			}
 			if (button == null || !button.isActiveAndEnabled || !button.interactable)
 			{
