@@ -108,6 +108,11 @@ namespace CraftingDead {
 				this.Timer(RunAwayFromDamage, 1, 1, true);
 			}
 
+			// A hit ends a meal before it is complete: the grass stays and the animal can eat again.
+			if (movingState == EMovingState.Eating) {
+				eatingBlock = null;
+			}
+
 			// Knockback, death handling and the dead return value come from the base class.
 			return base.GetDamage(pDamageInfo);
 		}

@@ -105,7 +105,7 @@ namespace CraftingDead {
         public bool hasEmptySpaces {
             get {
                 if (parentBlock != null) {
-                    return parentBlock.blockData.hasBoxCollider;
+                    return parentBlock.blockData.hasEmptySpaces;
                 }
                 return blockData.hasEmptySpaces;
             }

@@ -78,7 +78,7 @@ namespace CraftingDead
 
         public Rect rect
         {
-            get { return new Rect(position.x, position.y, C_CHUNK_SIZE, C_CHUNK_SIZE); }
+            get { return new Rect(position.x, position.z, C_CHUNK_SIZE, C_CHUNK_SIZE); }
         }
 
         public CPosition3 randomExistingPosition3D
@@ -365,7 +365,8 @@ namespace CraftingDead
         protected void SetColliders(CMeshData pMeshData)
         {
             // The collider is detached before the null check, and a new Mesh is built on every
-            // call.
+            // call, so the previous one is freed.
+            Destroy(this.meshCollider.sharedMesh);
             this.meshCollider.sharedMesh = null;
 
             if (pMeshData == null)

@@ -92,10 +92,11 @@ namespace CraftingDead
             }
 
             CChunk chunk = world.GetChunkFromChunkPosition(chunkPosition);
-            // The player stands where no chunk is loaded yet, so the centre moves without
-            // scanning, and queued work continues.
+            // The player stands where no chunk is loaded yet: the columns around its position are
+            // queued all the same, and queued work continues.
             if (chunk.IsNull())
             {
+                RecycleChunks(chunkPosition);
                 oldChunkPosition = chunkPosition;
                 ProcessChunkQueues();
                 return;
@@ -119,14 +120,6 @@ namespace CraftingDead
                     Mathf.Abs(chunkPos3.z - chunkPosition.z) > lastVisibleChunkPos)
                 {
                     chunksToRemove.Enqueue(chunkPos3);
-
-                    // Dropping the column mark lets GenerateVerticalChunks load this column again
-                    // when the player returns.
-                    CPosition2 chunkPos2 = new CPosition2(chunkPos3.x / 10, chunkPos3.z / 10);
-                    if (world.currentProcessedChunks2D.Contains(chunkPos2))
-                    {
-                        world.currentProcessedChunks2D.Remove(chunkPos2);
-                    }
                 }
             }
 
@@ -161,9 +154,11 @@ namespace CraftingDead
                 CPosition3 chunkPosition = chunksToRemove.Dequeue();
                 CChunk chunk = world.GetChunkFromChunkPosition(chunkPosition);
 
-                // Positions whose chunk is already gone are skipped so one real removal still
-                // happens this frame.
-                if (chunk.IsNotNull())
+                // Positions whose chunk is already gone, or near the player again, are skipped so
+                // one real removal still happens this frame.
+                if (chunk.IsNotNull() &&
+                    (Mathf.Abs(chunkPosition.x - oldChunkPosition.x) > lastVisibleChunkPos ||
+                     Mathf.Abs(chunkPosition.z - oldChunkPosition.z) > lastVisibleChunkPos))
                 {
                     RecycleChunk(chunk);
                     return;
@@ -173,6 +168,14 @@ namespace CraftingDead
 
         private void RecycleChunk(CChunk pChunk)
         {
+            // Dropping the column mark lets GenerateVerticalChunks load this column again when the
+            // player returns.
+            CPosition2 chunkPos2 = new CPosition2(pChunk.position.x / 10, pChunk.position.z / 10);
+            if (world.currentProcessedChunks2D.Contains(chunkPos2))
+            {
+                world.currentProcessedChunks2D.Remove(chunkPos2);
+            }
+
             // The chunk is taken out of the world before going back to the pool, so it is never
             // live and pooled at once.
             world.RemoveChunk(pChunk);

@@ -21,7 +21,7 @@ namespace CraftingDead
                 {
                     // A new, empty Sprite and Texture are created lazily so callers get a non-null
                     // value.
-                    _sprite = new Sprite();
+                    _sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
                 }
 
                 return _sprite;
@@ -34,7 +34,7 @@ namespace CraftingDead
             {
                 if (_texture == null)
                 {
-                    _texture = new Texture();
+                    _texture = new Texture2D(1, 1);
                 }
                 return _texture;
             }

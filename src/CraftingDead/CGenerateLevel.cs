@@ -240,9 +240,9 @@ namespace CraftingDead
 				maxDepth = 50;
 			}
 
-			// Progress assumes a square area: width 50 gives (5 * 2)² / 100 = 1, so each column
-			// adds one percent.
-			float percentageConstant = (Mathf.Pow(Mathf.Ceil(maxWidth / 10f) * 2, 2)) / 100f;
+			// Progress assumes a square area: width 50 gives (5 * 2 + 1)² / 100 = 1.21, the 121
+			// columns from -50 to 50.
+			float percentageConstant = (Mathf.Pow(Mathf.Ceil(maxWidth / 10f) * 2 + 1, 2)) / 100f;
 			int currentChunk = 0;
 
 			CPosition3 minPos = CWorld.GetClosestChunkPosition(-maxWidth, 0, -maxDepth);

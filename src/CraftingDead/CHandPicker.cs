@@ -176,7 +176,7 @@ namespace CraftingDead {
 		public EBlockType getHandedBlock
 		{
 			get {
-				return handBlock.type;
+				return handBlock != null ? handBlock.type : EBlockType.None;
 			}
 		}
 
@@ -191,6 +191,8 @@ namespace CraftingDead {
 				} else {
 					handWeapon.HideWeapon();
 				}
+			} else {
+				handWeapon.HideWeapon();
 			}
 		}
 

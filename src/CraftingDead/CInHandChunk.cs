@@ -135,8 +135,7 @@ namespace CraftingDead
         {
             if (this.blockGameObject)
                 Destroy(this.blockGameObject);
-            else
-                this.blockData = null;
+            this.blockData = null;
 
             this.UpdateMesh();
         }

@@ -152,10 +152,10 @@ namespace CraftingDead
                 Debug.Log("Tento blok neni v inventari!");
                 return;
             }
-            // An entry is dropped only when the count lands exactly on zero; any other result is
-            // stored and shown as the new count.
+            // An entry is dropped when the count reaches zero or less; any other result is stored
+            // and shown as the new count.
             item.amount -= pAmount;
-            if (item.amount == 0)
+            if (item.amount <= 0)
             {
                 this.inventoryItems.Remove(pType);
                 this.inventoryMenuScript.UnloadItemPrefab(pType);

@@ -342,7 +342,7 @@ namespace CraftingDead {
                 var angle = Random.Range(-45f, 45f);
                 // Tries up to 3 random angles within plus or minus 45 degrees and keeps the first
                 // whose ray hits something. If none hits, a fresh random angle is returned.
-                if (Physics.Raycast(sourcePos, CUtility.RotatePointAroundPivot(dest, sourcePos, new Vector3(0, angle, 0)), raycastsLength)) {
+                if (Physics.Raycast(sourcePos, CUtility.RotatePointAroundPivot(dest, sourcePos, new Vector3(0, angle, 0)) - sourcePos, raycastsLength)) {
                     return angle;
                 }
             }
@@ -384,7 +384,9 @@ namespace CraftingDead {
 
                 case EMovingState.Dead:
                     // A dead NPC's animator is disabled rather than given a trigger.
-                    animator.enabled = false;
+                    if (animator != null) {
+                        animator.enabled = false;
+                    }
                     break;
             }
         }

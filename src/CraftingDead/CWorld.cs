@@ -221,7 +221,8 @@ namespace CraftingDead
 				var pos0 = blockData.blockPositions [0];
 				var blockChunk0 = CreateOneBlock (pBlockType, x + pos0.x, y + pos0.y, z + pos0.z, ref pDirectionInfo, pSource);
 				var blockAmount = blockData.blockPositions.Length;
-				if (blockAmount > 1) {
+				// A first cell that could not be placed leaves nothing to chain: null is returned.
+				if (blockAmount > 1 && blockChunk0 != null) {
 					CBlock lastBlock = null;
 					CBlock [] blocks = new CBlock[blockAmount - 1];
 					// Offsets are rotated by the direction the first block ended up with after

@@ -25,6 +25,10 @@ namespace SolvoTix
 		/// </summary>
 		public int counter = - 1;
 
+		// The running count, so counter stays as configured for later starts.
+		int currentCounter;
+		LTDescr tween;
+
 		RectTransform _rectTransform ;
 		RectTransform rectTransform
 		{
@@ -78,7 +82,7 @@ namespace SolvoTix
 				inited = true;
 			}
 
-			counter = count;
+			currentCounter = count;
 
 			active = true;
 			Reset();	
@@ -88,27 +92,31 @@ namespace SolvoTix
 	    
         public void StopBlinking()
 	    {
-		    // The chain ends at the next completed tween, which then fades back to defaultAlpha.
+		    // The running tween is cancelled, so a later start runs its own chain alone.
 		    active = false;
+			if( tween != null )
+				tween.cancel();
 			Reset();
 	    }
 
 		void SetMinAlpha()
 		{
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
-				LeanTween.alpha( rectTransform , minAlpha, deltaTime ).setOnComplete( SetMaxAlpha ).init();
+				tween = LeanTween.alpha( rectTransform , minAlpha, deltaTime ).setOnComplete( SetMaxAlpha );
+				tween.init();
 
-				if( counter > 0 )
-					counter--;
+				if( currentCounter > 0 )
+					currentCounter--;
 			}
 		}
 
 		void SetMaxAlpha()
 		{
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
-				LeanTween.alpha( rectTransform , defaultAlpha, deltaTime ).setOnComplete( SetMinAlpha ).init();
+				tween = LeanTween.alpha( rectTransform , defaultAlpha, deltaTime ).setOnComplete( SetMinAlpha );
+				tween.init();
 			}
 			else
 			{

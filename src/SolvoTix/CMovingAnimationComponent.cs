@@ -19,8 +19,12 @@ namespace SolvoTix
 		[SerializeField]
 		int counter    = -1;
 
-		Vector2 defaultPosition;
-		Vector2 newPosition;
+		Vector3 defaultPosition;
+		Vector3 newPosition;
+
+		// The running count; counter keeps the configured one for later starts.
+		int currentCounter;
+		LTDescr tween;
 
 		#endregion
 	    #region GB_Methods
@@ -45,8 +49,8 @@ namespace SolvoTix
 			{
 				// Captured only once. With start (0,0) and deltaPosition (10,0), the element moves
 				// between (0,0) and (10,0).
-				defaultPosition = (Vector2)gameObject.transform.localPosition;
-				newPosition     = defaultPosition + deltaPosition;
+				defaultPosition = gameObject.transform.localPosition;
+				newPosition     = defaultPosition + (Vector3)deltaPosition;
 				inited          = true;
 			}
 			else
@@ -55,7 +59,7 @@ namespace SolvoTix
 				Reset();
 			}
 
-			counter = count;
+			currentCounter = count;
 			active  = true;
 			Move ();
         }
@@ -63,25 +67,29 @@ namespace SolvoTix
 	    public void StopMoving()
 	    {
 		    active = false;
+			if( tween != null )
+				tween.cancel();
 			Reset();
 	    }
 
 	    void Move()
 	    {
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
-				LeanTween.moveLocal( gameObject , (Vector3)newPosition, deltaTime ).setOnComplete( MoveBack ).init();
+				tween = LeanTween.moveLocal( gameObject , (Vector3)newPosition, deltaTime ).setOnComplete( MoveBack );
+				tween.init();
 
-				if( counter > 0 )
-					counter--;
+				if( currentCounter > 0 )
+					currentCounter--;
 			}
 	    }
 
 	    void MoveBack()
 	    {
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
-				LeanTween.moveLocal( gameObject , (Vector3)defaultPosition , deltaTime ).setOnComplete( Move ).init();
+				tween = LeanTween.moveLocal( gameObject , (Vector3)defaultPosition , deltaTime ).setOnComplete( Move );
+				tween.init();
 			}
 			else
 			{

@@ -62,16 +62,14 @@ namespace SolvoTix
 			{
 				rectTransformComponent.localPosition = defaultPosition;
 				rectTransformComponent.localScale    = defaultScale;
-				// Rotation is saved and restored in world space, while position and scale are
-				// local.
-				rectTransformComponent.rotation      = defaultRotation;
+				rectTransformComponent.localRotation = defaultRotation;
 				rectTransformComponent.sizeDelta     = defaultSize;
 			}
 			else
 			{
 				transformComponent.localPosition     = defaultPosition;
 				transformComponent.localScale        = defaultScale;
-				transformComponent.rotation          = defaultRotation;
+				transformComponent.localRotation     = defaultRotation;
 
 			}
         }
@@ -95,7 +93,7 @@ namespace SolvoTix
 		{
 			defaultPosition = transform.localPosition;
 			defaultScale    = transform.localScale;
-			defaultRotation = transform.rotation;
+			defaultRotation = transform.localRotation;
 
 			inited          = true;
 		}
@@ -104,7 +102,7 @@ namespace SolvoTix
 		{
 			defaultPosition = transform.localPosition;
 			defaultScale    = transform.localScale;
-			defaultRotation = transform.rotation;
+			defaultRotation = transform.localRotation;
 			defaultSize     = transform.sizeDelta;
 
 			inited          = true;

@@ -33,6 +33,10 @@ namespace SolvoTix
 		public int counter = -1;
 
 		Vector3 defaultScale;
+
+		// The running count; counter keeps the configured one for later starts.
+		int currentCounter;
+		LTDescr tween;
 		#endregion
 	    #region GB_Methods
 		void Start()
@@ -65,7 +69,7 @@ namespace SolvoTix
 				Reset();
 			}
 
-			counter = count;
+			currentCounter = count;
 			active  = true;
 			PulseUp ();
         }
@@ -73,26 +77,30 @@ namespace SolvoTix
 	    public void StopPulse()
 	    {
 		    active = false;
+			if( tween != null )
+				tween.cancel();
 			Reset();
 	    }
 
 	    void PulseUp()
 	    {
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
 				// setIgnoreTimeScale lets the pulse run while the time scale is zero.
-				LeanTween.scale( gameObject , pulseScale, deltaTime ).setIgnoreTimeScale(ignoreTimescale).setOnComplete( PulseDown ).init();
+				tween = LeanTween.scale( gameObject , pulseScale, deltaTime ).setIgnoreTimeScale(ignoreTimescale).setOnComplete( PulseDown );
+				tween.init();
 
-				if( counter > 0 )
-					counter--;
+				if( currentCounter > 0 )
+					currentCounter--;
 			}
 	    }
 
 	    void PulseDown()
 	    {
-			if( active && counter != 0 )
+			if( active && currentCounter != 0 )
 			{
-				LeanTween.scale( gameObject , defaultScale , deltaTime ).setIgnoreTimeScale(ignoreTimescale).setOnComplete( PulseUp ).init();
+				tween = LeanTween.scale( gameObject , defaultScale , deltaTime ).setIgnoreTimeScale(ignoreTimescale).setOnComplete( PulseUp );
+				tween.init();
 			}
 			else
 			{

@@ -25,7 +25,8 @@ public sealed class GameObject : Object
     }
 
     public GameObject gameObject => this;
-    public Transform transform => m_Transform;
+    // Unity refuses a destroyed object's members.
+    public Transform transform => m_Destroyed ? throw new MissingReferenceException("The GameObject " + name + " has been destroyed.") : m_Transform;
     public bool activeSelf => m_Active;
     public bool activeInHierarchy
     {
@@ -126,4 +127,9 @@ public sealed class GameObject : Object
                 return go;
         return null;
     }
+}
+
+public class MissingReferenceException : Exception
+{
+    public MissingReferenceException(string message) : base(message) { }
 }

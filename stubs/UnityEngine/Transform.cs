@@ -16,6 +16,7 @@ public class Transform : Component
 
     public virtual Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
     public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
+    public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
     public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
     public Vector3 position

@@ -19,8 +19,11 @@ namespace CraftingDead.Tests
 			CWorld world = Flat();
 			CChunk chunk = world.GetChunkFromChunkPosition(CPosition3.zero);
 			Assert.Equal(200, Faces(Solid(chunk), chunk).Count);
+			Mesh before = Collider(chunk).sharedMesh;
 			CGameFixture.Put(world, EBlockType.Stones, new CPosition3(2, 1, 2));
 			Rebuild(world);
+			// The rebuilt collider's mesh takes the place of the old one, which is freed.
+			Assert.True(before == null);
 
 			HashSet<CPosition3> faces = Faces(Solid(chunk), chunk);
 			Assert.Equal(200 - 1 + 5, faces.Count);

@@ -297,6 +297,9 @@ namespace CraftingDead.Tests
 			CGameFixture.Put(game.world, EBlockType.Stones, CHand.Ahead(game, 1));
 			Assert.Null(game.world.CreateBlock(EBlockType.Bed, CHand.Ahead(game, 2), facing, ESource.PlayerOrNPC));
 			Assert.Null(CHand.At(game, 2));
+			// Nor where its first cell is taken.
+			Assert.Null(game.world.CreateBlock(EBlockType.Bed, CHand.Ahead(game, 1), facing, ESource.PlayerOrNPC));
+			Assert.Null(CHand.At(game, 0));
 
 			game.world.RemoveBlock(CHand.Ahead(game, 1), ESource.PlayerOrNPC);
 			CBlock bed = game.world.CreateBlock(EBlockType.Bed, CHand.Ahead(game, 2), facing, ESource.PlayerOrNPC);

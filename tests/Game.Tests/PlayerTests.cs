@@ -174,9 +174,13 @@ namespace CraftingDead.Tests
 				CPosition3 point = game.world.randomExistingPosition3D;
 				Assert.Equal(game.world.GetHighestBlock(point.x, point.z) + 1, point.y);
 			}
+			// The axe in hand is put away with the rest.
+			Assert.True(CInput.Click("Slot3"));
+			Assert.NotNull(GameObject.Find("StoneAxe"));
 			player.GetDamage(new DamageInfo(100, EWeaponType.Hand));
 			CInput.Wait(1f);
 			Assert.True(CInput.Click("RespawnButton"));
+			Assert.Null(GameObject.Find("StoneAxe"));
 			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
 			Assert.Equal("100", CField.Text("HealthText"));
 			Assert.Empty(player.GetComponent<CInventoryManager>().itemsAll);
@@ -189,9 +193,14 @@ namespace CraftingDead.Tests
 			Assert.True(CInput.Click("Slot1"));
 			CInput.Tap(CInput.screenCentre.x, CInput.screenCentre.y);
 			EngineHost.RunFrame();
+			// A model block in hand goes too: the empty hand turns (the HUD's RotateButton).
+			player.SelectItem(EBlockType.Door01);
 			player.GetDamage(new DamageInfo(100, EWeaponType.Hand));
 			Assert.True(CInput.Click("RespawnButton"));
 			Assert.Equal(bed + CPosition3.up, (CPosition3)player.transform.position);
+			EDirection front = player.frontSide;
+			player.SwitchAxisMode(true);
+			Assert.NotEqual(front, player.frontSide);
 		}
 
 		[Fact]

@@ -35,11 +35,24 @@ namespace CraftingDead.Tests
 			Assert.Equal(1f, alpha());
 			Assert.Equal(5f, x());
 			Assert.Equal(1f, scale());
+			// A later start runs the configured count again.
+			blink.StartBlinking();
+			move.StartMoving();
+			pulse.StartPulse();
+			Assert.Equal(new[] { 3, 2, 2 }, Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 60));
 
 			blink.StartBlinking(-1);
 			move.StartMoving(-1);
 			pulse.StartPulse(-1);
-			Assert.All(Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 55), count => Assert.True(count > 3));
+			Assert.All(Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 57), count => Assert.True(count > 3));
+			blink.StopBlinking();
+			move.StopMoving();
+			pulse.StopPulse();
+			// A start before the stopped tween ends runs its own count alone.
+			blink.StartBlinking(3);
+			move.StartMoving(3);
+			pulse.StartPulse(3);
+			Assert.Equal(new[] { 3, 3, 3 }, Arrivals(new[] { alpha, x, scale }, new[] { 0.2f, 15f, 2f }, 60));
 			blink.StopBlinking();
 			move.StopMoving();
 			pulse.StopPulse();

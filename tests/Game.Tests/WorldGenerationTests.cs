@@ -127,6 +127,19 @@ namespace CraftingDead.Tests
 				}
 			}
 			Assert.Equal(EBlockType.Door01, world.GetBlock(centre.x, centre.y + 1, centre.z - 2)?.type);
+
+			// Put where nothing is loaded, the player gets the columns around it; gone a moment
+			// to columns further on, it keeps them on its return.
+			Transform player = game.playerManager.transform;
+			CPosition2[] around = columns.Select(column => column + new CPosition2(0, 10)).ToArray();
+			Func<bool> loaded = () => around.All(column => world.currentChunks.ContainsKey(new CPosition3(column.x, 0, column.y)));
+			player.position = new Vector3(0.5f, feet.y, 130.5f);
+			Assert.True(EngineHost.RunUntil(loaded, 300));
+			player.position = new Vector3(0.5f, world.GetHighestBlock(0, 130) + 1, 150.5f);
+			EngineHost.RunFrame();
+			player.position = new Vector3(0.5f, world.GetHighestBlock(0, 130) + 1, 130.5f);
+			EngineHost.RunFrames(300);
+			Assert.True(loaded());
 		}
 
 		/// <summary>

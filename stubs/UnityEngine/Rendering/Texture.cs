@@ -3,7 +3,7 @@ namespace UnityEngine;
 
 public class Texture : Object
 {
-    public Texture() { }
+    protected Texture() { }
 }
 
 public class Texture2D : Texture
@@ -13,7 +13,7 @@ public class Texture2D : Texture
 
 public sealed class Sprite : Object
 {
-    public Sprite() { }
+    Sprite() { }
     public Texture2D texture { get; private set; }
     public Rect rect { get; private set; }
 
