@@ -133,17 +133,19 @@ namespace CraftingDead
 		public void LoadPoi(string pName)
 		{
 			CInGameController inGame = MonoSingleton<CInGameController>.Instance;
-			int currentViewDistance = inGame.levelGenerator.chunksVisibility;
+			// In blocks, as the chunk positions it is compared with.
+			int currentViewDistance = inGame.levelGenerator.chunksVisibility * CChunk.C_CHUNK_SIZE;
 
 			// Vytvoreni chunku a bloku tak velkeho aby se POI nemuselo hnout
 			foreach (KeyValuePair<CPosition3, CChunk> chunk in inGame.world.currentChunks)
 			{
 				CChunk currentChunk = chunk.Value;
 				int minX = Mathf.Abs(currentChunk.position.x < -currentViewDistance ? currentChunk.position.x + currentViewDistance : 0);
-				int maxX = Mathf.Abs(currentChunk.position.x + 10 > currentViewDistance ? minX + (currentViewDistance - currentChunk.position.x) : 10);
+				// A chunk past the distance gets a range that is empty, not turned positive.
+				int maxX = currentChunk.position.x + 10 > currentViewDistance ? minX + (currentViewDistance - currentChunk.position.x) : 10;
 
 				int minZ = Mathf.Abs(currentChunk.position.z < -currentViewDistance ? currentChunk.position.z + currentViewDistance : 0);
-				int maxZ = Mathf.Abs(currentChunk.position.z + 10 > currentViewDistance ? minZ + (currentViewDistance - currentChunk.position.z) : 10);
+				int maxZ = currentChunk.position.z + 10 > currentViewDistance ? minZ + (currentViewDistance - currentChunk.position.z) : 10;
 
 				for (int x = minX; x < maxX; x++)
 				{
@@ -152,7 +154,7 @@ namespace CraftingDead
 						CBlock block = currentChunk.GetBlock(x, 0, z, true);
 						if (block == null || block.type != EBlockType.Grass)
 						{
-							inGame.world.CreateBlock(EBlockType.Ground, x, 0, z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
+							inGame.world.CreateBlock(EBlockType.Ground, currentChunk.position + new CPosition3(x, 0, z), SDirectionInfo.defaultDirection, ESource.PoiGenerator);
 						}
 					}
 				}

@@ -120,7 +120,11 @@ namespace CraftingDead.Tests
 				CGameFixture.RunUntilGenerated(game);
 				Open(game);
 				Assert.Null(GameObject.Find(C_BUTTON + "Empty"));
+				// A stamp fills the floor's holes within the view distance, and only those.
+				game.world.RemoveBlock(new CPosition3(-5, 0, -5), ESource.PlayerOrNPC);
 				Assert.True(CInput.Click(C_BUTTON + "Hut"));
+				Assert.Equal(EBlockType.Ground, game.world.GetBlock(-5, 0, -5)?.type);
+				Assert.Equal(EBlockType.Grass, game.world.GetBlock(25, 0, 25)?.type);
 				for (int i = 2; i < house._k.Length; i++)
 				{
 					// The house's own floor at y 0 is the editor's floor, not part of the template.
