@@ -116,8 +116,7 @@ namespace CraftingDead
                 
                 // Any chunk farther than the limit on either axis is queued for removal; the
                 // square, not the circle, decides.
-                if (Mathf.Abs(chunkPos3.x - chunkPosition.x) > lastVisibleChunkPos ||
-                    Mathf.Abs(chunkPos3.z - chunkPosition.z) > lastVisibleChunkPos)
+                if (IsOutOfRange(chunkPos3, chunkPosition))
                 {
                     chunksToRemove.Enqueue(chunkPos3);
                 }
@@ -156,14 +155,18 @@ namespace CraftingDead
 
                 // Positions whose chunk is already gone, or near the player again, are skipped so
                 // one real removal still happens this frame.
-                if (chunk.IsNotNull() &&
-                    (Mathf.Abs(chunkPosition.x - oldChunkPosition.x) > lastVisibleChunkPos ||
-                     Mathf.Abs(chunkPosition.z - oldChunkPosition.z) > lastVisibleChunkPos))
+                if (chunk.IsNotNull() && IsOutOfRange(chunkPosition, oldChunkPosition))
                 {
                     RecycleChunk(chunk);
                     return;
                 }
             }
+        }
+
+        private bool IsOutOfRange(CPosition3 pChunkPosition, CPosition3 pCentre)
+        {
+            return Mathf.Abs(pChunkPosition.x - pCentre.x) > lastVisibleChunkPos ||
+                   Mathf.Abs(pChunkPosition.z - pCentre.z) > lastVisibleChunkPos;
         }
 
         private void RecycleChunk(CChunk pChunk)

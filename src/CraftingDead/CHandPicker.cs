@@ -185,12 +185,8 @@ namespace CraftingDead {
 		{
 			handBlock = pBlock;
 
-			if (handBlock != null) {
-				if (handBlock.category == EBlockCategory.Weapon) {
-					handWeapon.ShowWeapon(handBlock.type);
-				} else {
-					handWeapon.HideWeapon();
-				}
+			if (handBlock != null && handBlock.category == EBlockCategory.Weapon) {
+				handWeapon.ShowWeapon(handBlock.type);
 			} else {
 				handWeapon.HideWeapon();
 			}
