@@ -34,8 +34,8 @@ namespace CraftingDead
             {
                 // 0.0625 is 1/16, so the atlas is treated as a 16 by 16 grid of tiles. Tile (3, 2)
                 // maps to a rect starting at (0.1875, 0.125), 0.0625 wide and high.
-                Vector2 minPos = new Vector2(texPos.x * 0.0625f, texPos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(texPos.x * C_TILE_SIZE, texPos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 
@@ -43,8 +43,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(spritePos.x * 0.0625f, spritePos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(spritePos.x * C_TILE_SIZE, spritePos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 

@@ -33,8 +33,8 @@ namespace CraftingDead
             get
             {
                 // Atlas tiles are 1/16 of the texture: tile (x, y) starts at (x/16, y/16).
-                Vector2 minPos = new Vector2(texPos.x * 0.0625f, texPos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(texPos.x * C_TILE_SIZE, texPos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 
@@ -42,8 +42,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(spritePos.x * 0.0625f, spritePos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(spritePos.x * C_TILE_SIZE, spritePos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 

@@ -32,8 +32,8 @@ namespace CraftingDead
             get
             {
                 // The block texture is built from the front tile, not from otherTex.
-                Vector2 minPos = new Vector2(frontTex.x * 0.0625f, frontTex.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(frontTex.x * C_TILE_SIZE, frontTex.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 
@@ -41,8 +41,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(spritePos.x * 0.0625f, spritePos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(spritePos.x * C_TILE_SIZE, spritePos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 

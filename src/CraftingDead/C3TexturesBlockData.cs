@@ -36,8 +36,8 @@ namespace CraftingDead
             {
                 // The block texture uses the side tile, so it shows the face seen most often
                 // rather than the top.
-                Vector2 minPos = new Vector2(sideTex.x * 0.0625f, sideTex.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(sideTex.x * C_TILE_SIZE, sideTex.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 
@@ -45,8 +45,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(spritePos.x * 0.0625f, spritePos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(spritePos.x * C_TILE_SIZE, spritePos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 

@@ -45,8 +45,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(frontTex.x * 0.0625f, frontTex.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(frontTex.x * C_TILE_SIZE, frontTex.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 
@@ -54,8 +54,8 @@ namespace CraftingDead
         {
             get
             {
-                Vector2 minPos = new Vector2(spritePos.x * 0.0625f, spritePos.y * 0.0625f);
-                return new Rect(minPos, Vector2.one * 0.0625f);
+                Vector2 minPos = new Vector2(spritePos.x * C_TILE_SIZE, spritePos.y * C_TILE_SIZE);
+                return new Rect(minPos, Vector2.one * C_TILE_SIZE);
             }
         }
 

@@ -6,7 +6,7 @@ namespace CraftingDead {
         /// <summary>
         /// Atlas tiles are 1/16 of the texture on each side.
         /// </summary>
-        private const float C_TILE_SIZE = 0.0625f;
+        protected const float C_TILE_SIZE = 0.0625f;
 
         /// <summary>
         /// The face's whole tile, corners in the order the face methods pass their vertices:

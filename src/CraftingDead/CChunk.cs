@@ -14,8 +14,7 @@ namespace CraftingDead
         private const string C_COMMA_WITH_SPACE = ", ";
 
         /// <summary>
-        /// C_LAST_BLOCK is the highest local index (C_CHUNK_SIZE - 1). HasAllBlocks uses the
-        /// literal 9 for the same value, so the two must change together.
+        /// C_LAST_BLOCK is the highest local index (C_CHUNK_SIZE - 1).
         /// </summary>
         public const int C_CHUNK_SIZE = 10, C_CHUNK_SIZE_HALF = 5, C_LAST_BLOCK = 9;
         /// <summary>
@@ -422,15 +421,15 @@ namespace CraftingDead
                 case EDirection.Left:
                     return this.HasAllBlocksX(0);
                 case EDirection.Right:
-                    return this.HasAllBlocksX(9);
+                    return this.HasAllBlocksX(C_LAST_BLOCK);
                 case EDirection.Down:
                     return this.HasAllBlocksY(0);
                 case EDirection.Up:
-                    return this.HasAllBlocksY(9);
+                    return this.HasAllBlocksY(C_LAST_BLOCK);
                 case EDirection.Front:
                     return this.HasAllBlocksZ(0);
                 case EDirection.Back:
-                    return this.HasAllBlocksZ(9);
+                    return this.HasAllBlocksZ(C_LAST_BLOCK);
                 default:
                     return false;
             }

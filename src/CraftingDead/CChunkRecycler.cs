@@ -54,7 +54,7 @@ namespace CraftingDead
             chunksVisibility = pChunksVisibility;
             // Chunk coordinates step by 10 blocks, so the limit is in blocks; visibility 3 keeps
             // chunks within 40 blocks of the centre on x and z.
-            lastVisibleChunkPos = (pChunksVisibility + 1) * 10;
+            lastVisibleChunkPos = (pChunksVisibility + 1) * CChunk.C_CHUNK_SIZE;
         }
 
         public void OnWorldGenerated()
@@ -128,7 +128,7 @@ namespace CraftingDead
             {
                 // Offsets are in chunk units and scaled by 10 into block coordinates around the
                 // new centre.
-                chunksToAdd.Enqueue((pos * 10) + newChunkPosition);
+                chunksToAdd.Enqueue((pos * CChunk.C_CHUNK_SIZE) + newChunkPosition);
             }
         }
 
@@ -140,7 +140,7 @@ namespace CraftingDead
                 CPosition2 position = chunksToAdd.Dequeue();
                 // Columns already processed are skipped without spending this frame's single
                 // generation.
-                if (world.currentProcessedChunks2D.Contains(position / 10)) continue;
+                if (world.currentProcessedChunks2D.Contains(position / CChunk.C_CHUNK_SIZE)) continue;
 
                 // At most one column is generated per frame, and removals wait until no additions
                 // remain.
@@ -173,7 +173,7 @@ namespace CraftingDead
         {
             // Dropping the column mark lets GenerateVerticalChunks load this column again when the
             // player returns.
-            CPosition2 chunkPos2 = new CPosition2(pChunk.position.x / 10, pChunk.position.z / 10);
+            CPosition2 chunkPos2 = new CPosition2(pChunk.position.x / CChunk.C_CHUNK_SIZE, pChunk.position.z / CChunk.C_CHUNK_SIZE);
             if (world.currentProcessedChunks2D.Contains(chunkPos2))
             {
                 world.currentProcessedChunks2D.Remove(chunkPos2);

@@ -66,9 +66,6 @@ namespace CraftingDead
             /// </summary>
             public struct CreativeMode 
             {
-                /// <summary>
-                /// Not used by the getter below, which passes a literal 99.
-                /// </summary>
                 public const int C_ITEM_COUNT = 99;
                 private static Dictionary<EBlockType, SInventoryItem> _inventoryItems = null;
                 /// <summary>
@@ -89,7 +86,7 @@ namespace CraftingDead
                             {
                                 if (lType != EBlockType.None && lType != EBlockType.Placeholder)
                                 {
-                                    _inventoryItems.Add(lType, new SInventoryItem(99));
+                                    _inventoryItems.Add(lType, new SInventoryItem(C_ITEM_COUNT));
                                 }
                             }
 
@@ -132,7 +129,7 @@ namespace CraftingDead
                             {
                                 if (lType != EBlockType.None && lType != EBlockType.Placeholder) 
                                 {
-                                    _inventoryItems.Add(lType, new SInventoryItem(99));
+                                    _inventoryItems.Add(lType, new SInventoryItem(C_ITEM_COUNT));
                                 }
                             }
                         }
@@ -174,7 +171,7 @@ namespace CraftingDead
                             {
                                 if (lType != EBlockType.None && lType != EBlockType.Placeholder) 
                                 {
-                                    _inventoryItems.Add(lType, new SInventoryItem(99));
+                                    _inventoryItems.Add(lType, new SInventoryItem(C_ITEM_COUNT));
                                 }
                             }
                         }

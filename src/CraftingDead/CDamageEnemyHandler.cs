@@ -58,7 +58,7 @@ namespace CraftingDead
         public void GainArmor(int pValue)
         {
             // Capped at 100, so at least 25/125 of the damage always gets through.
-            this.armor = (short)Mathf.Min(this.armor + pValue, 100);
+            this.armor = (short)Mathf.Min(this.armor + pValue, CConfigGame.C_MAX_ARMOR);
         }
 
         public void LoseArmor(int pValue)

@@ -16,8 +16,8 @@ namespace CraftingDead
             float noiseMultiplier = 6;
             // Upper height is a tenth of the world size but never below 30; e.g. size 500 gives
             // max 51 over a fixed min of 7.
-            int max = Mathf.Max(pWorldSize / 10, 29) + 1;
-            return DiamondSquareGrid(pWorldSize, 7, max, noiseMultiplier);
+            int max = Mathf.Max(pWorldSize / 10, CConfigGame.World.C_GEN_MAX_HEIGHT) + 1;
+            return DiamondSquareGrid(pWorldSize, CConfigGame.World.C_GEN_MIN_HEIGHT, max, noiseMultiplier);
         }
 
         public static float[][] DiamondSquareGrid(int pWorldSize, float pMin, float pMax, float pNoise)

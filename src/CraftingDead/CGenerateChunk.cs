@@ -57,7 +57,7 @@ namespace CraftingDead
         public void GenerateVerticalChunks(int x, int z, ESource pSource)
         {
             // Columns are keyed in chunk units; block coordinates are divided by 10.
-            CPosition2 position = new CPosition2(x, z) / 10;
+            CPosition2 position = new CPosition2(x, z) / CChunk.C_CHUNK_SIZE;
 
             // регенерим только одну колонку чанков
             if (world.currentProcessedChunks2D.Contains(position))
@@ -83,7 +83,7 @@ namespace CraftingDead
                     CreateRandomVerticalChunks(x, z, pSource);
                     // The initial load builds the whole column at once and saves up to a fixed
                     // height of 29.
-                    world.SaveUnsavedChunks(x, z, C_STONES_MIN_HEIGHT * 4 + 1);
+                    world.SaveUnsavedChunks(x, z, CConfigGame.World.C_GEN_MAX_HEIGHT);
                 }
                 else
                 {
@@ -94,7 +94,7 @@ namespace CraftingDead
                     while (currentChunkPosition.y <= max)
                     {
                         world.AddPositionToQueue(currentChunkPosition, pSource);
-                        currentChunkPosition.y += C_STONES_MIN_HEIGHT + 3;
+                        currentChunkPosition.y += CChunk.C_CHUNK_SIZE;
                     }
 
                     world.SaveUnsavedChunks(x, z, max);
@@ -111,10 +111,9 @@ namespace CraftingDead
         private int GetMax(int pChunkPosX, int pChunkPosZ)
         {
             int max = 0;
-            // Scans the 10 by 10 block area of the column; the constant doubles as the chunk
-            // width.
-            for (int x = pChunkPosX; x < pChunkPosX + C_STONES_MAX_HEIGHT; x++)
-                for (int z = pChunkPosZ; z < pChunkPosZ + C_STONES_MAX_HEIGHT; z++)
+            // Scans the 10 by 10 block area of the column.
+            for (int x = pChunkPosX; x < pChunkPosX + CChunk.C_CHUNK_SIZE; x++)
+                for (int z = pChunkPosZ; z < pChunkPosZ + CChunk.C_CHUNK_SIZE; z++)
                 {
                     int randomHeight = terrainGenerator.GetRandomHeight(x, z);
                     if (randomHeight > max)
@@ -128,7 +127,7 @@ namespace CraftingDead
         {
             minHeight = int.MaxValue;
             maxHeight = 0;
-            for (int x = pChunkPosX; x < pChunkPosX + C_STONES_MAX_HEIGHT; x++) for (int z = pChunkPosZ; z < pChunkPosZ + C_STONES_MAX_HEIGHT; z++)
+            for (int x = pChunkPosX; x < pChunkPosX + CChunk.C_CHUNK_SIZE; x++) for (int z = pChunkPosZ; z < pChunkPosZ + CChunk.C_CHUNK_SIZE; z++)
                 {
                     int height = terrainGenerator.GetRandomHeight(x, z);
                     if (height < minHeight) minHeight = height;
@@ -142,7 +141,7 @@ namespace CraftingDead
             CWorld _world = world;
 
             int chunkMinY = pChunkPos.y;
-            int chunkMaxY = chunkMinY + C_STONES_MAX_HEIGHT;
+            int chunkMaxY = chunkMinY + CChunk.C_CHUNK_SIZE;
             // Only the bottom chunk of a column gets the stone layer.
             bool isFirstVertically = pChunkPos.y == 0;
 
@@ -179,7 +178,7 @@ namespace CraftingDead
                     CPosition2 olvLimits = new CPosition2(pChunkPos.x - 2, pChunkPos.z - 2);
                     // Checks a 14 by 14 area, two blocks beyond each side, so a new point does not
                     // overlap an existing one.
-                    Rect unGeneratedPoi = new Rect(olvLimits.x, olvLimits.y, C_STONES_MAX_HEIGHT + 4, C_STONES_MAX_HEIGHT + 4);
+                    Rect unGeneratedPoi = new Rect(olvLimits.x, olvLimits.y, CChunk.C_CHUNK_SIZE + 4, CChunk.C_CHUNK_SIZE + 4);
                     if (pPoiName != null && 
                         !poiGenerator.GetPoiRectInRect(unGeneratedPoi, out poiRect2DInChunk) &&
                         poiGenerator.SetPoi(globalPoiPosition, pPoiName, out globalPoiRect2D))
@@ -196,9 +195,9 @@ namespace CraftingDead
                 }
             }
 
-            for (int x = pChunkPos.x; x < (pChunkPos.x + C_STONES_MAX_HEIGHT); x++)
+            for (int x = pChunkPos.x; x < (pChunkPos.x + CChunk.C_CHUNK_SIZE); x++)
             {
-                for (int z = pChunkPos.z; z < (pChunkPos.z + C_STONES_MAX_HEIGHT); z++)
+                for (int z = pChunkPos.z; z < (pChunkPos.z + CChunk.C_CHUNK_SIZE); z++)
                 {
                     randomHeight = terrainGenerator.GetRandomHeight(x, z);
 
@@ -264,7 +263,7 @@ namespace CraftingDead
                     if (randomHeight < chunkMaxY && !isPoiPosition)
                     {
                         // At most one creature per chunk, with a one percent chance per column.
-                        if (createNpc && Random.value < 0.01f)
+                        if (createNpc && Random.value < CConfigGame.NPC.C_CHUNK_NPC_PROBABILITY)
                         {
                             CChunk chunk = world.GetChunkFromChunkPosition(pChunkPos);
                             if (chunk.IsNotNull())
@@ -293,7 +292,7 @@ namespace CraftingDead
             {
                 // Fills soil under the parts of the point that stick out beyond this chunk, with
                 // one extra block of margin.
-                SetTerrainUnderPoi(globalPoiPosition, new Rect(pChunkPos.x, pChunkPos.z, C_STONES_MAX_HEIGHT, C_STONES_MAX_HEIGHT),  globalPoiRect2D, 1);
+                SetTerrainUnderPoi(globalPoiPosition, new Rect(pChunkPos.x, pChunkPos.z, CChunk.C_CHUNK_SIZE, CChunk.C_CHUNK_SIZE),  globalPoiRect2D, 1);
             }
 
             _world.UpdateNeighbourChunks(pChunkPos);
@@ -339,8 +338,8 @@ namespace CraftingDead
         private void CreateRandomVerticalChunks(int pChunkPosX, int pChunkPosZ, ESource pSource)
         {
             CWorld _world = world;
-            int chunkMaxX = pChunkPosX + C_STONES_MAX_HEIGHT;
-            int chunkMaxZ = pChunkPosZ + C_STONES_MAX_HEIGHT;
+            int chunkMaxX = pChunkPosX + CChunk.C_CHUNK_SIZE;
+            int chunkMaxZ = pChunkPosZ + CChunk.C_CHUNK_SIZE;
 
             bool createNpc = true;
 
@@ -372,7 +371,7 @@ namespace CraftingDead
                     // The top block is always grass here, regardless of neighbours.
                     _world.CreateBlock(EBlockType.Grass, x, randomHeight - 1, z, SDirectionInfo.defaultDirection, pSource);
 
-                    if (createNpc && Random.value < 0.01f)
+                    if (createNpc && Random.value < CConfigGame.NPC.C_CHUNK_NPC_PROBABILITY)
                     {
                         // The chunk is looked up by the column's corner position, not the
                         // creature's own column.

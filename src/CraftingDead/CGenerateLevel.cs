@@ -59,7 +59,7 @@ namespace CraftingDead
 			// Nastaveni hlavni tridy generatoru chunku
 			if (terrainType == ETerrainType.Dynamic)
 			{
-				terrainGenerator = new CDynamicTerrainGenerator(7, 29);
+				terrainGenerator = new CDynamicTerrainGenerator(CConfigGame.World.C_GEN_MIN_HEIGHT, CConfigGame.World.C_GEN_MAX_HEIGHT);
 				chunkGenerator = new CGenerateChunk(
 					new CGenerateChunk.GeneratorSettings
 					{
@@ -172,7 +172,7 @@ namespace CraftingDead
 
 			if (terrainType == ETerrainType.Dynamic)
 			{
-				chunkRecycler.PreinstantiateChunks(10);
+				chunkRecycler.PreinstantiateChunks(CConfigGame.World.C_PREINSTANTIATED_CHUNKS_COUNT);
 			}
 			// As LoadMap does after loading a map.
 			SetEditorHelpers();
@@ -185,7 +185,7 @@ namespace CraftingDead
 		{
 			// A chunk is 10 blocks wide, so visibility 3 covers ±30 blocks around the centre
 			// chunk, 7 columns per axis.
-			int maxVisibilityBlocks = chunksVisibility * 10;
+			int maxVisibilityBlocks = chunksVisibility * CChunk.C_CHUNK_SIZE;
 			CPosition3 centerPos = CWorld.GetClosestChunkPosition(centerX, 0, centerZ);
 			int z;
 			int minX = -maxVisibilityBlocks + centerPos.x;
@@ -199,9 +199,9 @@ namespace CraftingDead
 			float percentageConstant = (totalChunksCount * totalChunksCount) / 100f;
 			int currentChunk = 0;
 
-			for (int x = minX; x <= maxX; x += 10)
+			for (int x = minX; x <= maxX; x += CChunk.C_CHUNK_SIZE)
 			{
-				for (z = minZ; z <= maxZ; z += 10)
+				for (z = minZ; z <= maxZ; z += CChunk.C_CHUNK_SIZE)
 				{
 					chunkGenerator.GenerateVerticalChunks(x, z, pSource);
 
@@ -236,8 +236,8 @@ namespace CraftingDead
 			else
 			{
 				// Default velikost levlu
-				maxWidth = 50;
-				maxDepth = 50;
+				maxWidth = CConfigGame.World.C_PLAIN_WORLD_SIZE;
+				maxDepth = CConfigGame.World.C_PLAIN_WORLD_SIZE;
 			}
 
 			// Progress assumes a square area: width 50 gives (5 * 2 + 1)² / 100 = 1.21, the 121
@@ -248,9 +248,9 @@ namespace CraftingDead
 			CPosition3 minPos = CWorld.GetClosestChunkPosition(-maxWidth, 0, -maxDepth);
 			CPosition3 maxPos = CWorld.GetClosestChunkPosition(maxWidth, 0, maxDepth);
 
-			for (int x = minPos.x; x <= maxPos.x; x += 10)
+			for (int x = minPos.x; x <= maxPos.x; x += CChunk.C_CHUNK_SIZE)
 			{
-				for (int z = minPos.z; z <= maxPos.z; z += 10)
+				for (int z = minPos.z; z <= maxPos.z; z += CChunk.C_CHUNK_SIZE)
 				{
 					GeneratePlainVerticalChunks(x, z, maxHeight, pCustomSize, pInsideBlock, pTopBlock);
 
@@ -272,7 +272,7 @@ namespace CraftingDead
 			// later use the set of processed columns, keyed by position divided by 10.
 			bool exists = world.version < 3
 				? storage.IsAnyVerticalChunkOnDisk(pChunkPosX, pChunkPosZ, world.gLoadMap == false)
-				: world.allProcessedChunks2D.Contains(new CPosition2(pChunkPosX / 10, pChunkPosZ / 10));
+				: world.allProcessedChunks2D.Contains(new CPosition2(pChunkPosX / CChunk.C_CHUNK_SIZE, pChunkPosZ / CChunk.C_CHUNK_SIZE));
 			if (exists)
 			{
 				storage.LoadVerticalChunks(pChunkPosX, pChunkPosZ, false, world.gLoadMap == false);
@@ -290,16 +290,16 @@ namespace CraftingDead
 			else
 			{
 				// Default velikost levlu
-				maxWidth = 50;
-				maxDepth = 50;
+				maxWidth = CConfigGame.World.C_PLAIN_WORLD_SIZE;
+				maxDepth = CConfigGame.World.C_PLAIN_WORLD_SIZE;
 			}
 
 			// The column is clipped to -size..size. The upper bound is exclusive, hence + 1, so
 			// with size 50 a column at 50 fills only x = 50.
 			int minX = pChunkPosX >= -maxWidth ? pChunkPosX : -maxWidth;
 			int minZ = pChunkPosZ >= -maxDepth ? pChunkPosZ : -maxDepth;
-			int maxX = Mathf.Min(pChunkPosX + 10, maxWidth + 1);
-			int maxZ = Mathf.Min(pChunkPosZ + 10, maxDepth + 1);
+			int maxX = Mathf.Min(pChunkPosX + CChunk.C_CHUNK_SIZE, maxWidth + 1);
+			int maxZ = Mathf.Min(pChunkPosZ + CChunk.C_CHUNK_SIZE, maxDepth + 1);
 			// Turns the height into the index of the top layer: height 3 puts inside blocks at y 0
 			// and 1 and the top block at y 2.
 			pHeight--;
@@ -316,7 +316,7 @@ namespace CraftingDead
 				}
 			}
 			// Recorded as CGenerateChunk does, so a saved map loads this column back.
-			world.allProcessedChunks2D.Add(new CPosition2(pChunkPosX / 10, pChunkPosZ / 10));
+			world.allProcessedChunks2D.Add(new CPosition2(pChunkPosX / CChunk.C_CHUNK_SIZE, pChunkPosZ / CChunk.C_CHUNK_SIZE));
 		}
 		#endregion
 	}

@@ -114,9 +114,9 @@ namespace CraftingDead
 
 			CPosition3 minPos = CWorld.GetClosestChunkPosition(-maxWidth, 0, -maxDepth);
 			CPosition3 maxPos = CWorld.GetClosestChunkPosition(maxWidth, 0, maxDepth);
-			for (int x = minPos.x; x <= maxPos.x; x += 10)
+			for (int x = minPos.x; x <= maxPos.x; x += CChunk.C_CHUNK_SIZE)
 			{
-				for (int z = minPos.z; z <= maxPos.z; z += 10)
+				for (int z = minPos.z; z <= maxPos.z; z += CChunk.C_CHUNK_SIZE)
 				{
 					inGame.levelGenerator.GeneratePlainVerticalChunks(x, z, maxHeight);
 				}
@@ -142,10 +142,10 @@ namespace CraftingDead
 				CChunk currentChunk = chunk.Value;
 				int minX = Mathf.Abs(currentChunk.position.x < -currentViewDistance ? currentChunk.position.x + currentViewDistance : 0);
 				// A chunk past the distance gets a range that is empty, not turned positive.
-				int maxX = currentChunk.position.x + 10 > currentViewDistance ? minX + (currentViewDistance - currentChunk.position.x) : 10;
+				int maxX = currentChunk.position.x + CChunk.C_CHUNK_SIZE > currentViewDistance ? minX + (currentViewDistance - currentChunk.position.x) : CChunk.C_CHUNK_SIZE;
 
 				int minZ = Mathf.Abs(currentChunk.position.z < -currentViewDistance ? currentChunk.position.z + currentViewDistance : 0);
-				int maxZ = currentChunk.position.z + 10 > currentViewDistance ? minZ + (currentViewDistance - currentChunk.position.z) : 10;
+				int maxZ = currentChunk.position.z + CChunk.C_CHUNK_SIZE > currentViewDistance ? minZ + (currentViewDistance - currentChunk.position.z) : CChunk.C_CHUNK_SIZE;
 
 				for (int x = minX; x < maxX; x++)
 				{
@@ -159,11 +159,11 @@ namespace CraftingDead
 					}
 				}
 
-				for (int x = 0; x < 10; x++)
+				for (int x = 0; x < CChunk.C_CHUNK_SIZE; x++)
 				{
-					for (int z = 0; z < 10; z++)
+					for (int z = 0; z < CChunk.C_CHUNK_SIZE; z++)
 					{
-						for (int y = 0; y < 10; y++)
+						for (int y = 0; y < CChunk.C_CHUNK_SIZE; y++)
 						{
 							// can delete first layer
 							if (y == 0)

@@ -84,7 +84,7 @@ namespace CraftingDead {
 		{
 			get {
 				// With an empty hand, NPCs can be hit from up to 3 units away.
-				return handBlock == null ? 3.0f : handBlock.range;
+				return handBlock == null ? CConfigGame.Player.C_DEFAULT_HAND_RANGE : handBlock.range;
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace CraftingDead {
 				RaycastHit hit;
 				// The ray reaches at least 5 units even when the item's NPC range is shorter, so
 				// blocks stay reachable with short-range items.
-				float distance = Mathf.Max(npcDistance, 5.0f);
+				float distance = Mathf.Max(npcDistance, CConfigGame.Player.BUILD_RANGE);
 				Ray ray = Camera.main.ScreenPointToRay(fpsTouchController.lastTouchPos);
 				Physics.Raycast(ray, out hit, distance);
 
@@ -219,7 +219,7 @@ namespace CraftingDead {
 			if(gameController.paused || gameController.inGameManager.GetActualMenu() == "CrossMenu")
 				return;
 
-			float distance = Mathf.Max(npcDistance, 5.0f);
+			float distance = Mathf.Max(npcDistance, CConfigGame.Player.BUILD_RANGE);
 
 			RaycastHit hit;
 			Ray ray = Camera.main.ScreenPointToRay(fpsTouchController.lastTouchPos);

@@ -179,7 +179,7 @@ namespace CraftingDead {
 
         private bool CannotSpawn(ENpcType pNpcType, CPosition3 pPosition) {
             if (cannotSpawnNPCs ||
-                npcList.Count >= 15) {
+                npcList.Count >= CConfigGame.NPC.C_MAX_NPC_COUNT) {
                 return true;
             }
 
@@ -261,7 +261,7 @@ namespace CraftingDead {
             var vmin = new Vector3(x, y, z);
             // Assumes chunks are 10 blocks across. There is no upper limit on Y, so anything above
             // the chunk's base is removed.
-            var vmax = new Vector3(x + 10, y + 10, z + 10);
+            var vmax = new Vector3(x + CChunk.C_CHUNK_SIZE, y + CChunk.C_CHUNK_SIZE, z + CChunk.C_CHUNK_SIZE);
 
             // Iterates backwards, but Destroy is deferred, so OnNpcDied removes the entries only
             // later.
@@ -295,7 +295,7 @@ namespace CraftingDead {
         /// Volane zo CChunksContainer :-(
         /// </summary>
         public void OnNightStart() {
-            for (int i = 0; i < 1; i++) {
+            for (int i = 0; i < CConfigGame.NPC.C_NIGHT_WAVE_NEW_ZOMBIES_COUNT; i++) {
                 GenerateRandomNPC();
             }
         }

@@ -263,7 +263,7 @@ namespace CraftingDead
 
             // Each new game starts at 100 health and no armour; the starting items depend on the
             // game mode.
-            this.InitHealth(100, 0);
+            this.InitHealth(CConfigGame.Player.C_START_HEALTH, CConfigGame.Player.C_START_ARMOR);
 
             switch (this.gameController.gameMode)
             {
@@ -482,7 +482,7 @@ namespace CraftingDead
         /// </summary>
         public void Respawn()
         {
-            this.InitHealth(100, 0);
+            this.InitHealth(CConfigGame.Player.C_START_HEALTH, CConfigGame.Player.C_START_ARMOR);
             this.inventory.RemoveAllItems();
             this.hudFilterController.Reset();
             this.handChunk.RemoveBlock();

@@ -371,13 +371,13 @@ namespace CraftingDead
 				CPosition3 position3 = new CPosition3(pChunkPosX, 0, pChunkPosZ);
 				// Vertical chunks are probed at y = 0, 10, 20 … 990, i.e. 100 file checks per
 				// column; chunk y coordinates not on that step are never found here.
-				while (position3.y < 1000)
+				while (position3.y < CConfigGame.World.C_MAX_CHUNKS_HEIGHT)
 				{
 					if (File.Exists(text + GetChunkFileName(position3)))
 					{
 						return true;
 					}
-					position3.y += 10; 
+					position3.y += CChunk.C_CHUNK_SIZE; 
 				}
 			}
 			return false;
@@ -432,11 +432,11 @@ namespace CraftingDead
 		{
 			string worldName = MonoSingleton<CInGameController>.GetInstance().world.worldName;
 			CPosition3 position3 = new CPosition3(pChunkPosX, 0, pChunkPosZ);
-			while (position3.y < 1000)
+			while (position3.y < CConfigGame.World.C_MAX_CHUNKS_HEIGHT)
 			{
 				LoadChunk(worldName, position3, pAsync, isSave);
 					
-				position3.y += 10;
+				position3.y += CChunk.C_CHUNK_SIZE;
 			}
 		}
 

@@ -28,7 +28,7 @@ namespace CraftingDead
 		public CPosition3 randomExistingPosition3D { get { return (currentChunks.RandomValue ()).randomExistingPosition3D; } }
 		#endregion
 
-		private const double C_CHUNK_SIZE_D = 10;
+		private const double C_CHUNK_SIZE_D = CChunk.C_CHUNK_SIZE;
 
 		//utilities
 		[SerializeField]private GameObject chunkPrefabGO;
@@ -67,7 +67,7 @@ namespace CraftingDead
 			gameMode = gameController.gameMode;
 
 			//new generator stuffs
-			gMapSize = new CPosition3 (50, 1, 50);
+			gMapSize = new CPosition3 (CConfigGame.World.C_PLAIN_WORLD_SIZE, 1, CConfigGame.World.C_PLAIN_WORLD_SIZE);
 
 			poiChunks = new HashSet<CPosition2> (new CPosition2Comparer ());
 			SetName(MonoSingletonPersistent<CCraftingDead>.GetInstance().worldName);
@@ -106,7 +106,7 @@ namespace CraftingDead
 			foreach (var chunk in chunksToUpdate) {
 				// Adding 5 moves from the chunk origin to the centre of its 10-block cube, so a
 				// chunk at (0,0,0) is measured from (5,5,5).
-				var chunkPos = new Vector3 (chunk.position.x + 5, chunk.position.y+5, chunk.position.z + 5);
+				var chunkPos = new Vector3 (chunk.position.x + CChunk.C_CHUNK_SIZE_HALF, chunk.position.y+CChunk.C_CHUNK_SIZE_HALF, chunk.position.z + CChunk.C_CHUNK_SIZE_HALF);
 				var tempDist = Vector3.Distance (playerPos, chunkPos);
 				if (tempDist < minDistance) {
 					minDistance = tempDist;
@@ -130,7 +130,7 @@ namespace CraftingDead
 			float minDistance = float.MaxValue;
 
 			foreach (var chunk in chunksToGenerate) {
-				var chunkPos = new Vector3 (chunk.Item1.x + 5, chunk.Item1.y+5, chunk.Item1.z + 5);
+				var chunkPos = new Vector3 (chunk.Item1.x + CChunk.C_CHUNK_SIZE_HALF, chunk.Item1.y+CChunk.C_CHUNK_SIZE_HALF, chunk.Item1.z + CChunk.C_CHUNK_SIZE_HALF);
 				var tempDist = Vector3.Distance (playerPos, chunkPos);
 				if (tempDist < minDistance) {
 					minDistance = tempDist;
@@ -287,7 +287,7 @@ namespace CraftingDead
 				maxChunkHeight = chunkPos.y;
 			}
 			if (chunk.IsNull ()) {
-				if (chunkPos.x > 10000 || chunkPos.x < -10000 || chunkPos.z > 10000 || chunkPos.z < -10000 || chunkPos.y < 0 || chunkPos.y > 1000) {
+				if (chunkPos.x > CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.x < -CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.z > CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.z < -CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.y < 0 || chunkPos.y > CConfigGame.World.C_MAX_CHUNKS_HEIGHT) {
 					return null;
 				} else {
 					chunk = ReceiveNewChunk (chunkPos);
@@ -406,7 +406,7 @@ namespace CraftingDead
 
 			// The chunk is initialised with its origin in block units, but is registered under the
 			// divided index key, the same key used by GetChunkFromChunkPosition and RemoveChunk.
-			pPosition /= 10;
+			pPosition /= CChunk.C_CHUNK_SIZE;
 			// Dictionary.Add throws if the key already exists, so this must only run for a
 			// position whose chunk lookup returned null.
 			currentChunks.Add (pPosition, chunk);
@@ -430,7 +430,7 @@ namespace CraftingDead
 			if (chunk != null) { chunk.UpdateNext (); }
 
 			//Get MaxHeight
-			int chunkHeight = maxChunkHeight/10;
+			int chunkHeight = maxChunkHeight/CChunk.C_CHUNK_SIZE;
 			pPos.y = 0;
 			for (int i = 0; i <=chunkHeight; i++) {
 				currentChunks.TryGetValue(pPos + CPosition3.right + (CPosition3.up * i), out chunk);
@@ -452,14 +452,14 @@ namespace CraftingDead
 		/// </summary>
 		private void UpdateNearNeighbourChunks (CPosition3 pChunkPos, CPosition3 pBlockPos)
 		{
-			pChunkPos /= 10;
+			pChunkPos /= CChunk.C_CHUNK_SIZE;
 			CChunk chunk;
 
 			if (pBlockPos.x == 0) {
 				currentChunks.TryGetValue(pChunkPos + CPosition3.left, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
-			if (pBlockPos.x == 9) {
+			if (pBlockPos.x == CChunk.C_LAST_BLOCK) {
 				currentChunks.TryGetValue(pChunkPos + CPosition3.right, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
@@ -468,7 +468,7 @@ namespace CraftingDead
 				currentChunks.TryGetValue(pChunkPos + CPosition3.down, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
-			if (pBlockPos.y == 9) {
+			if (pBlockPos.y == CChunk.C_LAST_BLOCK) {
 				currentChunks.TryGetValue(pChunkPos + CPosition3.up, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
@@ -477,7 +477,7 @@ namespace CraftingDead
 				currentChunks.TryGetValue(pChunkPos + CPosition3.forward, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
-			if (pBlockPos.z == 9) {
+			if (pBlockPos.z == CChunk.C_LAST_BLOCK) {
 				currentChunks.TryGetValue(pChunkPos + CPosition3.back, out chunk);
 				if (chunk != null) { chunk.UpdateNext (); }
 			}
@@ -497,7 +497,7 @@ namespace CraftingDead
 			pChunk.gameObject.SetActive(false);
 			// The chunk is disabled but still holds its state; only its index key leaves
 			// currentChunks, while allChunks keeps the position.
-			var key = pChunk.position / 10;
+			var key = pChunk.position / CChunk.C_CHUNK_SIZE;
 			currentChunks.Remove (key);
 		}
 
@@ -527,40 +527,40 @@ namespace CraftingDead
 		{
 			// Chunks are 10 blocks wide; Math.Floor rounds negatives down, so -1 maps to chunk
 			// coordinate -10 and 9 maps to 0, where integer division alone would give 0 for both.
-			return (int)Math.Floor(val / C_CHUNK_SIZE_D) * 10;
+			return (int)Math.Floor(val / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE;
 		}
 
 		public static int GetClosestChunkCoord(int val)
 		{
 			// The int is divided as a double so Floor still rounds negatives down: -11 / 10.0 =
 			// -1.1, floored to -2, giving -20.
-			return (int)Math.Floor(val / C_CHUNK_SIZE_D) * 10;
+			return (int)Math.Floor(val / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE;
 		}
 			
 		//given a position return the closest chunk position
 		public static CPosition3 GetClosestChunkPosition(int x, int y, int z)
 		{
 			return new CPosition3 {
-				x = (int)Math.Floor(x / C_CHUNK_SIZE_D) * 10,
-				y = (int)Math.Floor(y / C_CHUNK_SIZE_D) * 10,
-				z = (int)Math.Floor(z / C_CHUNK_SIZE_D) * 10
+				x = (int)Math.Floor(x / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE,
+				y = (int)Math.Floor(y / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE,
+				z = (int)Math.Floor(z / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE
 			};
 		}
 
 		public static CPosition3 GetClosestChunkPosition(CPosition3 pPosition)
 		{
-			pPosition.x  = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * 10;
-			pPosition.y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * 10;
-			pPosition.z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * 10;
+			pPosition.x  = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE;
+			pPosition.y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE;
+			pPosition.z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE;
 			return pPosition;
 		}
 
 		public static CPosition3 GetClosestChunkPosition(Vector3 pPosition)
 		{
 			return new CPosition3 {
-				x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * 10,
-				y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * 10,
-				z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * 10
+				x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE,
+				y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE,
+				z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * CChunk.C_CHUNK_SIZE
 			};
 		}
 			
@@ -576,7 +576,7 @@ namespace CraftingDead
 			CChunk chunk;
 			// Chunk positions are multiples of 10, so dividing by 10 gives the index key used in
 			// currentChunks; a non-multiple would be truncated and could hit the wrong chunk.
-			currentChunks.TryGetValue (pPos / 10, out chunk);
+			currentChunks.TryGetValue (pPos / CChunk.C_CHUNK_SIZE, out chunk);
 			return chunk;
 		}
 		public CChunk GetChunkFromChunkPosition(CPosition3 pPos, CPosition3 pOffset)
@@ -584,7 +584,7 @@ namespace CraftingDead
 			CChunk chunk;
 			// The offset is in chunk-index units, added after the division, so (0,0,1) means the
 			// next chunk along z, not the next block.
-			currentChunks.TryGetValue (pPos / 10 +  pOffset, out chunk);
+			currentChunks.TryGetValue (pPos / CChunk.C_CHUNK_SIZE +  pOffset, out chunk);
 			return chunk;
 		}
 		#endregion GetChunks
@@ -596,7 +596,7 @@ namespace CraftingDead
 		/// </summary>
 		public int GetLowestEmptyBlock(int x, int z)
 		{
-			const int yMax = 9999;
+			const int yMax = CConfigGame.World.C_MAX_BLOCKS_HEIGHT;
 			for (int i = 0; i <= yMax; i++) {
 				if (GetBlock(x,i,z) == null) {
 					return i;
@@ -610,7 +610,7 @@ namespace CraftingDead
 		/// </summary>
 		public int GetHighestBlock(int x, int z)
 		{
-			const int yMax = 9999;
+			const int yMax = CConfigGame.World.C_MAX_BLOCKS_HEIGHT;
 			const int yMin = 0;
 			for (int i = yMax; i >= yMin; i--) {
 				if (GetBlock(x,i,z) != null) {
@@ -701,7 +701,7 @@ namespace CraftingDead
 					chunk.processed = true;
 					chunk.SaveNext ();
 				}
-				chunkPos.y += 10;
+				chunkPos.y += CChunk.C_CHUNK_SIZE;
 			}
 		}
 		#endregion SAVE_CHUNKS
