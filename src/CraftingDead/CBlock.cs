@@ -235,7 +235,7 @@ namespace CraftingDead {
         // Description:
         // Remove block.
         public void Remove(ESource pSource) {
-            this.chunk.RemoveBlock((CPosition3)localPosition, pSource);
+            this.chunk.RemoveBlock(localPosition, pSource);
         }
         #endregion
 
@@ -295,7 +295,7 @@ namespace CraftingDead {
             }
             bool hasEmptySpaces = this.hasEmptySpaces;
             bool isWater = (this.type == EBlockType.Water01);
-            CPosition3 position = (CPosition3)localPosition;
+            CPosition3 position = localPosition;
             Vector3 pos = new Vector3(x, y, z);
             CBlock b;
             // The neighbour offset goes through the block's rotation, so each face is tested
@@ -411,7 +411,7 @@ namespace CraftingDead {
             case EBlockType.Door02:
                 // Door state is looked up by world position, which is the chunk origin plus the
                 // local cell.
-                isDoorOpen = MonoSingleton<CInGameController>.Instance.world.IsDoorOpen((CPosition3)(localPosition + chunk.transform.position));
+                isDoorOpen = MonoSingleton<CInGameController>.Instance.world.IsDoorOpen(localPosition + chunk.transform.position);
                 break;
             }
 

@@ -81,13 +81,10 @@ namespace CraftingDead
                         // instead of four.
                         t = y <= 0 ? (tl + tr + c) / 3 : (tl + tr + c + output[x + (stepSize / 2)][y - (stepSize / 2)]) / 4;
 
-                        bool xLTE0 = x <= 0;
-                        l = xLTE0 ? (tl + bl + c) / 3 : (tl + bl + c + output[x - (stepSize / 2)][y + (stepSize / 2)]) / 4;
+                        l = x <= 0 ? (tl + bl + c) / 3 : (tl + bl + c + output[x - (stepSize / 2)][y + (stepSize / 2)]) / 4;
 
-                        float xPlusStepSize = x + stepSize;
-                        float yPlusStepSize = y + stepSize;
-                        r = (xPlusStepSize >= N) ? (tr + br + c) / 3 : (tr + br + c + output[x + stepSize + (stepSize / 2)][y + (stepSize / 2)]) / 4;
-                        b = (yPlusStepSize >= N) ? (bl + br + c) / 3 : (bl + br + c + output[x + (stepSize / 2)][y + stepSize + (stepSize / 2)]) / 4;
+                        r = (x + stepSize >= N) ? (tr + br + c) / 3 : (tr + br + c + output[x + stepSize + (stepSize / 2)][y + (stepSize / 2)]) / 4;
+                        b = (y + stepSize >= N) ? (bl + br + c) / 3 : (bl + br + c + output[x + (stepSize / 2)][y + stepSize + (stepSize / 2)]) / 4;
 
                         output[x + (stepSize / 2)][y] = t + UnityRandom.Range(-randomRangeFactor, randomRangeFactor);
                         output[x][y + (stepSize / 2)] = l + UnityRandom.Range(-randomRangeFactor, randomRangeFactor);

@@ -138,7 +138,6 @@ namespace CraftingDead
         public void CreateRandomChunk(CPosition3 pChunkPos, ESource pSource)
         {
             SDirectionInfo defaultDirection = SDirectionInfo.defaultDirection;
-            CWorld _world = world;
 
             int chunkMinY = pChunkPos.y;
             int chunkMaxY = chunkMinY + CChunk.C_CHUNK_SIZE;
@@ -158,7 +157,7 @@ namespace CraftingDead
             Rect poiRect2DInChunk = new Rect();
 
             // A point of interest is tried only once per column.
-            bool alreadyGenerated = _world.poiChunks.Contains(new CPosition2(pChunkPos.x, pChunkPos.z));
+            bool alreadyGenerated = world.poiChunks.Contains(new CPosition2(pChunkPos.x, pChunkPos.z));
 
             // если точки нету рядом- создать
             if (!alreadyGenerated)
@@ -234,7 +233,7 @@ namespace CraftingDead
                                 blockType = GetRareBlock(random);
                             }
 
-                            _world.CreateBlock(blockType, x, y, z, defaultDirection, pSource);
+                            world.CreateBlock(blockType, x, y, z, defaultDirection, pSource);
                         }
 
                         containsStartY = heightMax;
@@ -246,18 +245,18 @@ namespace CraftingDead
                         // below.
                         for (int y = heights - 2; y >= containsStartY; y--)
                         {
-                            _world.CreateBlock(EBlockType.Ground, x, y, z, defaultDirection, pSource);
+                            world.CreateBlock(EBlockType.Ground, x, y, z, defaultDirection, pSource);
                         }
 
                         
                         // Grass only where nothing was placed and the real surface lies inside
                         // this chunk; otherwise the top is soil, as a chunk above continues the
                         // column.
-                        EBlockType blockType = _world.GetBlock(x, heights - 1, z, true) == null && randomHeight <= chunkMaxY 
+                        EBlockType blockType = world.GetBlock(x, heights - 1, z, true) == null && randomHeight <= chunkMaxY 
                             ? EBlockType.Grass 
                             : EBlockType.Ground;
 
-                        _world.CreateBlock(blockType, x, heights - 1, z, defaultDirection, pSource);
+                        world.CreateBlock(blockType, x, heights - 1, z, defaultDirection, pSource);
                     }
 
                     if (randomHeight < chunkMaxY && !isPoiPosition)
@@ -295,7 +294,7 @@ namespace CraftingDead
                 SetTerrainUnderPoi(globalPoiPosition, new Rect(pChunkPos.x, pChunkPos.z, CChunk.C_CHUNK_SIZE, CChunk.C_CHUNK_SIZE),  globalPoiRect2D, 1);
             }
 
-            _world.UpdateNeighbourChunks(pChunkPos);
+            world.UpdateNeighbourChunks(pChunkPos);
         }
 
         private void SetTerrainUnderPoi(CPosition3 pPoiPosition, Rect pChunkRect, SPoiPosInfo limits, int plusRadius)
@@ -337,7 +336,6 @@ namespace CraftingDead
 
         private void CreateRandomVerticalChunks(int pChunkPosX, int pChunkPosZ, ESource pSource)
         {
-            CWorld _world = world;
             int chunkMaxX = pChunkPosX + CChunk.C_CHUNK_SIZE;
             int chunkMaxZ = pChunkPosZ + CChunk.C_CHUNK_SIZE;
 
@@ -360,16 +358,16 @@ namespace CraftingDead
                             blockType = GetRareBlock(random);
                         }
                             
-                        _world.CreateBlock(blockType, x, i, z, SDirectionInfo.defaultDirection, pSource);
+                        world.CreateBlock(blockType, x, i, z, SDirectionInfo.defaultDirection, pSource);
                     }
 
                     for (int i = max; i < (randomHeight - 1); i++)
                     {
-                        _world.CreateBlock(EBlockType.Ground, x, i, z, SDirectionInfo.defaultDirection, pSource);
+                        world.CreateBlock(EBlockType.Ground, x, i, z, SDirectionInfo.defaultDirection, pSource);
                     }
 
                     // The top block is always grass here, regardless of neighbours.
-                    _world.CreateBlock(EBlockType.Grass, x, randomHeight - 1, z, SDirectionInfo.defaultDirection, pSource);
+                    world.CreateBlock(EBlockType.Grass, x, randomHeight - 1, z, SDirectionInfo.defaultDirection, pSource);
 
                     if (createNpc && Random.value < CConfigGame.NPC.C_CHUNK_NPC_PROBABILITY)
                     {

@@ -240,11 +240,9 @@ namespace CraftingDead {
 				if (touching) {
 					// Attacking repeats while the touch is held, limited by handSpeed. Building
 					// happens only on a tap.
-					bool t = (isTap || isHold) && isTimeToUseHand;
-					WeaponHandle(hit, t);
+					WeaponHandle(hit, (isTap || isHold) && isTimeToUseHand);
 				} else {
-					bool t = isTap && isTimeToUseHand;
-					BuildHandle(hit, t);
+					BuildHandle(hit, isTap && isTimeToUseHand);
 				}
 			} else {
 				// Animaciu (s wooshom) prehrat len ak je klikatie, alebo drzanie tlacitka
@@ -372,9 +370,8 @@ namespace CraftingDead {
 
 				// One piece is removed from the inventory only when the world actually created the
 				// block.
-				bool b = world.CreateBlock(handBlock.type, buildSpherePos, directionInfo, ESource.PlayerOrNPC) != null;
 				// Odobratie statneho itemu z inventare
-				if (b) {
+				if (world.CreateBlock(handBlock.type, buildSpherePos, directionInfo, ESource.PlayerOrNPC) != null) {
 					if (handBlock.type == EBlockType.Bed) {
 						// A placed bed also sets the respawn point, one cell above it.
 						buildSpherePos.y++;

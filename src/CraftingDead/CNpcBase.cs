@@ -500,7 +500,7 @@ namespace CraftingDead {
         private void CheckSpikes(Vector3 pPos) {
             // Spikes hurt NPCs only in survival mode.
             if (gameController.gameMode == CCraftingDead.EGameMode.SurvivalMode) {
-                var block = CInGameController.Instance.world.GetBlock((CPosition3)pPos);
+                var block = CInGameController.Instance.world.GetBlock(pPos);
                 TryToGiveDamage(block);
             }
         }

@@ -168,7 +168,7 @@ namespace CraftingDead {
             }
 
             GameObject prefab = GetPrefab(pNpcType);
-            var go = Instantiate(prefab, pPosition.ToVector3(), pRotation) as GameObject;
+            var go = Instantiate(prefab, pPosition.ToVector3(), pRotation);
             go.transform.SetParent(transform, true);
             go.name = prefab.name;
             CNpcBase script = go.GetComponent<CNpcBase>();
@@ -312,7 +312,7 @@ namespace CraftingDead {
 
         public void Load(SerializedNp pNpcData) {
             foreach (var npc in pNpcData.npcs) {
-                GenerateNPC(npc.type, (CPosition3)npc.position, npc.rotation, npc.state, new CDamageEnemyHandler((short)npc.health, (short)npc.armor, false));
+                GenerateNPC(npc.type, npc.position, npc.rotation, npc.state, new CDamageEnemyHandler((short)npc.health, (short)npc.armor, false));
             }
         }
 

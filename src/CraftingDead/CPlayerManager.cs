@@ -617,14 +617,14 @@ namespace CraftingDead
         private bool CanClimb(Vector3 rayPositionOffset)
         {
             var playerPosition = this.transform.position;
-            var ceilBlock = this.world.GetBlock((CPosition3)playerPosition);
+            var ceilBlock = this.world.GetBlock(playerPosition);
             return ceilBlock != null && ceilBlock.type == EBlockType.WoodLadder;
         }
 
         private bool IsStillOnClimbObj(Vector3 rayPositionOffset)
         {
             var playerPosition = this.transform.position;
-            var ceilBlock = this.world.GetBlock((CPosition3)playerPosition);
+            var ceilBlock = this.world.GetBlock(playerPosition);
             return ceilBlock != null && ceilBlock.type == EBlockType.WoodLadder;
         }
 
@@ -637,14 +637,14 @@ namespace CraftingDead
         private bool CanJumpOver(Vector3 pColliderPos)
         {
             var playerPosition = this.transform.position;
-            var playerBlock = this.world.GetBlock((CPosition3)playerPosition);
+            var playerBlock = this.world.GetBlock(playerPosition);
 
             if (playerBlock == null)
             {
-                return this.world.GetBlock((CPosition3)(playerPosition + pColliderPos + Vector3.up)) == null;
+                return this.world.GetBlock(playerPosition + pColliderPos + Vector3.up) == null;
             }
 
-            var aboveBlock = this.world.GetBlock((CPosition3)(playerPosition + Vector3.up));
+            var aboveBlock = this.world.GetBlock(playerPosition + Vector3.up);
 
             if (aboveBlock == null)
             {
@@ -653,8 +653,8 @@ namespace CraftingDead
                     return true;
                 }
 
-                return this.world.GetBlock((CPosition3)(playerPosition + pColliderPos + Vector3.up)) == null &&
-                this.world.GetBlock((CPosition3)(playerPosition + pColliderPos)) != null;
+                return this.world.GetBlock(playerPosition + pColliderPos + Vector3.up) == null &&
+                this.world.GetBlock(playerPosition + pColliderPos) != null;
             }
 
             return false;

@@ -136,7 +136,7 @@ namespace CraftingDead
 							// skipped, so each name appears once and the save wins.
 							if (!result.Contains(directoryInfo.Name))
 							{
-								result.Add(new DirectoryInfo(pDirectoryName).Name);
+								result.Add(directoryInfo.Name);
 							}
 						}
 						else
@@ -194,8 +194,7 @@ namespace CraftingDead
 				string[] files = Directory.GetFiles(text);
 				for (int i = 0; i < files.Length; i++)
 				{
-					string path = files[i];
-					File.Delete(path);
+					File.Delete(files[i]);
 				}
 
 				Directory.Delete(text, false);
@@ -208,8 +207,7 @@ namespace CraftingDead
 			string[] directories = Directory.GetDirectories(CStorage.saveFolderName);
 			for (int i = 0; i < directories.Length; i++)
 			{
-				string path = directories[i];
-				Directory.Delete(path, true);
+				Directory.Delete(directories[i], true);
 			}
 		}
 
@@ -291,10 +289,8 @@ namespace CraftingDead
 			// The game mode is applied first, before the world and day state are set from the same
 			// file.
 			iController.OnGameLoaded(cSerializedWorld.gameMode);
-			CWorld world = iController.world;
-			world.SetWorld(pWorldName, cSerializedWorld.version, cSerializedWorld.map2D, cSerializedWorld.mapSize);
-			CDayController dayController = iController.dayController;
-			dayController.Init(cSerializedWorld.seconds, cSerializedWorld.isDay, cSerializedWorld.dayCount);
+			iController.world.SetWorld(pWorldName, cSerializedWorld.version, cSerializedWorld.map2D, cSerializedWorld.mapSize);
+			iController.dayController.Init(cSerializedWorld.seconds, cSerializedWorld.isDay, cSerializedWorld.dayCount);
 		}
 
 		public void SavePlayer(string pWorldName, bool isSave = true)
@@ -463,7 +459,7 @@ namespace CraftingDead
 			// main thread through OnChunkLoaded; the sync path does both on the caller's thread.
 			if (pAsync)
 			{
-				LoadJsonChunkData(text, new Action<CSerializedChunk, CPosition3>(OnChunkLoaded), pChunkPosition);
+				LoadJsonChunkData(text, OnChunkLoaded, pChunkPosition);
 				return;
 			}
 
@@ -536,9 +532,7 @@ namespace CraftingDead
 				string[] files = Directory.GetFiles(CStorage.savePOIFolderName, "*.txt", SearchOption.TopDirectoryOnly);
 				for (int i = 0; i < files.Length; i++)
 				{
-					string path = files[i];
-
-					result.Add(Path.GetFileNameWithoutExtension(path));
+					result.Add(Path.GetFileNameWithoutExtension(files[i]));
 				}
 			}
 			return result;
@@ -552,8 +546,7 @@ namespace CraftingDead
 				string[] directories = Directory.GetDirectories(mapFolderName);
 				for (int i = 0; i < directories.Length; i++)
 				{
-					string pDirectoryName = directories[i];
-					result.Add(new DirectoryInfo(pDirectoryName).Name);
+					result.Add(new DirectoryInfo(directories[i]).Name);
 				}
 			}
 			return result;
@@ -569,8 +562,7 @@ namespace CraftingDead
 			// Loads from the Resources folder, so only templates that are part of the built assets
 			// are found, not files written later by SavePoi under dataPath.
 			TextAsset json = Resources.Load<TextAsset>(CStorage.savePOIResourcesFolderName + pPoiName);
-			CSerializedPoi pClass = JsonUtility.FromJson<CSerializedPoi>(json.text);
-			return pClass;
+			return JsonUtility.FromJson<CSerializedPoi>(json.text);
 		}
 
 		[Obsolete("Je to pomale, pouzivat CGeneratePoi.GeneratePoi()")]
@@ -589,8 +581,7 @@ namespace CraftingDead
 				pWorld.CreateBlock(pInfo.t, pPositions + pBlockPosition, direction, ESource.PlayerOrNPC);
 			}
 
-			SPoiPosInfo sPoiPosInfo = new SPoiPosInfo(new CPosition2(poi._k[0].x, poi._k[0].z), new CPosition2(poi._k[1].x, poi._k[1].z));
-			return sPoiPosInfo;
+			return new SPoiPosInfo(new CPosition2(poi._k[0].x, poi._k[0].z), new CPosition2(poi._k[1].x, poi._k[1].z));
 		}
 
 		private T LoadJsonData<T>(string pSaveFile)
@@ -605,21 +596,18 @@ namespace CraftingDead
 
 		private void LoadJsonChunkData(string pSaveFile, Action<CSerializedChunk, CPosition3> pOnLoadAction, CPosition3 pChunkPosition)
 		{
-			CThreadPool cThreadPool;
-			CStorage.JsonLoadChunkArgs arg;
-			
-			cThreadPool = this.threadPool;
+			CThreadPool cThreadPool = this.threadPool;
 			// Without a thread pool the async load is dropped and OnChunkLoaded never runs.
 			if (cThreadPool == null)
 			{
 				return;
 			}
 			
-			arg = new CStorage.JsonLoadChunkArgs
+			CStorage.JsonLoadChunkArgs arg = new CStorage.JsonLoadChunkArgs
 			{
 				action = delegate(string str)
 				{
-					pOnLoadAction.Invoke(JsonUtility.FromJson<CSerializedChunk>(str), pChunkPosition);
+					pOnLoadAction(JsonUtility.FromJson<CSerializedChunk>(str), pChunkPosition);
 				},
 				fileName = pSaveFile
 			};
@@ -685,7 +673,7 @@ namespace CraftingDead
 				{
 					// Any read or parse error, including a missing file, is swallowed, so the load
 					// callback is simply never called.
-					loadArgs.action.Invoke(streamReader.ReadToEnd());
+					loadArgs.action(streamReader.ReadToEnd());
 				}
 			}
 			catch

@@ -485,10 +485,9 @@ namespace CraftingDead
 
 		public CChunk CreateNewEmptyChunk()
 		{
-			var obj = (GameObject)Instantiate(chunkPrefab);
+			var obj = Instantiate(chunkPrefab);
 			obj.transform.SetParent(chunkContainer);
-			var chunk = obj.GetComponent<CChunk>();
-			return chunk;
+			return obj.GetComponent<CChunk>();
 		}
 
 		public void RemoveChunk(CChunk pChunk)
@@ -906,8 +905,7 @@ namespace CraftingDead
 				}
 				//SAVE CHANGES
 				block.SetGameObject(mesh);
-				var _chunk = GetChunkFromWorldPosition (pPos);
-				_chunk.UpdateNext ();
+				GetChunkFromWorldPosition (pPos).UpdateNext ();
 
 				return true;
 			} else {

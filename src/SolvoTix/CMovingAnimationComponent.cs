@@ -76,7 +76,7 @@ namespace SolvoTix
 	    {
 			if( active && currentCounter != 0 )
 			{
-				tween = LeanTween.moveLocal( gameObject , (Vector3)newPosition, deltaTime ).setOnComplete( MoveBack );
+				tween = LeanTween.moveLocal( gameObject , newPosition, deltaTime ).setOnComplete( MoveBack );
 				tween.init();
 
 				if( currentCounter > 0 )
@@ -88,12 +88,12 @@ namespace SolvoTix
 	    {
 			if( active && currentCounter != 0 )
 			{
-				tween = LeanTween.moveLocal( gameObject , (Vector3)defaultPosition , deltaTime ).setOnComplete( Move );
+				tween = LeanTween.moveLocal( gameObject , defaultPosition , deltaTime ).setOnComplete( Move );
 				tween.init();
 			}
 			else
 			{
-                LeanTween.moveLocal( gameObject, (Vector3)defaultPosition, deltaTime ).init();
+                LeanTween.moveLocal( gameObject, defaultPosition, deltaTime ).init();
 				active = false;
 			}
 	    }
@@ -103,7 +103,7 @@ namespace SolvoTix
 			if( inited == false )
 				return;
 
-			gameObject.transform.localPosition = (Vector3)defaultPosition;
+			gameObject.transform.localPosition = defaultPosition;
 	    }
 	    #endregion
 	}	
