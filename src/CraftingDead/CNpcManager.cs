@@ -310,13 +310,13 @@ namespace CraftingDead {
             }
         }
 
-        public void Load(SerializedNp pNpcData) {
+        public void Load(CSerializedNPCs pNpcData) {
             foreach (var npc in pNpcData.npcs) {
                 GenerateNPC(npc.type, npc.position, npc.rotation, npc.state, new CDamageEnemyHandler((short)npc.health, (short)npc.armor, false));
             }
         }
 
-        public SerializedNp Save() {
+        public CSerializedNPCs Save() {
             var npcs = new List<CSerializedNPC>();
             foreach (var npc in npcList) {
                 // None and Dead NPCs are left out, so a body that is fading out is not restored.
@@ -335,7 +335,7 @@ namespace CraftingDead {
                 npcs.Add(serializedNpc);
             }
 
-            return new SerializedNp(npcs);
+            return new CSerializedNPCs(npcs);
         }
     }
 }

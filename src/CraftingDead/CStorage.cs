@@ -108,17 +108,17 @@ namespace CraftingDead
 					string[] directories = Directory.GetDirectories(CStorage.saveFolderName);
 					for (int i = 0; i < directories.Length; i++)
 					{
-						string pDirectoryName = directories[i];
+						string directoryName = directories[i];
 						// A folder without the "ok" marker (written by OnWorldGenerated once
 						// generation finishes) counts as an unfinished world and is deleted with
 						// its contents, so listing saves also cleans up interrupted generations.
-						if (File.Exists(pDirectoryName + "/ok"))
+						if (File.Exists(directoryName + "/ok"))
 						{
-							result.Add(new DirectoryInfo(pDirectoryName).Name);
+							result.Add(new DirectoryInfo(directoryName).Name);
 						}
 						else
 						{
-							Directory.Delete(pDirectoryName, true);
+							Directory.Delete(directoryName, true);
 						}
 					}
 				}
@@ -128,10 +128,10 @@ namespace CraftingDead
 				string[] directories = Directory.GetDirectories(CStorage.mapFolderName);
 				for (int i = 0; i < directories.Length; i++)
 				{
-						string pDirectoryName = directories[i];
-						if (File.Exists(pDirectoryName + "/ok"))
+						string directoryName = directories[i];
+						if (File.Exists(directoryName + "/ok"))
 						{
-							DirectoryInfo directoryInfo = new DirectoryInfo(pDirectoryName);
+							DirectoryInfo directoryInfo = new DirectoryInfo(directoryName);
 							// Saves are listed first; a map with the same folder name as a save is
 							// skipped, so each name appears once and the save wins.
 							if (!result.Contains(directoryInfo.Name))
@@ -141,7 +141,7 @@ namespace CraftingDead
 						}
 						else
 						{
-							Directory.Delete(pDirectoryName, true);
+							Directory.Delete(directoryName, true);
 						}
 				}
 			}
@@ -175,29 +175,29 @@ namespace CraftingDead
 
 		public static void DeleteSave(string pWorldName, bool isSave = true)
 		{
-			string text;
+			string path;
 			if (isSave)
 			{
-				text = CStorage.GetWorldFolderName(pWorldName);
+				path = CStorage.GetWorldFolderName(pWorldName);
 			}
 			else
-				text = CStorage.GetMapFolderName(pWorldName);
+				path = CStorage.GetMapFolderName(pWorldName);
 
 			// If the recursive delete hits an IOException, top-level files are deleted one by one
 			// and the folder removed non-recursively; subfolders make that second delete fail too.
 			try
 			{
-				Directory.Delete(text, true);
+				Directory.Delete(path, true);
 			}
 			catch (IOException)
 			{
-				string[] files = Directory.GetFiles(text);
+				string[] files = Directory.GetFiles(path);
 				for (int i = 0; i < files.Length; i++)
 				{
 					File.Delete(files[i]);
 				}
 
-				Directory.Delete(text, false);
+				Directory.Delete(path, false);
 			}
 		}
 
@@ -221,13 +221,13 @@ namespace CraftingDead
 
 		public void SaveWorld(CWorld pWorld, bool isSave = true)
 		{
-			CSerializedWorld pClass = new CSerializedWorld(pWorld, MonoSingleton<CInGameController>.GetInstance().dayController);
-			string pSaveFile;
+			CSerializedWorld worldData = new CSerializedWorld(pWorld, MonoSingleton<CInGameController>.GetInstance().dayController);
+			string path;
 			if (isSave)
-				pSaveFile = actualWorldFileName;
+				path = actualWorldFileName;
 			else
-				pSaveFile = CStorage.GetMapFolderName(pWorld.worldName) + "world";
-			SaveJsonData(pSaveFile, pClass);
+				path = CStorage.GetMapFolderName(pWorld.worldName) + "world";
+			SaveJsonData(path, worldData);
 		}
 
 
@@ -295,14 +295,14 @@ namespace CraftingDead
 
 		public void SavePlayer(string pWorldName, bool isSave = true)
 		{
-			CSerializedPlayer pClass = MonoSingleton<CInGameController>.GetInstance().playerManager.Save();
-			string pSaveFile;
+			CSerializedPlayer playerData = MonoSingleton<CInGameController>.GetInstance().playerManager.Save();
+			string path;
 			if (isSave)
-				pSaveFile = this.actualPlayerFileName;
+				path = this.actualPlayerFileName;
 			else
-				pSaveFile = GetMapFolderName(pWorldName) + "player";
+				path = GetMapFolderName(pWorldName) + "player";
 			
-			SaveJsonData(pSaveFile, pClass);
+			SaveJsonData(path, playerData);
 		}
 
 		public void LoadPlayer(string pWorldName, bool isSave = true)
@@ -322,14 +322,14 @@ namespace CraftingDead
 
 		public void SaveNPCs(string pWorldName, bool isSave = true)
 		{
-			SerializedNp pClass = MonoSingleton<CInGameController>.GetInstance().npcManager.Save();
-			string pSaveFile;
+			CSerializedNPCs npcData = MonoSingleton<CInGameController>.GetInstance().npcManager.Save();
+			string path;
 			if (isSave)
-				pSaveFile = this.actualNpcFileName;
+				path = this.actualNpcFileName;
 			else
-				pSaveFile = GetMapFolderName(pWorldName) + "NPC";
+				path = GetMapFolderName(pWorldName) + "NPC";
 			
-			SaveJsonData(pSaveFile, pClass);
+			SaveJsonData(path, npcData);
 		}
 
 		public void LoadNPCs(string pWorldName, bool isSave = true)
@@ -344,7 +344,7 @@ namespace CraftingDead
 			if (!File.Exists(path))
 				return;
 			
-			SerializedNp serData = this.LoadJsonData<SerializedNp>(path);
+			CSerializedNPCs serData = this.LoadJsonData<CSerializedNPCs>(path);
 			MonoSingleton<CInGameController>.GetInstance().npcManager.Load(serData);
 		}
 
@@ -354,11 +354,11 @@ namespace CraftingDead
 		public bool IsAnyVerticalChunkOnDisk(int pChunkPosX, int pChunkPosZ, bool isSave = true)
 		{
 			CWorld world = MonoSingleton<CInGameController>.GetInstance().world;
-			string text;
+			string folderName;
 			if (isSave)
-				text = actualWorldFolderName;
+				folderName = actualWorldFolderName;
 			else
-				text = GetMapFolderName(world.worldName);
+				folderName = GetMapFolderName(world.worldName);
 			
 			// Only world versions 1 and 2 keep chunks as separate files; any other version reports
 			// no chunk on disk.
@@ -369,7 +369,7 @@ namespace CraftingDead
 				// column; chunk y coordinates not on that step are never found here.
 				while (position3.y < CConfigGame.World.C_MAX_CHUNKS_HEIGHT)
 				{
-					if (File.Exists(text + GetChunkFileName(position3)))
+					if (File.Exists(folderName + GetChunkFileName(position3)))
 					{
 						return true;
 					}
@@ -385,15 +385,15 @@ namespace CraftingDead
 		public bool IsChunkInDisk(CPosition3 pos, bool isSave = true)
 		{
 			CWorld world = MonoSingleton<CInGameController>.GetInstance().world;
-			string text;
+			string folderName;
 			if (isSave)
-				text = actualWorldFolderName;
+				folderName = actualWorldFolderName;
 			else
-				text = GetMapFolderName(world.worldName);
+				folderName = GetMapFolderName(world.worldName);
 
 			if (world.version == 1 || world.version == 2)
 			{
-				if (File.Exists(text + GetChunkFileName(pos)))
+				if (File.Exists(folderName + GetChunkFileName(pos)))
 				{
 					return true;
 				}
@@ -403,25 +403,25 @@ namespace CraftingDead
 
 		public void SaveChunk(CPosition3 pPosition, CChunk pChunk, string pWorldName, bool isSave = true)
 		{
-			string text;
+			string path;
 
 			if (isSave)
-				text = pChunk.saveFileName;
+				path = pChunk.saveFileName;
 			else 
-				text = GetMapFolderName(pWorldName) + CStorage.GetChunkFileName(pChunk.position);
+				path = GetMapFolderName(pWorldName) + CStorage.GetChunkFileName(pChunk.position);
 
 			// An empty or null block set deletes the chunk file instead of writing an empty one,
 			// so IsChunkInDisk then returns false for it.
 			if (pChunk.currentBlocks == null || pChunk.currentBlocks.Count == 0)
 			{
-				if (File.Exists(text))
-					File.Delete(text);
+				if (File.Exists(path))
+					File.Delete(path);
 
 				return;
 			}
 
-			CSerializedChunk pClass = new CSerializedChunk(pChunk.currentBlocks);
-			SaveJsonData(text, pClass);
+			CSerializedChunk chunkData = new CSerializedChunk(pChunk.currentBlocks);
+			SaveJsonData(path, chunkData);
 		}
 
 		public void LoadVerticalChunks(int pChunkPosX, int pChunkPosZ, bool pAsync, bool isSave = true)
@@ -438,10 +438,10 @@ namespace CraftingDead
 
 		public void LoadChunk(string pWorldName, CPosition3 pChunkPosition, bool pAsync, bool isSave = true)
 		{
-			string text;
+			string path;
 
 			if (isSave)
-				text = CStringBuilder.ToString(new object[]
+				path = CStringBuilder.ToString(new object[]
 				{
 					actualWorldFolderName, 
 					"chunk_", 
@@ -452,21 +452,21 @@ namespace CraftingDead
 					pChunkPosition.z
 				});
 			else 
-				text = GetMapFolderName(pWorldName) + GetChunkFileName(pChunkPosition);
+				path = GetMapFolderName(pWorldName) + GetChunkFileName(pChunkPosition);
 			
 			
 			// Async loads read the file on the pool thread, then hand block creation back to the
 			// main thread through OnChunkLoaded; the sync path does both on the caller's thread.
 			if (pAsync)
 			{
-				LoadJsonChunkData(text, OnChunkLoaded, pChunkPosition);
+				LoadJsonChunkData(path, OnChunkLoaded, pChunkPosition);
 				return;
 			}
 
 			try
 			{
-				CSerializedChunk pSerializedChunk = this.LoadJsonData<CSerializedChunk>(text);
-				this.ProcessChunkData(pSerializedChunk, pChunkPosition);
+				CSerializedChunk serializedChunk = this.LoadJsonData<CSerializedChunk>(path);
+				this.ProcessChunkData(serializedChunk, pChunkPosition);
 			}
 			catch
 			{
@@ -515,10 +515,10 @@ namespace CraftingDead
 			{
 				// Stored keys are relative to the chunk; adding the chunk position gives world
 				// block coordinates. Keys k and values v are parallel arrays of equal length.
-				CPosition3 pBlockPosition = pSerializedChunk.k[i] + pChunkPosition;
+				CPosition3 blockPosition = pSerializedChunk.k[i] + pChunkPosition;
 				SBlockInfo sBlockInfo = pSerializedChunk.v[i];
-				SDirectionInfo pDirection = new SDirectionInfo(sBlockInfo.f, sBlockInfo.x, sBlockInfo.z);
-				world.CreateBlock(sBlockInfo.t, pBlockPosition, pDirection, ESource.DiskLoader);
+				SDirectionInfo direction = new SDirectionInfo(sBlockInfo.f, sBlockInfo.x, sBlockInfo.z);
+				world.CreateBlock(sBlockInfo.t, blockPosition, direction, ESource.DiskLoader);
 			}
 			// Neighbours are updated once after all blocks are placed, not per block.
 			world.UpdateNeighbourChunks(pChunkPosition);
@@ -575,10 +575,10 @@ namespace CraftingDead
 			// only x and z.
 			for (int i = 2; i < poi._k.Length; i++)
 			{
-				CPosition3 pPositions = poi._k[i];
-				SBlockInfo pInfo = poi._v[i];
-				SDirectionInfo direction = new SDirectionInfo(pInfo.f, pInfo.x, pInfo.z);
-				pWorld.CreateBlock(pInfo.t, pPositions + pBlockPosition, direction, ESource.PlayerOrNPC);
+				CPosition3 position = poi._k[i];
+				SBlockInfo info = poi._v[i];
+				SDirectionInfo direction = new SDirectionInfo(info.f, info.x, info.z);
+				pWorld.CreateBlock(info.t, position + pBlockPosition, direction, ESource.PlayerOrNPC);
 			}
 
 			return new SPoiPosInfo(new CPosition2(poi._k[0].x, poi._k[0].z), new CPosition2(poi._k[1].x, poi._k[1].z));
@@ -614,7 +614,7 @@ namespace CraftingDead
 			cThreadPool.QueueTask(this.jsonReadChunkCallback, arg);
 		}
 
-		private void SaveJsonData(string pSaveFile, IJsonSerialized pClass)
+		private void SaveJsonData(string pSaveFile, IJsonSerialized pData)
 		{
 			// With no thread pool (the game singleton not present) the save is silently dropped,
 			// nothing is written.
@@ -625,7 +625,7 @@ namespace CraftingDead
 			}
 			CStorage.JsonSaveArgs arg = new CStorage.JsonSaveArgs
 			{
-				data = pClass,
+				data = pData,
 				fileName = pSaveFile
 			};
 			cThreadPool.QueueTask(this.jsonSaveCallback, arg);

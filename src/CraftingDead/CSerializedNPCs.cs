@@ -8,11 +8,11 @@ namespace CraftingDead
     /// The NPC file: every living NPC.
     /// </summary>
     [Serializable]
-    public class SerializedNp : IJsonSerialized
+    public class CSerializedNPCs : IJsonSerialized
     {
         public List<CSerializedNPC> npcs;
 
-        public SerializedNp(List<CSerializedNPC> pNpcs)
+        public CSerializedNPCs(List<CSerializedNPC> pNpcs)
         {
             this.npcs = pNpcs;
         }
