@@ -96,11 +96,11 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
+            Vector2 uv1, uv2, uv3, uv4;
             // The upper top uses half-height UVs from the Down texture direction, not the rotated
             // one, so it stays fixed under rotation.
-            FaceHalfHorizontalUVs(EDirection.Down, out uv4, out uv1, out uv2, out uv3);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            FaceHalfHorizontalUVs(EDirection.Down, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
             pMeshData.AddVerticesAndTriangles(
                 pos + CUtility.Rotate(-0.5f, 0.5f, 0f, ref pDirections),
@@ -113,8 +113,8 @@ namespace CraftingDead
 
             // The riser passes true as the last argument, unlike the lower top below; the two
             // half-quads sample different halves or orientations.
-            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, true);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, true);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
             pMeshData.AddVerticesAndTriangles(
                 pos + CUtility.Rotate(-0.5f, 0f, 0f, ref pDirections),
@@ -125,8 +125,8 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
         }
 
@@ -144,9 +144,9 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
-            FaceUVs(EDirection.Down, out uv4, out uv1, out uv2, out uv3);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            FaceUVs(EDirection.Down, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
         }
 
@@ -165,9 +165,9 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
-            FaceHalfVerticalUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, true);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            FaceHalfVerticalUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, true);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
 
         }
@@ -187,9 +187,9 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
-            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, true);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, true);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
             pMeshData.AddVerticesAndTriangles(
                 pos + CUtility.Rotate(0.5f, -0.5f, -0.5f, ref pDirections),
@@ -201,8 +201,8 @@ namespace CraftingDead
 
 
             // Quarter UVs match the 0.5 by 0.5 lower-front quad.
-            FaceQuarterUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, false,true);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            FaceQuarterUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, false,true);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         /// <summary>
@@ -219,9 +219,9 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
-            FaceUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            FaceUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         /// <summary>
@@ -239,9 +239,9 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            Vector2 uv4, uv1, uv2, uv3;
-            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, false);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            FaceHalfHorizontalUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, false);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
 
             pMeshData.AddVerticesAndTriangles(
                 pos + CUtility.Rotate(-0.5f, 0f, -0.5f, ref pDirections),
@@ -252,8 +252,8 @@ namespace CraftingDead
                 containsAlpha);
 
 
-            FaceQuarterUVs(pDirections.textureDirection, out uv4, out uv1, out uv2, out uv3, false,true);
-            pMeshData.Add4Uvs(uv4, uv1, uv2, uv3, containsAlpha);
+            FaceQuarterUVs(pDirections.textureDirection, out uv1, out uv2, out uv3, out uv4, false,true);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         /// <summary>

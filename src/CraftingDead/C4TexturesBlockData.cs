@@ -16,12 +16,12 @@ namespace CraftingDead
 
         /// <summary>
         /// Argument order is up, down, front, side, which differs from the field order. Swapping
-        /// pDownText and pFrontTex at a call site would not fail to compile.
+        /// pDownTex and pFrontTex at a call site would not fail to compile.
         /// </summary>
-        public C4TexturesBlockData(CPosition2 pUpTex, CPosition2 pDownText, CPosition2 pFrontTex, CPosition2 pSideTex, CPosition2 pSpritePos, SBlockInfo pBlockInfo)
+        public C4TexturesBlockData(CPosition2 pUpTex, CPosition2 pDownTex, CPosition2 pFrontTex, CPosition2 pSideTex, CPosition2 pSpritePos, SBlockInfo pBlockInfo)
         {
             upTex = pUpTex;
-            downTex = pDownText;
+            downTex = pDownTex;
             frontTex = pFrontTex;
             sideTex = pSideTex;
             spritePos = pSpritePos;

@@ -19,17 +19,17 @@ namespace CraftingDead
         /// The constructor takes left before right. Check the argument order at call sites, because
         /// all the parameters share one type.
         /// </summary>
-        public C6TexturesBlockData(CPosition2 pUpTex, CPosition2 pDownText, 
-            CPosition2 pFrontTex, CPosition2 pBackTex, CPosition2 pLeftText,
-            CPosition2 pRightTex, CPosition2 pSpriteTex, SBlockInfo pBlockInfo)
+        public C6TexturesBlockData(CPosition2 pUpTex, CPosition2 pDownTex, 
+            CPosition2 pFrontTex, CPosition2 pBackTex, CPosition2 pLeftTex,
+            CPosition2 pRightTex, CPosition2 pSpritePos, SBlockInfo pBlockInfo)
         {
             upTex = pUpTex;
-            downTex = pDownText;
+            downTex = pDownTex;
             frontTex = pFrontTex;
             backTex = pBackTex;
-            leftTex = pLeftText;
+            leftTex = pLeftTex;
             rightTex = pRightTex;
-            spritePos = pSpriteTex;
+            spritePos = pSpritePos;
 
             endurance = pBlockInfo.endurance;
             hasBoxCollider = pBlockInfo.hasBoxCollider;

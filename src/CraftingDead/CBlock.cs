@@ -402,7 +402,7 @@ namespace CraftingDead {
             int addedVerticesEnd = pMeshData.vertices.Count;
             // Collider indices use the collider vertex count, because collider vertices are added
             // only when pHasMeshCollider is set and the two lists can differ in length.
-            int addedTrianglesEnd = pMeshData.colVertices.Count;
+            int addedColVerticesEnd = pMeshData.colVertices.Count;
             int index;
             int numTriangles = modelTriangles.Length;
             bool isDoorOpen = false;
@@ -490,7 +490,7 @@ namespace CraftingDead {
                 index = modelTriangles[ti];
                 triangles.Add(index + addedVerticesEnd);
                 if (pHasMeshCollider) {
-                    pMeshData.colTriangles.Add(index + addedTrianglesEnd);
+                    pMeshData.colTriangles.Add(index + addedColVerticesEnd);
                 }
             }
             // UVs are taken straight from the model, one per vertex in the same order as the

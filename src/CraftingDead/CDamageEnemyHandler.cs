@@ -11,10 +11,10 @@ namespace CraftingDead
         public Transform lastDamageSource { get; private set; }
 
         public CDamageEnemyHandler(CDamageEnemyHandler pDamageHandler) : this(pDamageHandler.health, pDamageHandler.armor, pDamageHandler.immortal, pDamageHandler.lastDamageSource) { }
-        public CDamageEnemyHandler(short pHealth, short pArmor, bool pImMortal = false, Transform pLastDamageSource = null) : base(pHealth)
+        public CDamageEnemyHandler(short pHealth, short pArmor, bool pImmortal = false, Transform pLastDamageSource = null) : base(pHealth)
         {
             this.armor = pArmor;
-            this.immortal = pImMortal;
+            this.immortal = pImmortal;
             this.lastDamageSource = pLastDamageSource;
         }
 

@@ -16,10 +16,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(0.5f, 0.5f, -0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 b_q, a_t, a_q, b_t;
-            // Each face passes the UV outputs in its own order to line up with its corners.
-            this.FaceUVs(EDirection.Up, out b_q, out a_t, out a_q, out b_t);
-            pMeshData.Add4Uvs(b_q, a_t, a_q, b_t, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Up, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         public override void FaceDataDown(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders) {
@@ -30,9 +29,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(-0.5f, -0.5f, 0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 a_q, b_q, b_t, a_t;
-            this.FaceUVs(EDirection.Down, out a_q, out b_q, out b_t, out a_t);
-            pMeshData.Add4Uvs(a_q, b_q, b_t, a_t, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Down, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         public override void FaceDataSouth(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders) {
@@ -45,9 +44,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(-0.5f, -0.5f, 0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 b_t, b_q, a_q, a_t;
-            this.FaceUVs(EDirection.Back, out b_t, out b_q, out a_q, out a_t);
-            pMeshData.Add4Uvs(b_t, b_q, a_q, a_t, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Back, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         public override void FaceDataNorth(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders) {
@@ -59,9 +58,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(0.5f, -0.5f, -0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 a_q, a_t, b_t, b_q;
-            this.FaceUVs(EDirection.Front, out a_q, out a_t, out b_t, out b_q);
-            pMeshData.Add4Uvs(a_q, a_t, b_t, b_q, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Front, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         public override void FaceDataEast(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders) {
@@ -73,9 +72,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(0.5f, -0.5f, 0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 b_q, a_q, a_t, b_t;
-            this.FaceUVs(EDirection.Right, out b_q, out a_q, out a_t, out b_t);
-            pMeshData.Add4Uvs(b_q, a_q, a_t, b_t, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Right, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
 
         public override void FaceDataWest(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders) {
@@ -86,9 +85,9 @@ namespace CraftingDead {
                 pos + CUtility.Rotate(-0.5f, -0.5f, -0.5f, ref pDirections),
                 pGenerateColliders, containsAlpha, true
             );
-            Vector2 b_t, b_q, a_q, a_t;
-            this.FaceUVs(EDirection.Left, out b_t, out b_q, out a_q, out a_t);
-            pMeshData.Add4Uvs(b_t, b_q, a_q, a_t, containsAlpha);
+            Vector2 uv1, uv2, uv3, uv4;
+            this.FaceUVs(EDirection.Left, out uv1, out uv2, out uv3, out uv4);
+            pMeshData.Add4Uvs(uv1, uv2, uv3, uv4, containsAlpha);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace CraftingDead
         /// leaves gameObject null with no error here. containsAlpha is not copied from SBlockInfo
         /// for this type.
         /// </summary>
-        public CGameObjectBlockData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pPrefabName, SBlockInfo pBlockInfo, CPosition3[] pBbockPositions, int pMainBlockIndex = 0)
+        public CGameObjectBlockData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pPrefabName, SBlockInfo pBlockInfo, CPosition3[] pBlockPositions, int pMainBlockIndex = 0)
         {
             spritePos = pSpritePos;
             texturePos = pTexturePos;
@@ -33,7 +33,7 @@ namespace CraftingDead
 
             range = pBlockInfo.range;
 
-            blockPositions = pBbockPositions;
+            blockPositions = pBlockPositions;
 
             // pMainBlockIndex must be within blockPositions, or this throws; an empty array always
             // throws.

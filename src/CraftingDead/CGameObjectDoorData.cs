@@ -10,8 +10,8 @@ namespace CraftingDead
     {
         public bool isOpen;
 
-        public CGameObjectDoorData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pPrefabName, SBlockInfo pBlockInfo, CPosition3[] pBbockPositions, int pMainBlockIndex = 0) :
-            base(pSpritePos, pTexturePos, pPrefabName, pBlockInfo, pBbockPositions, pMainBlockIndex)
+        public CGameObjectDoorData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pPrefabName, SBlockInfo pBlockInfo, CPosition3[] pBlockPositions, int pMainBlockIndex = 0) :
+            base(pSpritePos, pTexturePos, pPrefabName, pBlockInfo, pBlockPositions, pMainBlockIndex)
         {
             isOpen = false;
         }

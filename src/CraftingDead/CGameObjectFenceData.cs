@@ -9,8 +9,8 @@ namespace CraftingDead
     /// </summary>
     public sealed class CGameObjectFenceData : CGameObjectBlockData
     {
-        public CGameObjectFenceData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pNoSide, string pOneSide, string pTwoSides, string pThreeSides, string pFourSides, string pTwoSides90, SBlockInfo pBlockInfo, CPosition3[] pBbockPositions, int pMainBlockIndex = 0) :
-            base(pSpritePos, pTexturePos, pNoSide, pBlockInfo, pBbockPositions, pMainBlockIndex)
+        public CGameObjectFenceData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pNoSide, string pOneSide, string pTwoSides, string pThreeSides, string pFourSides, string pTwoSides90, SBlockInfo pBlockInfo, CPosition3[] pBlockPositions, int pMainBlockIndex = 0) :
+            base(pSpritePos, pTexturePos, pNoSide, pBlockInfo, pBlockPositions, pMainBlockIndex)
         {
             // Each variant must exist under Resources/Prefabs and carry a CGameObjectComponent. A
             // missing prefab throws a NullReferenceException in the constructor.

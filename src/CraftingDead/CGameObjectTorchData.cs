@@ -8,8 +8,8 @@ namespace CraftingDead {
         public Vector3 rotation;
 
         public CGameObjectTorchData(CPosition2 pSpritePos, CPosition2 pTexturePos, string pPrefabName,
-            CBlockDataBase.SBlockInfo pBlockInfo, CPosition3[] pBbockPositions, int pMainBlockIndex = 0)
-            : base(pSpritePos, pTexturePos, pPrefabName, pBlockInfo, pBbockPositions, pMainBlockIndex) {
+            CBlockDataBase.SBlockInfo pBlockInfo, CPosition3[] pBlockPositions, int pMainBlockIndex = 0)
+            : base(pSpritePos, pTexturePos, pPrefabName, pBlockInfo, pBlockPositions, pMainBlockIndex) {
             rotation = new Vector3(0, 0, 0);
         }
 

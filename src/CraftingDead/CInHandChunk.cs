@@ -150,14 +150,14 @@ namespace CraftingDead
 
             if (this.blockData != null)
             {
-                CPlayerManager pManager = MonoSingleton<CInGameController>.GetInstance().playerManager;
+                CPlayerManager playerManager = MonoSingleton<CInGameController>.GetInstance().playerManager;
 
                 if (!(this.blockData is CGameObjectBlockData))
                 {
                     meshData = new CMeshData();
                     // Faces follow the player's current facing and rotation, so the preview
                     // matches the placed block.
-                    SDirectionInfo directions = new SDirectionInfo(pManager.frontSide, pManager.rotationX, pManager.rotationZ);
+                    SDirectionInfo directions = new SDirectionInfo(playerManager.frontSide, playerManager.rotationX, playerManager.rotationZ);
                     Vector3 bPos = new Vector3(0, 1, 0);
                     this.blockData.FaceDataUp(bPos, meshData, ref directions, false);
                     this.blockData.FaceDataDown(bPos, meshData, ref directions, false);
@@ -176,7 +176,7 @@ namespace CraftingDead
                 else
                 {
                     if (this.blockData.category != EBlockCategory.Weapon)
-                        this.blockGameObject.transform.localEulerAngles = new Vector3(this.blockGameObject.transform.localEulerAngles.x, CConfigBlocks.GetAngleFromDirection(pManager.frontSide), 0);
+                        this.blockGameObject.transform.localEulerAngles = new Vector3(this.blockGameObject.transform.localEulerAngles.x, CConfigBlocks.GetAngleFromDirection(playerManager.frontSide), 0);
                     else
                         this.blockGameObject.transform.localEulerAngles = new Vector3(this.blockGameObject.transform.localEulerAngles.x, 90, 0);
                 }
