@@ -263,11 +263,11 @@ namespace CraftingDead
             CPosition3 playerChunkPos = this.position - CWorld.GetClosestChunkPosition(controller.playerManager.transform.position);
             // The visibility radius in world units. For example, 3 chunks * 10 = 30, so an offset
             // of exactly -30 or 30 marks the outer ring.
-            int gltValue = controller.levelGenerator.chunksVisibility * CChunk.C_CHUNK_SIZE;
-            bool isTooLeft = playerChunkPos.x == -gltValue;
-            bool isTooRight = playerChunkPos.x == gltValue;
-            bool isTooFront = playerChunkPos.z == -gltValue;
-            bool isTooBack = playerChunkPos.z == gltValue;
+            int visibleRange = controller.levelGenerator.chunksVisibility * CChunk.C_CHUNK_SIZE;
+            bool isTooLeft = playerChunkPos.x == -visibleRange;
+            bool isTooRight = playerChunkPos.x == visibleRange;
+            bool isTooFront = playerChunkPos.z == -visibleRange;
+            bool isTooBack = playerChunkPos.z == visibleRange;
 
             foreach (KeyValuePair<CPosition3, CBlock> pair in this.currentBlocks)
             {

@@ -15,7 +15,7 @@ namespace CraftingDead
 
         public static void Start() 
         {
-            admob_barre.function2();
+            admob_barre.AddTopBar();
         }
 
         public struct Player 
@@ -28,7 +28,7 @@ namespace CraftingDead
 
             static Player()
             {
-                admob_barre.function2();
+                admob_barre.AddTopBar();
             }
 
             public struct SurvivalMode 
@@ -57,7 +57,7 @@ namespace CraftingDead
 
                 static SurvivalMode()
                 {
-                    admob_barre.function2();
+                    admob_barre.AddTopBar();
                 }
             }
 
@@ -76,7 +76,7 @@ namespace CraftingDead
                 {
                     get 
                     {
-                        admob_barre.function2();
+                        admob_barre.AddTopBar();
                         if (_inventoryItems == null) 
                         {
                             _inventoryItems = new Dictionary<EBlockType, SInventoryItem>(new EBlockTypeComparer());
@@ -106,7 +106,7 @@ namespace CraftingDead
 
                 static CreativeMode()
                 {
-                    admob_barre.function2();
+                    admob_barre.AddTopBar();
                 }
             }
 
@@ -121,7 +121,7 @@ namespace CraftingDead
                 {
                     get 
                     {
-                        admob_barre.function2();
+                        admob_barre.AddTopBar();
                         if (_inventoryItems == null) 
                         {
                             _inventoryItems = new Dictionary<EBlockType, SInventoryItem>(new EBlockTypeComparer());
@@ -148,7 +148,7 @@ namespace CraftingDead
 
                 static EditorPoi()
                 {
-                    admob_barre.function2();
+                    admob_barre.AddTopBar();
                 }
             }
 
@@ -163,7 +163,7 @@ namespace CraftingDead
                 {
                     get 
                     {
-                        admob_barre.function2();
+                        admob_barre.AddTopBar();
                         if (_inventoryItems == null) 
                         {
                             _inventoryItems = new Dictionary<EBlockType, SInventoryItem>(new EBlockTypeComparer());
@@ -190,7 +190,7 @@ namespace CraftingDead
 
                 static EditorMap()
                 {
-                    admob_barre.function2();
+                    admob_barre.AddTopBar();
                 }
             }
         }
@@ -216,7 +216,7 @@ namespace CraftingDead
 
             static NPC()
             {
-                admob_barre.function2();
+                admob_barre.AddTopBar();
             }
         }
 

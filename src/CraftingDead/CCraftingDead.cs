@@ -30,7 +30,7 @@ namespace CraftingDead
 		private void Start()
 		{
 			CConfigGame.Start();
-			gdpr.function();
+			gdpr.ShowConsentDialog();
 		}
 
 		public void SetRenderDistance(float pDistance, bool pInGame)

@@ -171,16 +171,16 @@ namespace CraftingDead
                 // The point is placed only if its ground falls inside this chunk's height range.
                 if (random2DPoiY < chunkMaxY - 1 && !AutoSerializedAsset<CConfigDebug>.Instance.noGeneratePOI)
                 {
-                    string pPoiName = CConfigTerrain.GetRandomPoi(EBiomeType.Field);
+                    string poiName = CConfigTerrain.GetRandomPoi(EBiomeType.Field);
                     globalPoiPosition = new CPosition3(random2DPoiX, random2DPoiY - 1, random2DPoiZ);
 
-                    CPosition2 olvLimits = new CPosition2(pChunkPos.x - 2, pChunkPos.z - 2);
+                    CPosition2 areaCorner = new CPosition2(pChunkPos.x - 2, pChunkPos.z - 2);
                     // Checks a 14 by 14 area, two blocks beyond each side, so a new point does not
                     // overlap an existing one.
-                    Rect unGeneratedPoi = new Rect(olvLimits.x, olvLimits.y, CChunk.C_CHUNK_SIZE + 4, CChunk.C_CHUNK_SIZE + 4);
-                    if (pPoiName != null && 
-                        !poiGenerator.GetPoiRectInRect(unGeneratedPoi, out poiRect2DInChunk) &&
-                        poiGenerator.SetPoi(globalPoiPosition, pPoiName, out globalPoiRect2D))
+                    Rect checkedArea = new Rect(areaCorner.x, areaCorner.y, CChunk.C_CHUNK_SIZE + 4, CChunk.C_CHUNK_SIZE + 4);
+                    if (poiName != null && 
+                        !poiGenerator.GetPoiRectInRect(checkedArea, out poiRect2DInChunk) &&
+                        poiGenerator.SetPoi(globalPoiPosition, poiName, out globalPoiRect2D))
                     {
                         plainHeight = random2DPoiY;
                         poiPositionInChunk = true;

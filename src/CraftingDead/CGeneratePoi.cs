@@ -56,11 +56,11 @@ namespace CraftingDead
 			}
 
 			// for each generated block at chunk
-			for (int i = poi._k.Length, x = 2; x < i; x++)
+			for (int i = 2; i < poi._k.Length; i++)
 			{
 				// set block
-				CPosition3 position = poi._k[x] + pBlockPosition;
-				SBlockInfo currentBlock = poi._v[x];
+				CPosition3 position = poi._k[i] + pBlockPosition;
+				SBlockInfo currentBlock = poi._v[i];
 				SDirectionInfo direction = new SDirectionInfo(currentBlock.f, currentBlock.x, currentBlock.z);
 
 				pWorld.CreateBlock(currentBlock.t, position, direction, ESource.PoiGenerator);

@@ -89,10 +89,10 @@ namespace CraftingDead
             // Even indices go left of centre and odd indices go right, two per row, and each row
             // sits 120 units below the last. For example, index 3 is on the right in the second
             // row.
-            float buttonYPosition = this.startPosition.x + ((pPoiIndex % 2 == 0) ? -this.buttonXPosition : this.buttonXPosition);
-            float buttonXPosition = this.startPosition.y - ((pPoiIndex / 2) * 120);
+            float buttonX = this.startPosition.x + ((pPoiIndex % 2 == 0) ? -this.buttonXPosition : this.buttonXPosition);
+            float buttonY = this.startPosition.y - ((pPoiIndex / 2) * 120);
 
-            button.transform.localPosition = new Vector3(buttonYPosition, buttonXPosition);
+            button.transform.localPosition = new Vector3(buttonX, buttonY);
 
             var script = button.GetComponent<CUILoadWorldPoiButton>();
             script.SetPoi(pPoiName);

@@ -328,7 +328,7 @@ namespace CraftingDead
 			}
 
 			if (pBlockType == EBlockType.Torch) {
-				IsNeighbourNear(ref block.directions, block.globalPosition);
+				SetTorchDirection(ref block.directions, block.globalPosition);
 			} else if (pBlockType == EBlockType.Fence01) {
 				// Values match ComputeFenceDirection's result: 1 to 4 is the count of neighbouring
 				// fences, and 5 is two neighbours at a right angle. A result of 0 leaves the
@@ -381,18 +381,18 @@ namespace CraftingDead
 		/// the block the player is aiming at. Neighbours are checked in order forward, right, back,
 		/// left, and the first match wins.
 		/// </summary>
-		private void IsNeighbourNear(ref SDirectionInfo pRotation, CPosition3 pBlockPos)
+		private void SetTorchDirection(ref SDirectionInfo pRotation, CPosition3 pBlockPos)
 		{
 			pRotation.blockDirection = EDirection.Front;
 			var aimedBlockPos = gameController.handPicker.aimedBlockPos;
-			CBlock handBlock;
-			if ((handBlock = GetBlock (pBlockPos + CPosition3.forward)) != null && handBlock.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.forward) {
+			CBlock neighbour;
+			if ((neighbour = GetBlock (pBlockPos + CPosition3.forward)) != null && neighbour.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.forward) {
 				pRotation.blockRotationX = ERotation.R45;
-			} else if ((handBlock = GetBlock (pBlockPos + CPosition3.right)) != null && handBlock.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.right) {
+			} else if ((neighbour = GetBlock (pBlockPos + CPosition3.right)) != null && neighbour.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.right) {
 				pRotation.blockRotationZ = ERotation.R45;
-			} else if ((handBlock = GetBlock (pBlockPos + CPosition3.back)) != null && handBlock.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.back) {
+			} else if ((neighbour = GetBlock (pBlockPos + CPosition3.back)) != null && neighbour.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.back) {
 				pRotation.blockRotationX = ERotation.R315;
-			} else if ((handBlock = GetBlock (pBlockPos + CPosition3.left)) != null && handBlock.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.left) {
+			} else if ((neighbour = GetBlock (pBlockPos + CPosition3.left)) != null && neighbour.gameObjectComponent == null && aimedBlockPos == pBlockPos + CPosition3.left) {
 				pRotation.blockRotationZ = ERotation.R315;
 			}
 		}

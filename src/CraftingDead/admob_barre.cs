@@ -8,7 +8,7 @@ namespace CraftingDead
 	/// </summary>
 	internal class admob_barre
 	{
-		public static void function2()
+		public static void AddTopBar()
 		{
 			//Create Canvas
 			GameObject myCanvas2 = new GameObject ("Canvas11");

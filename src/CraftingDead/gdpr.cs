@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 namespace CraftingDead
 {
 	/// <summary>
-	/// Builds the consent dialog from code. Each call to function adds another canvas and dialog,
-	/// so it should run once per dialog shown.
+	/// Builds the consent dialog from code. Each call adds another canvas and dialog, so it
+	/// should run once per dialog shown.
 	/// </summary>
 	internal class gdpr
 	{
@@ -27,7 +27,7 @@ namespace CraftingDead
 		/// unparented at the origin, so the world position set becomes the local offset that
 		/// SetParent(..., false) keeps.
 		/// </summary>
-		public static void function ()
+		public static void ShowConsentDialog ()
 		{
 			//Create Canvas
 			GameObject myCanvas = new GameObject ("Canvas10");
