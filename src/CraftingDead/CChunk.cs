@@ -603,9 +603,9 @@ namespace CraftingDead
             if (this.world.gameMode == CCraftingDead.EGameMode.EditorPoi)
                 return;
             if (this.saveAdditive)
-                this.storage.SaveChunkAdditive(this.world.worldName, this, !(this.world.gameMode == CCraftingDead.EGameMode.EditorMap));
+                this.storage.SaveChunkAdditive(this.world.worldName, this, this.world.gameMode != CCraftingDead.EGameMode.EditorMap);
             else
-                this.storage.SaveChunk(this.position, this, this.world.worldName, !(this.world.gameMode == CCraftingDead.EGameMode.EditorMap));
+                this.storage.SaveChunk(this.position, this, this.world.worldName, this.world.gameMode != CCraftingDead.EGameMode.EditorMap);
         }
     }
 }

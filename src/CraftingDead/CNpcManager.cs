@@ -34,7 +34,7 @@ namespace CraftingDead {
             get {
                 return
                     AutoSerializedAsset<CConfigDebug>.GetInstance().noGenerateEnemies ||
-                    !(MonoSingleton<CInGameController>.GetInstance().gameMode == CCraftingDead.EGameMode.SurvivalMode);
+                    MonoSingleton<CInGameController>.GetInstance().gameMode != CCraftingDead.EGameMode.SurvivalMode;
             }
         }
 

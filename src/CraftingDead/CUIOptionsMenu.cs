@@ -44,7 +44,7 @@ namespace CraftingDead
         public void SliderRenderDistanceMove(float pValue)
         {
             // Multiplies the slider value back up by 10 before it is applied.
-            CCraftingDead.GetInstance().SetRenderDistance(pValue *= 10, this.inGame);
+            CCraftingDead.GetInstance().SetRenderDistance(pValue * 10, this.inGame);
         }
 
         public void SliderSensitivityMove(float pValue)
