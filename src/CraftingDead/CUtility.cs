@@ -64,7 +64,7 @@ namespace CraftingDead
         /// A model's cell offset turned as CBlock turns the model's vertices: the texture
         /// direction's yaw first, then the block's rotation.
         /// </summary>
-        public static CPosition3 Rotate2(CPosition3 pOffset, ref SDirectionInfo pDirections)
+        public static CPosition3 RotateModelOffset(CPosition3 pOffset, ref SDirectionInfo pDirections)
         {
             return Rotate(RotateEuler(pOffset.ToVector3(), 0, ConvertDirectionIntoFloat(pDirections.textureDirection), 0), ref pDirections);
         }

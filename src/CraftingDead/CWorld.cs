@@ -232,7 +232,7 @@ namespace CraftingDead
 						ERotation.R0, ERotation.R0 );
 
 					for (int i = 1; i < blockAmount; i++) {
-						var newPos = CUtility.Rotate2 (blockData.blockPositions [i], ref rotateDirection);
+						var newPos = CUtility.RotateModelOffset (blockData.blockPositions [i], ref rotateDirection);
 						var blockI = CreateOneBlock (EBlockType.Placeholder, x + newPos.x, y + newPos.y, z + newPos.z, ref pDirectionInfo, pSource);
 
 						//if can't place model, remove everything
